@@ -1,0 +1,9 @@
+using UnityEngine;
+using Fabric;
+
+/// <summary>
+/// Adds no members; only its type tells it apart from AreaMapVisibility.
+/// </summary>
+public class AreaMapVisibilityInverted : AreaMapVisibility
+{
+}

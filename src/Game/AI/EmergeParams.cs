@@ -1,0 +1,31 @@
+using UnityEngine;
+
+
+using Onyx;
+
+using DebugUtils = Game.Debug.DebugUtils;
+using Game.Debug;
+
+namespace Game.AI
+{
+    /// <summary>
+    /// Emerge parameters that carry which animation variation to play.
+    /// </summary>
+    public class EmergeParams : AIParams
+    {
+        public EmergeParams()
+        {
+            AnimVariation = 0;
+        }
+        public override void Reset()
+        {
+            AnimVariation = 0;
+            base.Reset();
+        }
+
+        public int AnimVariation;
+
+        // Debugging
+        public override string GetDebugText() { return "Emerge (Variation " + AnimVariation + ")"; }
+    }
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+
+namespace Game.UI
+{
+    public class UISelectionWidgetHighlight : MonoBehaviour
+    {
+        public UIAnchor Anchor;
+        public UIStretch Stretch;
+
+        /// <summary>
+        /// Anchor and stretch follow the same widget. Either one may be unassigned and is then
+        /// skipped.
+        /// </summary>
+        public void SetWidgetTarget(IUIWidget widgetToTarget)
+        {
+            if(Anchor != null)
+            {
+                Anchor.LayoutContainer = widgetToTarget;
+            }
+
+            if (Stretch != null)
+            {
+                Stretch.LayoutContainer = widgetToTarget;
+            }
+        }
+
+        public void RepositionAnchor()
+        {
+            if (Anchor != null)
+            {
+                Anchor.Reposition();
+            }
+        }
+    }
+}
