@@ -67,11 +67,11 @@ namespace Onyx
     /// <returns><c>true</c> if the colors are approximately the same, <c>false</c> otherwise.</returns>
     public static bool Approximately(Color a, Color b)
     {
-      // 0.0078125 is 1/128. Alpha is not compared, so colors that differ only in alpha count as
-      // approximately equal.
+      // 0.0078125 is 1/128.
       return Mathf.Abs(a.r - b.r) < 0.0078125f &&
         Mathf.Abs(a.g - b.g) < 0.0078125f &&
-        Mathf.Abs(a.b - b.b) < 0.0078125f;
+        Mathf.Abs(a.b - b.b) < 0.0078125f &&
+        Mathf.Abs(a.a - b.a) < 0.0078125f;
     }
 
     /// <summary>

@@ -6,9 +6,8 @@ namespace Onyx
 	{
     public static Comparison<T> ReverseComparison<T>(this Comparison<T> comparison)
     {
-      // Negating the result swaps the order. If the comparison ever returns int.MinValue, negating
-      // it stays int.MinValue and the order does not flip.
-      return (T a, T b) => { return -comparison(a, b); };
+      // Swapping the arguments reverses the order, even for a result of int.MinValue.
+      return (T a, T b) => { return comparison(b, a); };
     }
 	}
 }

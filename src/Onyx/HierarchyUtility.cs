@@ -70,6 +70,9 @@ namespace Onyx
       // deep single search
       if (currentPath == "**")
       {
+        var direct = FindChildRecursive(currentObject, path, currentIndex + 1);
+        if (direct != null)
+          return direct;
         foreach (Transform child in currentObject)
         {
           // With repeat set, a miss on the following name steps back to "**" and searches deeper,

@@ -1,0 +1,10 @@
+namespace Onyx
+{
+  public enum TextureChannel
+  {
+    R,
+    G,
+    B,
+    A
+  }
+}

@@ -1,0 +1,56 @@
+// Stand-in for the engine's UnityEngine.Camera: nothing is rendered; it projects points with a plain perspective
+// camera looking down its forward axis, over the whole screen.
+namespace UnityEngine
+{
+	public class Camera : Behaviour
+	{
+		public float fieldOfView { get; set; } = 60f;
+
+		public float nearClipPlane { get; set; } = 0.3f;
+
+		public float farClipPlane { get; set; } = 1000f;
+
+		public int pixelWidth
+		{
+			get { return Screen.width; }
+		}
+
+		public int pixelHeight
+		{
+			get { return Screen.height; }
+		}
+
+		public static Camera main
+		{
+			get
+			{
+				foreach (Camera camera in FindObjectsOfType<Camera>())
+				{
+					if (camera.CompareTag("MainCamera"))
+					{
+						return camera;
+					}
+				}
+				return null;
+			}
+		}
+
+		private float FocalLength
+		{
+			get { return pixelHeight * 0.5f / Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }
+		}
+
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+			float depth = local.z == 0f ? 1e-5f : local.z;
+			return new Vector3(pixelWidth * 0.5f + local.x * FocalLength / depth, pixelHeight * 0.5f + local.y * FocalLength / depth, local.z);
+		}
+
+		public Vector3 ScreenToWorldPoint(Vector3 position)
+		{
+			var local = new Vector3((position.x - pixelWidth * 0.5f) * position.z / FocalLength, (position.y - pixelHeight * 0.5f) * position.z / FocalLength, position.z);
+			return transform.position + transform.rotation * local;
+		}
+	}
+}
