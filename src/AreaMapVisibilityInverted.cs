@@ -1,5 +1,4 @@
 using UnityEngine;
-using Fabric;
 
 /// <summary>
 /// Adds no members; only its type tells it apart from AreaMapVisibility.

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
+using Game;
 using Game.GameData;
-using OEIFormats.Tools;
 using UnityEngine;
 
 public static class GameDataHUD

@@ -5,7 +5,6 @@ using UnityEngine;
 using Onyx;
 using Game.GameData;
 using OEIFormats.FlowCharts;
-using OEIFormats.GlobalScripts;
 
 namespace Game
 {

@@ -56,12 +56,12 @@ namespace Game
             for (int i = m_attacks.Count - 1; i >= 0; --i)
             {
                 // Entries whose attack has been collected are dropped. Only attacks between
-                // PreActivation and PostActivation are updated.
+                // Entered and Independent are updated.
                 if (m_attacks[i].IsAlive)
                 {
                     var attack = (m_attacks[i].Target as AttackBase);
-                    if (attack.CurrentState >= AttackState.PreActivation
-                        && attack.CurrentState <= AttackState.PostActivation)
+                    if (attack.CurrentState >= AttackBase.State.Entered
+                        && attack.CurrentState <= AttackBase.State.Independent)
                     {
                         attack.Update();
                     }

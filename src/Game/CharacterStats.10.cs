@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Game.GameData;
-using Game.GameData.Collection;
 using Newtonsoft.Json.Linq;
 using Onyx;
-using Onyx.Constant;
-using Shared;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

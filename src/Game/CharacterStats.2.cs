@@ -29,6 +29,7 @@ namespace Game
         public event CombatEventHandler OnDamageDealt;
         public event CombatEventHandler OnKill;
         public event CombatEventHandler OnPreCalculateDamageTaken;
+        public event CombatEventHandler OnPreOutgoingCalculateDamageTaken;
         public event CombatEventHandler OnApplyPenetrationRatio;
         public event CombatEventHandler OnPostCalculateDamageTaken;
         /// <summary>

@@ -2,12 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
-using MsgPack.Serialization;
 using Newtonsoft.Json;
-using OEIFormats.VsmCinematics;
 using UnityEngine;
-using UnityEngine.Events;
-using UnityEngine.UI;
 using Onyx;
 using Game.GameData;
 namespace Game
@@ -1297,6 +1293,9 @@ namespace Game
 				component.OnValidate();
 			}
 		}
+
+		private EventHandler m_wound;
+		private AbilityEventHandler m_deactivateAbility;
 
 		/// <summary>
 		/// The Synchronized accessors lock on the instance while subscribing or unsubscribing.

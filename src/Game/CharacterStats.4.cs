@@ -79,9 +79,9 @@ namespace Game
 			}
 			// Listeners are told only after subscriptions and blood loading have finished.
 			// m_initialized is set last.
-			if (sh != null)
+			if (OnCharacterStatsStart != null)
 			{
-				sh(this, null);
+				OnCharacterStatsStart(this, null);
 			}
 			m_initialized = true;
 		}
@@ -90,7 +90,7 @@ namespace Game
 		{
 			if (Speaker != null)
 			{
-				string speakerId = Speaker.ID;
+				string speakerId = Speaker.ID.ToString();
 				// Remove before adding, so that re-enabling does not leave a duplicate cache entry
 				// for this speaker.
 				ConversationManager.RemoveObjectFromActiveSpeakerGuidCache(speakerId, gameObject);
@@ -103,7 +103,7 @@ namespace Game
 		{
 			if (Speaker != null)
 			{
-				string speakerId = Speaker.ID;
+				string speakerId = Speaker.ID.ToString();
 				ConversationManager.RemoveObjectFromActiveSpeakerGuidCache(speakerId, gameObject);
 			}
 			base.OnyxDisable();
@@ -242,7 +242,7 @@ namespace Game
 								continue;
 							}
 							memberStats = p.GetComponent<CharacterStats>();
-							if (memberStats != null && memberStats.GetFatigueLevel() != AfflictionLevel.None)
+							if (memberStats != null && memberStats.GetFatigueLevel() != FatigueLevel.None)
 							{
 								fatiguedMembers.Add(p);
 							}

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Onyx;
-using Onyx.Platform;
 using Game;
 using Game.GameData;
 using Game.UI;
@@ -461,7 +460,7 @@ namespace Game
 		public void AddPartyMemberAbilities()
 		{
 			// Only primary party members get Second Wind and the god-challenge abilities.
-			if (Onyx.SingletonBehavior<PartyManager>.Instance.GetPartyMemberStatus(gameObject) != PartyMemberStatus.NonMember &&
+			if (Onyx.SingletonBehavior<PartyManager>.Instance.GetPartyMemberStatus(gameObject) != PartyMemberStatus.NotPartyMember &&
 			    Onyx.SingletonBehavior<PartyManager>.Instance.GetPartyMemberType(gameObject) == PartyMemberType.Primary)
 			{	
 				if (!HasAbility(GlobalReferencesGameData.Instance.SecondWindAbility))
@@ -868,16 +867,16 @@ namespace Game
 		#region Events
 		public void TriggerWhenEntersAttack(GameObject enemy, AttackBase attack, Vector3 location)
 		{
-			if (OnBeginAttack != null)
+			if (OnAttackEnter != null)
 			{
 				DamageInfo damage = new DamageInfo(enemy, 0, attack);
 				if (enemy == null)
 				{
-					OnBeginAttack(gameObject, new CombatEventArgs(damage, gameObject, location));
+					OnAttackEnter(gameObject, new CombatEventArgs(damage, gameObject, location));
 				}
 				else
 				{
-					OnBeginAttack(gameObject, new CombatEventArgs(damage, gameObject, enemy));
+					OnAttackEnter(gameObject, new CombatEventArgs(damage, gameObject, enemy));
 				}
 			}
 
@@ -889,24 +888,24 @@ namespace Game
 
 		public void TriggerOnHitFrame(GameObject enemy, DamageInfo damage)
 		{
-			if (OnEntersHitFrame != null)
-				OnEntersHitFrame(gameObject, new CombatEventArgs(damage, gameObject, enemy));	
+			if (OnAttackHitFrame != null)
+				OnAttackHitFrame(gameObject, new CombatEventArgs(damage, gameObject, enemy));	
 		}
 		public void TriggerWhenHits(GameObject enemy, DamageInfo damage)
 		{
-			if (OnAttemptToHit != null)
-				OnAttemptToHit(gameObject, new CombatEventArgs(damage, gameObject, enemy));	
+			if (OnAttackHits != null)
+				OnAttackHits(gameObject, new CombatEventArgs(damage, gameObject, enemy));	
 		}
 		public void TriggerWhenMiss(GameObject enemy, DamageInfo damage)
 		{
-			if (OnMiss != null)
-				OnMiss(gameObject, new CombatEventArgs(damage, gameObject, enemy));	
+			if (OnAttackMiss != null)
+				OnAttackMiss(gameObject, new CombatEventArgs(damage, gameObject, enemy));	
 		}
 		
 		public void TriggerWhenBeamHits(GameObject enemy)
 		{
-			if (OnBeamHit != null)
-				OnBeamHit(gameObject, new CombatEventArgs(gameObject, enemy));	
+			if (OnBeamHits != null)
+				OnBeamHits(gameObject, new CombatEventArgs(gameObject, enemy));	
 		}
 		#endregion
 

@@ -51,7 +51,7 @@ namespace Game
 				output += "\n-- Attributes --\n";
 				foreach (AttributeGameData attributeData in CustomGameDataLookup.GetAllAttributes())
 				{
-					output += attributeData.DebugName + ": " + CalculateAttribute(attributeData) + "\n";
+					output += attributeData.DebugName + ": " + CalculateAttribute(attributeData.AttributeType) + "\n";
 				}
 			}
 			if ((ActiveDebugFlags & DebugFlags.Skills) != 0)
@@ -412,7 +412,7 @@ namespace Game
 
 			accuracyRating = CombatMath.AdjustAccuracyByStatusEffects(context, accuracyRating, gameObject, enemy, attack, attackData, breakdown);
 			// A class title overrides the breakdown's base label only when this character has one.
-			if (breakdown != null && GetClassTitleStringID() >= 0)
+			if (breakdown != null && IHasCharacterClassesUtility.GetClassTitleStringID(this) >= 0)
 			{
 				breakdown.OverrideBaseValueString = CharacterClassTitle;
 			}
@@ -779,12 +779,12 @@ namespace Game
 					defense += (int)statusEffects.CalculateStatValueForAttack(StatusEffectType.WhileStunnedDefense, attack, attackData, breakdown);
 			}
 			
-			if (OnCalculateDefenseHook != null)
+			if (OnDefenseAdjustment != null)
 			{
 				// Hook listeners add to a ref value that starts at 0. Each listener should add its
 				// amount rather than overwrite it.
 				int dataDefense = 0;
-				OnCalculateDefenseHook(defenseType, attack, enemy, isSecondary, ref dataDefense);
+				OnDefenseAdjustment(defenseType, attack, enemy, isSecondary, ref dataDefense);
 				defense += dataDefense;
 			}
 

@@ -31,7 +31,7 @@ namespace Game
             return damageValue;
         }
 
-        public AdjustedValue AdjustHealing(StatusEffectContext context, AdjustedValue amount, AttackBase attack, StatBreakdown breakdown = null)
+        public AdjustedValue AdjustHealing(StatusEffectContext context, AdjustedValue amount, AttackBase attack = null, StatBreakdown breakdown = null)
         {
             if (context == null)
             {
@@ -132,7 +132,7 @@ namespace Game
         {
             // Adjust damage output and damage mitigation on the enemy
             CharacterStats enemyCharStat = ComponentUtils.GetComponent<CharacterStats>(enemy);
-            // A miss skips all damage adjustment and procs, but OnPreDamageDealt is still raised
+            // A miss skips all damage adjustment and procs, but OnPreCalculateDamageDealt is still raised
             // below.
             if (!damage.IsMiss)
             {
@@ -180,9 +180,9 @@ namespace Game
             }
 
             // we can be self, can't think of a design reason not to listen to your own attack.
-            if (OnPreDamageDealt != null)
+            if (OnPreCalculateDamageDealt != null)
             {
-                OnPreDamageDealt(gameObject, new CombatEventArgs(damage, gameObject, enemy));
+                OnPreCalculateDamageDealt(gameObject, new CombatEventArgs(damage, gameObject, enemy));
             }
         }
 
@@ -393,18 +393,18 @@ namespace Game
             }
 
             // might as well skip a function call if there are no subscribers
-            if (attackerStats != null && attackerStats.OnDealDamage != null)
+            if (attackerStats != null && attackerStats.OnPostCalculateDamageDealt != null)
             {
-                attackerStats.OnDealDamage(gameObject, eventArgs);
+                attackerStats.OnPostCalculateDamageDealt(gameObject, eventArgs);
             }
 
             // we can be self, can't think of a design reason not to listen to your own damage.
-            if (OnTakeDamage != null)
+            if (OnPostCalculateDamageTaken != null)
             {
-                OnTakeDamage(gameObject, eventArgs);
+                OnPostCalculateDamageTaken(gameObject, eventArgs);
             }
 
-            // Returns the field rather than the local total, so OnDealDamage and OnTakeDamage
+            // Returns the field rather than the local total, so OnPostCalculateDamageDealt and OnPostCalculateDamageTaken
             // handlers can still change the final figure.
             return damageInfo.FinalAdjustedDamage;
         }
@@ -415,9 +415,9 @@ namespace Game
         /// </summary>
         public void NotifyKill(GameObject victim, DamageInfo damageInfo)
         {
-            if (victim != null && OnDealKillingBlow != null)
+            if (victim != null && OnKill != null)
             {
-                OnDealKillingBlow(gameObject, new CombatEventArgs(damageInfo, gameObject, victim));
+                OnKill(gameObject, new CombatEventArgs(damageInfo, gameObject, victim));
             }
         }
 
@@ -464,8 +464,8 @@ namespace Game
             {
                 // Test passes use isTesting so comparing the two types does not count as a real
                 // application.
-                float currentDamageTaken = AdjustDamageForArmorHelper(damage.DamageAmount, damageType, damage, isTesting: true);
-                float alternateDamageTaken = AdjustDamageForArmorHelper(damage.DamageAmount, damage.Damage.AlternateDamageType, damage, isTesting: true);
+                float currentDamageTaken = AdjustDamageForArmorHelper(damage.DamageAmount, damageType, damage, testing: true);
+                float alternateDamageTaken = AdjustDamageForArmorHelper(damage.DamageAmount, damage.Damage.AlternateDamageType, damage, testing: true);
 
                 // The alt damage is better, so just use that one normally
                 if (currentDamageTaken < alternateDamageTaken)
@@ -488,12 +488,12 @@ namespace Game
                 }
             }
 
-            return AdjustDamageForArmorHelper(damage.DamageAmount, damageType, damage, isTesting: false, breakdown: breakdown);
+            return AdjustDamageForArmorHelper(damage.DamageAmount, damageType, damage, testing: false, damageBreakdown: breakdown);
         }
        
         public float AdjustSecondaryDamageByArmorRating(float amount, Game.GameData.DamageType dmgType, DamageInfo damageInfo, bool isTesting, StatBreakdown breakdown = null)
         {
-            return AdjustDamageForArmorHelper((AdjustedValue)amount, dmgType, damageInfo, isTesting, isSecondaryDamage: true, breakdown: breakdown);
+            return AdjustDamageForArmorHelper((AdjustedValue)amount, dmgType, damageInfo, isTesting, isSecondary: true, damageBreakdown: breakdown);
         }
 
         /// <summary>
@@ -659,18 +659,18 @@ namespace Game
         }
 
         /// <summary>
-        /// Invokes OnLeveledUp in response to the level adjusting, and adds any new auto-grants.
+        /// Invokes OnLevelUp in response to the level adjusting, and adds any new auto-grants.
         /// </summary>
         public void FinishLevelUp()
         {
             AddNewAutoGrants();
-            // Grants are added before OnLeveledUp, so listeners see the new abilities.
+            // Grants are added before OnLevelUp, so listeners see the new abilities.
             HandleAttackMeleeAttachment(true);
 
             // Notify listeners/subscribers
-            if (OnLeveledUp != null)
+            if (OnLevelUp != null)
             {
-                OnLeveledUp(this, null);
+                OnLevelUp(this, null);
             }
 
             // If the levelled up character is a party member and can use empower, show the tutorial
@@ -686,7 +686,7 @@ namespace Game
         public void LevelUpToLevel(int level)
         {
             // Each held class gets the full number of missing levels. When the target is not above
-            // the current level, no class changes, yet OnLeveledUp is still raised.
+            // the current level, no class changes, yet OnLevelUp is still raised.
             int levelsMissing = (level - Level);
             foreach (KeyValuePair<CharacterClassGameData, CharacterClassLevelData> entry in m_allClassLevelData)
             {
@@ -703,9 +703,9 @@ namespace Game
             }
 
             // Notify listeners/subscribers
-            if (OnLeveledUp != null)
+            if (OnLevelUp != null)
             {
-                OnLeveledUp(this, null);
+                OnLevelUp(this, null);
             }
         }
 
@@ -747,11 +747,11 @@ namespace Game
                 }
                 
                 // Notify listeners/subscribers
-                if (OnLeveledUp != null)
+                if (OnLevelUp != null)
                 {
                     // Raised once after all the levels have been gained, not once per level. It is
                     // not raised at all when no level up was available.
-                    OnLeveledUp(this, null);
+                    OnLevelUp(this, null);
                 }
             }
         }
@@ -783,9 +783,9 @@ namespace Game
 
         public void DeactivateAbility(GenericAbility ability)
         {
-            if (OnDeactivateAbility != null)
+            if (m_deactivateAbility != null)
             {
-                OnDeactivateAbility(ability, new CombatEventArgs(gameObject, null));
+                m_deactivateAbility(ability, new CombatEventArgs(gameObject, null));
             }
         }
         
@@ -935,7 +935,7 @@ namespace Game
         /// </summary>
         public void NotifyEngagement(AIController other)
         {
-            if (OnEngageOther != null)
+            if (OnEngagement != null)
             {
                 // The attacker slot holds the other character even though this character did the
                 // engaging.
@@ -943,7 +943,7 @@ namespace Game
                 dummyDamage.Attacker = other.gameObject;
                 dummyDamage.Target = gameObject;
                 dummyDamage.AttackIsHostile = true;
-                OnEngageOther(gameObject, new CombatEventArgs(dummyDamage, dummyDamage.Attacker, dummyDamage.Target));
+                OnEngagement(gameObject, new CombatEventArgs(dummyDamage, dummyDamage.Attacker, dummyDamage.Target));
             }
         }
 
@@ -961,85 +961,85 @@ namespace Game
                 // Pause the game
                 GameState.AutoPause(AutoPauseOptions.PauseEvent.MeleeEngaged, gameObject, other.gameObject);
             }
-            // Flank state is updated before OnEngaged is raised, so its handlers see the new flank
+            // Flank state is updated before OnEngagedByOther is raised, so its handlers see the new flank
             // status.
             CheckToAddFlanked(other);
-            if (OnEngaged != null)
+            if (OnEngagedByOther != null)
             {
                 DamageInfo dummyDamage = new DamageInfo();
                 dummyDamage.Attacker = other.gameObject;
                 dummyDamage.Target = gameObject;
                 dummyDamage.AttackIsHostile = true;
-                OnEngaged(gameObject, new CombatEventArgs(dummyDamage, dummyDamage.Attacker, dummyDamage.Target));
+                OnEngagedByOther(gameObject, new CombatEventArgs(dummyDamage, dummyDamage.Attacker, dummyDamage.Target));
             }
         }
 
         public void NotifyEngagementBreak(AIController other)
         {
-            if (OnEngageOtherBroken != null)
+            if (OnEngagementBreak != null)
             {
                 DamageInfo dummyDamage = new DamageInfo();
                 dummyDamage.Attacker = other.gameObject;
                 dummyDamage.Target = gameObject;
                 dummyDamage.AttackIsHostile = true;
-                OnEngageOtherBroken(gameObject, new CombatEventArgs(dummyDamage, dummyDamage.Attacker, dummyDamage.Target));
+                OnEngagementBreak(gameObject, new CombatEventArgs(dummyDamage, dummyDamage.Attacker, dummyDamage.Target));
             }
         }
 
         public void NotifyEngagementByOtherBroken(AIController other)
         {
-            // Flank state is removed before OnEngagedBroken is raised.
+            // Flank state is removed before OnEngagementByOtherBroken is raised.
             CheckToRemoveFlanked(other);
-            if (OnEngagedBroken != null)
+            if (OnEngagementByOtherBroken != null)
             {
                 DamageInfo dummyDamage = new DamageInfo();
                 dummyDamage.Attacker = other.gameObject;
                 dummyDamage.Target = gameObject;
                 dummyDamage.AttackIsHostile = true;
-                OnEngagedBroken(gameObject, new CombatEventArgs(dummyDamage, dummyDamage.Attacker, dummyDamage.Target));
+                OnEngagementByOtherBroken(gameObject, new CombatEventArgs(dummyDamage, dummyDamage.Attacker, dummyDamage.Target));
             }
         }
 
         public void NotifyThreat(AIController other)
         {
-            if (OnThreatenOther != null)
+            if (OnThreat != null)
             {
                 // Unlike the engagement events, the threat events pass the other AIController as
                 // sender and carry no CombatEventArgs.
-                OnThreatenOther(other, System.EventArgs.Empty);
+                OnThreat(other, System.EventArgs.Empty);
             }
         }
 
         public void NotifyThreatenedByOther(AIController other)
         {
             CheckToAddFlanked(other);
-            if (OnThreatenedBy != null)
+            if (OnThreatenedByOther != null)
             {
-                OnThreatenedBy(other, System.EventArgs.Empty);
+                OnThreatenedByOther(other, System.EventArgs.Empty);
             }
         }
 
         public void NotifyThreatBreak(AIController other)
         {
-            if (OnThreatenOtherBroken != null)
+            if (OnThreatBreak != null)
             {
-                OnThreatenOtherBroken(other, System.EventArgs.Empty);
+                OnThreatBreak(other, System.EventArgs.Empty);
             }
         }
         public void NotifyThreatenedByOtherBroken(AIController other)
         {
             CheckToRemoveFlanked(other);
-            if (OnThreatenedBroken != null)
+            if (OnThreatenedByOtherBroken != null)
             {
-                OnThreatenedBroken(other, System.EventArgs.Empty);
+                OnThreatenedByOtherBroken(other, System.EventArgs.Empty);
             }
         }
 
         public void WoundAdded()
         {
-            if (OnWoundAdded != null)
+            if (m_wound != null)
             {
-                OnWoundAdded(this, System.EventArgs.Empty);
+                m_wound(this, System.EventArgs.Empty);
             }
         }
     }

@@ -3,10 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Game.GameData;
-using ProtoBuf;
-using OEIGameDataHelpers;
-using OEICommon;
-using Code.GameData;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Onyx;
@@ -454,7 +450,7 @@ namespace Game
 				var attr = CustomGameDataLookup.GetAttributeGameDataObject(GuiStringTable.AttributeDisplayOrder[i]);
 				sb.Append(attr.GetDisplayName());
 				sb.Append(": ");
-				sb.AppendLine(CalculateAttribute(attr).ToStringLocal());
+				sb.AppendLine(CalculateAttribute(GuiStringTable.AttributeDisplayOrder[i]).ToStringLocal());
 			}
 
 			sb.AppendLine();

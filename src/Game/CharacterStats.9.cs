@@ -3,10 +3,8 @@ namespace Game
 	using System;
 	using UnityEngine;
 	using System.Collections.Generic;
-	using OEIFormats.RollTables;
 	using Game.GameData;
 	using Onyx;
-	using Onyx.TriggerHandlers.Core;
 
 	public partial class CharacterStats : OnyxBehavior, IPersistentData, IPersistentDataJson, IDisplayName, IGender, 
 		IAbilityTooltipContent, IStatusEffectTarget, IAttacker, IHasCharacterClasses, IGameDataSelectionListener, 
@@ -489,7 +487,7 @@ namespace Game
 			}
 		}
 
-		private float AdjustDamageForArmorHelper(AdjustedValue amount, DamageType dmgType, DamageInfo damageInfo, bool testing, bool isSecondary, StatBreakdown damageBreakdown = null)
+		private float AdjustDamageForArmorHelper(AdjustedValue amount, DamageType dmgType, DamageInfo damageInfo, bool testing, bool isSecondary = false, StatBreakdown damageBreakdown = null)
 		{
 			// Immunity zeroes the amount but processing continues, so the immunity notice and
 			// combat event still fire below.
@@ -508,7 +506,7 @@ namespace Game
 				
 				// The attack's own rating is preferred; the stored rating on the damage info is
 				// used only when no attack is set.
-				AdjustedValue penRating = damageInfo.Attack ? damageInfo.Attack.GetPenetrationRating(penetrationBreakdown) : damageInfo.PenetrationRating;
+				AdjustedValue penRating = damageInfo.Attack != null ? damageInfo.Attack.GetPenetrationRating(penetrationBreakdown) : damageInfo.PenetrationRating;
 				if (damageInfo.IsCriticalHit)
 				{
 					// Crits multiply penetration after additive bonuses, which can move the result
@@ -547,7 +545,7 @@ namespace Game
 			}
 
 			// Skipped while testing so damage previews do not raise combat events.
-			if (!testing && sz != null) { sz(gameObject, new CombatEventArgs(damageInfo, damageInfo == null ? null : damageInfo.Attacker, gameObject)); }
+			if (!testing && OnApplyPenetrationRatio != null) { OnApplyPenetrationRatio(gameObject, new CombatEventArgs(damageInfo, damageInfo == null ? null : damageInfo.Attacker, gameObject)); }
 
 			if (!testing)
 			{
@@ -839,21 +837,6 @@ namespace Game
 			}
 			s_statusEffectInstances.Clear();
 			return false;
-		}
-
-		public partial class CoreData : IHasCharacterClasses, ICloneable
-		{
-			public int CharacterLevel;
-			public GenderGameData Gender;
-			public RaceGameData Race;
-			public SubraceGameData Subrace;
-			public CultureGameData Culture;
-			public BackgroundGameData Background;
-			public SpeakerGameData Speaker;
-			public bool IsPlayerCharacter;
-			public bool IsHiredAdventurer;
-			public bool IsPartyMember;
-			public CharacterStatsGameData CharacterStatsData;
 		}
 
 		#region IDataOwner Interface

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Serialization;
 using Onyx;
-using Game.ScriptEvent;
 using System.IO;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,21 +8,9 @@ using System;
 using System.Collections;
 using System.Text;
 using System.Collections.ObjectModel;
-using Game.Audio;
 using Game.GameData;
 using System.Timers;
-using Game.GameData.Abilities;
-using Game.Formatters;
-using MathExpressions;
-using MathExpressions.JintIntegration;
-using Jint;
-using Jint.Native;
-using Game.Server;
-using Game.Mission;
-using DifficultyScaling;
-using NetworkApplicationProxies;
 using Newtonsoft.Json;
-using DL = Game.DataLog;
 
 namespace Game
 {

@@ -50,6 +50,8 @@ namespace Game
     private float m_multiplyPostAddSteps;
     private float m_addPostMultiplyBonus;
 
+    public static readonly AdjustedValue Zero = new AdjustedValue(0f);
+
     /// <summary>
     /// The int constructor enables integer mode, which the float constructor leaves off.
     /// </summary>

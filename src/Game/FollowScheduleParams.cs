@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Game.Simulation;
 
 namespace Game
 {

@@ -5,9 +5,7 @@ using System.Xml.Linq;
 using Onyx;
 using System.Collections.Generic;
 using Game.GameData;
-using Onyx.LocTools.Data;
 using UnityEngine;
-using ToolCommon;
 
 #endregion
 

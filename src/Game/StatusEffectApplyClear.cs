@@ -40,37 +40,36 @@ namespace Game
         {
             //                StatusEffectType    Apply                               Unapply (optional)                      ReApplyOnTriggers   ReApplyOnLoad
             //                  |                   |                                 |                                     |                   | 
-            Register(Game.GameData.StatusEffectType.AdjustMaxHealth,                 OnApplyHealthMax,                       OnClearHealthMax,                      true,               false);
-            Register(Game.GameData.StatusEffectType.AdjustCurrentHealth,             OnApplyHealth,                                                                 true,               false);
+            Register(Game.GameData.StatusEffectType.MaxHealth,                       OnApplyHealthMax,                       OnClearHealthMax,                      true,               false);
+            Register(Game.GameData.StatusEffectType.Health,                          OnApplyHealth,                                                                 true,               false);
             Register(Game.GameData.StatusEffectType.MaxHealthMultiplier,             OnApplyHealthMultiplier,                OnClearHealthMultiplier,               true,               false);
-            Register(Game.GameData.StatusEffectType.CurrentHealthPercentMaxMultiplier, OnApplyHealthMultiplier,              OnClearHealthMultiplier,               true,               false);
-            Register(Game.GameData.StatusEffectType.AdjustConstitution,              OnApplyConstitution,                    OnClearConstitution,                   true,               false);
-            Register(Game.GameData.StatusEffectType.ReviveAndAddCurrentHealth,       OnApplyReviveAndAddHealth,                                                     false,               false);
+            Register(Game.GameData.StatusEffectType.InjuryMaxHealthMultiplier,       OnApplyHealthMultiplier,                OnClearHealthMultiplier,               true,               false);
+            Register(Game.GameData.StatusEffectType.Constitution,                    OnApplyConstitution,                    OnClearConstitution,                   true,               false);
+            Register(Game.GameData.StatusEffectType.ReviveAndAddHealth,              OnApplyReviveAndAddHealth,                                                     false,               false);
             Register(Game.GameData.StatusEffectType.Destroy,                         OnApplyDestroy,                                                                false,              false);
-            Register(Game.GameData.StatusEffectType.Invisibility,                    OnApplyInvisible,                       OnClearInvisible,                      false,              true);
-            Register(Game.GameData.StatusEffectType.BreakAllEngagementGrid,          OnApplyBreakAllEngagement,                                                     false,              false);
-            Register(Game.GameData.StatusEffectType.BreakAllEngagementHoMM,          OnApplyBreakAllEngagement,                                                     false,              false); // NOTE: if we move to using a different battle strategy, this will need to change.
+            Register(Game.GameData.StatusEffectType.Invisible,                       OnApplyInvisible,                       OnClearInvisible,                      false,              true);
+            Register(Game.GameData.StatusEffectType.BreakAllEngagement,              OnApplyBreakAllEngagement,                                                     false,              false);
             Register(Game.GameData.StatusEffectType.SummonWeaponPrimarySlot,         OnApplySummonWeapon,                    OnClearSummonWeapon,                   false,              false);
             Register(Game.GameData.StatusEffectType.SummonWeaponSecondarySlot,       OnApplySummonWeapon,                    OnClearSummonWeapon,                   false,              false);
             Register(Game.GameData.StatusEffectType.SummonConsumable,                OnApplySummonConsumable,                OnClearSummonConsumable,               false,              false);
-            Register(Game.GameData.StatusEffectType.ModifyQuickSlots,                OnApplyBonusQuickSlots,                 OnClearBonusQuickSlots,                false,              false);
-            Register(Game.GameData.StatusEffectType.AdjustPercentMaxHealthDamage,    OnApplyDamage,                                                                 true,               false);
-            Register(Game.GameData.StatusEffectType.AdjustPercentMaxHealthDamagePlusStatusEffect, OnApplyDamagePlusStatusEffect,                                      true,               false);
+            Register(Game.GameData.StatusEffectType.BonusQuickSlots,                 OnApplyBonusQuickSlots,                 OnClearBonusQuickSlots,                false,              false);
+            Register(Game.GameData.StatusEffectType.Damage,                          OnApplyDamage,                                                                 true,               false);
+            Register(Game.GameData.StatusEffectType.DamagePlusStatusEffect,          OnApplyDamagePlusStatusEffect,                                                 true,               false);
             Register(Game.GameData.StatusEffectType.AdjustDurationOfBeneficialEffects, OnApplyAdjustDurationOfEffects,                                              false,              false);
             Register(Game.GameData.StatusEffectType.AdjustDurationOfHostileEffects,  OnApplyAdjustDurationOfEffects,                                                false,              false);
             Register(Game.GameData.StatusEffectType.SuspendBeneficialEffects,        OnApplySuspendEffects,                  OnClearSuspendEffects,                 false,              false);
             Register(Game.GameData.StatusEffectType.SuspendHostileEffects,           OnApplySuspendEffects,                  OnClearSuspendEffects,                 false,              false);
             Register(Game.GameData.StatusEffectType.Push,                            OnApplyPush,                                                                   true,               false);
-            Register(Game.GameData.StatusEffectType.CantUseFoodDrinkDrugs,           OnApplyCantUseFoodDrinkDrugs,                                                  false,              false);
+            Register(Game.GameData.StatusEffectType.CannotUseFoodDrinkDrugs,         OnApplyCantUseFoodDrinkDrugs,                                                  false,              false);
             Register(Game.GameData.StatusEffectType.CannotMove,                      OnApplyCannotMove,                      OnClearCannotMove,                     false,              true);
             Register(Game.GameData.StatusEffectType.TakeControl,                     OnApplyTakeControl,                     OnClearTakeControl,                    false,              false);
             Register(Game.GameData.StatusEffectType.AddWounds,                       OnApplyAddWounds,                                                              true,               false);
             Register(Game.GameData.StatusEffectType.AddFocus,                        OnApplyAddFocus,                                                               true,               false);
-            Register(Game.GameData.StatusEffectType.AddPhrasesToSong,                OnApplyAddPhrases,                                                             true,               false);
+            Register(Game.GameData.StatusEffectType.AddPhrases,                      OnApplyAddPhrases,                                                             true,               false);
             Register(Game.GameData.StatusEffectType.AddResource,                     OnApplyAddResource,                                                            true,               false);
             Register(Game.GameData.StatusEffectType.AddEmpowerPoints,                OnApplyAddEmpowerPoints,                                                       true,               false);
-            Register(Game.GameData.StatusEffectType.MaxFocusModifier,                OnResetMaxFocus,                        OnResetMaxFocus,                       true,               false);
-            Register(Game.GameData.StatusEffectType.ForceWalkMove,                   OnApplyForceWalk,                       OnClearForceWalk,                      false,              true);
+            Register(Game.GameData.StatusEffectType.MaxFocus,                        OnResetMaxFocus,                        OnResetMaxFocus,                       true,               false);
+            Register(Game.GameData.StatusEffectType.ForceWalk,                       OnApplyForceWalk,                       OnClearForceWalk,                      false,              true);
             Register(Game.GameData.StatusEffectType.StatusEffectDurationAdjustment,  OnApplyAdjustDurationOfEffects,                                                 false,               false);
             Register(Game.GameData.StatusEffectType.StatusEffectDurationMultiplier, OnApplyMultiplyDurationOfEffects,                                                 false,              false);
             Register(Game.GameData.StatusEffectType.HostileEffectDurationMultiplier, OnApplyMultiplyDurationOfEffects,                                              false,              false);
@@ -78,7 +77,7 @@ namespace Game
             Register(Game.GameData.StatusEffectType.AfflictionTypeDurationAdjustment, OnApplyAdjustDurationOfEffects,                                               false,              false);
             Register(Game.GameData.StatusEffectType.AfflictionTypeDurationMult,      OnApplyMultiplyDurationOfEffects,                                              false,              false);
             Register(Game.GameData.StatusEffectType.SetAnimationStatus,              OnApplySetAnimationStatus,              OnClearSetAnimationStatus,             false,              false);
-            Register(Game.GameData.StatusEffectType.Proficiency,                     OnApplyWeaponProficiency,               OnClearWeaponProficiency,              false,              false);
+            Register(Game.GameData.StatusEffectType.WeaponProficiency,               OnApplyWeaponProficiency,               OnClearWeaponProficiency,              false,              false);
             Register(Game.GameData.StatusEffectType.Concentration,                   OnApplyConcentration,                   OnClearConcentration,                  false,              false);
             Register(Game.GameData.StatusEffectType.CannotEquipShields,              OnApplyCannotEquipShields,                                                     false,              false);
             Register(Game.GameData.StatusEffectType.CannotEquipOffhand,              OnApplyCannotEquipOffhand,                                                     false,              false);
@@ -86,14 +85,14 @@ namespace Game
             Register(Game.GameData.StatusEffectType.Immunity,                        OnApplyImmunity,                                                               false,              false);
             Register(Game.GameData.StatusEffectType.InverseKeywordImmunity,          OnApplyInverseKeywordImmunity,                                                 false,              false);
             Register(Game.GameData.StatusEffectType.AfflictionResistance,            OnApplyAfflictionResistance,                                                   false,              false);
-            Register(Game.GameData.StatusEffectType.DisableSpellCasting,             OnDisableSpellcasting,                                                         false,              false);
+            Register(Game.GameData.StatusEffectType.DisableSpellcasting,             OnDisableSpellcasting,                                                         false,              false);
             Register(Game.GameData.StatusEffectType.ChangeForm,                      OnApplyChangeForm,                      OnClearChangeForm,                     false,              false);
             Register(Game.GameData.StatusEffectType.SpellSteal,                      OnApplySpellSteal,                      OnClearSpellSteal,                     false,              false);
             Register(Game.GameData.StatusEffectType.ScriptEvent,                     OnApplyScriptEvent,                                                            false,              false);
             Register(Game.GameData.StatusEffectType.TransitionOVS,                   OnApplyTransitionOVS,                                                          false,              false);
             Register(Game.GameData.StatusEffectType.ScaleMultiplier,                 OnApplyScaleMultiplier,                 OnClearScaleMultiplier,                false,              false);
-            Register(Game.GameData.StatusEffectType.Injury,                          OnApplyInjury,                                                                 false,              false);
-            Register(Game.GameData.StatusEffectType.AdjustSoulbindTriggerCount,      OnAdjustSoulbindProgress,                                                   false,              false);
+            Register(Game.GameData.StatusEffectType.AddInjury,                       OnApplyInjury,                                                                 false,              false);
+            Register(Game.GameData.StatusEffectType.AdjustSoulboundProgress,         OnAdjustSoulbindProgress,                                                   false,              false);
             Register(Game.GameData.StatusEffectType.BonusWeaponSets,                 OnApplyBonusWeaponSets,                 OnClearBonusWeaponSets,                false,              false);
         }
 
@@ -701,7 +700,7 @@ namespace Game
                 StatusEffectInstance statusEffect = instance.Target.StatusEffectManager.StatusEffects[i];
 
                 // Only adjust timed effects
-                if (statusEffect.DurationType != StatusEffectDurationType.Timed)
+                if (statusEffect.DurationType != StatusEffectDurationType.UseDurationTime)
                 {
                     continue;
                 }
@@ -711,9 +710,9 @@ namespace Game
                 query.KeywordSource = statusEffect; // don't want to adjust our own effect, also prevents from adjusting effects that came from the abilities we have.
                 query.AfflictionType = statusEffect.AfflictionType;
 
-                // Only effects whose query fails against this instance are adjusted. Any other
-                // result skips the effect.
-                if (query.Match(instance) != Game.GameData.AttackFilter.QueryResult.Fail)
+                // Only effects that match this instance's query are adjusted. Any mismatch skips
+                // the effect.
+                if (query.Match(instance) != 0)
                 {
                     continue;
                 }
@@ -766,7 +765,7 @@ namespace Game
                 query.KeywordSource = statusEffect; // don't want to adjust our own effect, also prevents from adjusting effects that came from the abilities we have.
                 query.AfflictionType = statusEffect.AfflictionType;
 
-                if(query.Match(instance) != Game.GameData.AttackFilter.QueryResult.Fail)
+                if(query.Match(instance) != 0)
                 {
                     continue;
                 }
@@ -1390,7 +1389,7 @@ namespace Game
 
             for (int i = s_removeList.Count - 1; i >= 0; --i)
             {
-                Onyx.StatusEffectInstance status = s_removeList[i];
+                StatusEffectInstance status = s_removeList[i];
                 GenericAbility ability = status.Origin.GetOriginOfType<GenericAbility>();
                 // A modal ability that granted the old form is turned off first, so it does not
                 // stay active without its effect.
@@ -1782,7 +1781,7 @@ namespace Game
                 Health health = animController.GetComponent<Health>();
                 if (health != null && health.IsDeadOrUnconscious)
                 {
-                    animController.PlayReaction(Game.GameData.ReactionType.Deadprone);
+                    animController.PlayReaction(Game.GameData.ReactionType.DeadProne);
                 }
 
                 animController.SetFormVariation(0);

@@ -93,7 +93,7 @@ namespace Game
             for (int i = 0; i < m_statusEffects.Count; ++i)
             {
                 if (m_statusEffects[i].GameData.GetShowInUI(formatMode, advancedMode) &&
-                    m_statusEffects[i].DurationType == StatusEffectDurationType.Supplemental)
+                    m_statusEffects[i].DurationType == Game.GameData.StatusEffectDurationType.Supplemental)
                 {
                     maxDuration = Mathf.Max(maxDuration, m_statusEffects[i].DurationLeft);
                 }

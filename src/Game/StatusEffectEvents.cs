@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Game;
 using Game.GameData;
-using OEIFormats.Kelp;
-using OEIFormats.Stats;
 using Onyx;
 using UnityEngine;
 
@@ -61,20 +59,20 @@ public static class StatusEffectEvents {
 		RegisterDynamic(StatusEffectType.ApplyStatusEffectOnEventWithChance, OnEventApplyStatusEffects);
 		RegisterDynamic(StatusEffectType.ApplyStatusEffectToEnemyOnEvent, OnEventApplyStatusEffects);
 		RegisterDynamic(StatusEffectType.ApplyStatusEffectToEnemyOnEventWithChance, OnEventApplyStatusEffects);
-		RegisterDynamic(StatusEffectType.ApplyStatusEffectOnEventWithParentValue, OnEventApplyStatusEffectWithParentValue);
-		RegisterDynamic(StatusEffectType.Retaliate, OnEventRetaliate);
+		RegisterDynamic(StatusEffectType.WillApplyStatusEffectWithParentValueOnEvent, OnEventApplyStatusEffectWithParentValue);
+		RegisterDynamic(StatusEffectType.AttackEnemyOnEvent, OnEventRetaliate);
 		RegisterDynamic(StatusEffectType.AttackEnemyOnEventWithChance, OnEventRetaliate);
-		RegisterDynamic(StatusEffectType.TargetAttackOnEvent, OnEventAttackTarget);
+		RegisterDynamic(StatusEffectType.AttackTargetOnEvent, OnEventAttackTarget);
 
-		Register(StatusEffectType.ApplyStatusEffectToSelfByDamageRecieved, StatusEffectEventType.OnDamage, OnDamageApplyStatusEffectsByDamage);
-		Register(StatusEffectType.ApplyStatusEffectToSelfByDamageDealt, StatusEffectEventType.OnHit, OnDamageApplyStatusEffectsByDamage);
-		Register(StatusEffectType.ApplyStatusEffectToEnemyByDamageRecieved, StatusEffectEventType.OnDamage, OnDamageApplyStatusEffectsByDamage);
-		Register(StatusEffectType.ApplyStatusEffectToEnemyByDamageDealt, StatusEffectEventType.OnHit, OnDamageApplyStatusEffectsByDamage);
-		Register(StatusEffectType.ApplyStatusEffectToEnemyByDamageType, StatusEffectEventType.OnHit, OnDamageApplyStatusEffectsByDamageType);
-		Register(StatusEffectType.DamageShield, StatusEffectEventType.OnPreemptiveDamage, OnBeforeDamageCalculatedDamageShield);
-		Register(StatusEffectType.TransferDamageToOwner, StatusEffectEventType.OnPreemptiveDamage, OnTransferDamageToOwner);
-		Register(StatusEffectType.ConvertDamageToHealing, StatusEffectEventType.OnPreemptiveDamage, OnConvertDamageToHealing);
-		Register(StatusEffectType.AttackReflect, StatusEffectEventType.OnAttack, OnAttackReflect);
+		Register(StatusEffectType.ApplyStatusEffectToSelfByDamageRecieved, StatusEffectEventType.OnDamaged, OnDamageApplyStatusEffectsByDamage);
+		Register(StatusEffectType.ApplyStatusEffectToSelfByDamageDealt, StatusEffectEventType.OnDealsDamage, OnDamageApplyStatusEffectsByDamage);
+		Register(StatusEffectType.ApplyStatusEffectToEnemyByDamageRecieved, StatusEffectEventType.OnDamaged, OnDamageApplyStatusEffectsByDamage);
+		Register(StatusEffectType.ApplyStatusEffectToEnemyByDamageDealt, StatusEffectEventType.OnDealsDamage, OnDamageApplyStatusEffectsByDamage);
+		Register(StatusEffectType.ApplyStatusEffectToSelfByDamageTypeReceived, StatusEffectEventType.OnDamaged, OnDamageApplyStatusEffectsByDamageType);
+		Register(StatusEffectType.DamageShield, StatusEffectEventType.OnPostDamageCalculated, OnBeforeDamageCalculatedDamageShield);
+		Register(StatusEffectType.TransferDamageReceivedToOwner, StatusEffectEventType.OnPostDamageCalculated, OnTransferDamageToOwner);
+		Register(StatusEffectType.ConvertDamageToHealing, StatusEffectEventType.OnPostDamageCalculated, OnConvertDamageToHealing);
+		Register(StatusEffectType.AttackReflectChance, StatusEffectEventType.OnPostIncomingAttackRoll, OnAttackReflect);
 	}
 
 	static void RegisterDynamic(StatusEffectType effectType, StatusEffectEvent eventCode) {

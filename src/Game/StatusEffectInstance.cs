@@ -1413,7 +1413,7 @@ namespace Game
 			// roll consumes nothing.
 			if (TriggerCount < GameData.TriggerAdjustment.MaxTriggerCount || GameData.TriggerAdjustment.IgnoreMaxTriggerCount)
 			{
-				if (!TORMERENRandom.Chance(GameData.TriggerAdjustment.ChanceToTrigger))
+				if (!OEIRandom.Chance(GameData.TriggerAdjustment.ChanceToTrigger))
 				{
 					return;
 				}

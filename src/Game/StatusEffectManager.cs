@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Text;
 using JetBrains.Annotations;
-using MsgPack.Serialization;
 using Newtonsoft.Json;
 using Onyx;
 using UnityEngine;
@@ -83,7 +82,7 @@ namespace Game
             {
                 if (m_context == null)
                 {
-                    m_context = new StatusEffectContext(this);
+                    m_context = new StatusEffectContext((IStatusEffectContextSource)this);
                 }
 
                 return m_context;
@@ -767,7 +766,7 @@ namespace Game
             return newInstanceResult;
         }
 
-        public StatusEffectAddResult AddNewEffect(Game.GameData.StatusEffectGameData gameData, IStatusEffectOrigin origin, bool empowered = false, float shapeAdjust = 1.0f, bool skipResistance = false)
+        public StatusEffectAddResult AddNewEffect(Game.GameData.StatusEffectGameData gameData, IStatusEffectOrigin origin = null, bool empowered = false, float shapeAdjust = 1.0f, bool skipResistance = false)
         {
             // If this is basic support for checking if its possible for the effect to be applied.
             string failReason = string.Empty;
@@ -1162,7 +1161,7 @@ namespace Game
             return result;
         }
 
-        public bool ClearStatusEffectsByKeyword(Game.GameData.KeywordGameData keyword, bool isCounter)
+        public bool ClearStatusEffectsByKeyword(Game.GameData.KeywordGameData keyword, bool isCounter = false)
         {
             bool result = true;
 
@@ -1331,7 +1330,7 @@ namespace Game
                 // The names are collected before clearing, because the clear takes these effects
                 // out of the list the enumeration reads.
                 string countered = TextUtils.FuncJoin(
-                    x => x.GetDisplayString(),
+                    x => x.GetDisplayString(new StatusEffectFormatProvider(x.Origin)),
                     GetAfflictionsByType(statusEffect.AfflictionType.HardCountersType),
                     GuiStringTable.Comma());
 
@@ -2019,7 +2018,7 @@ namespace Game
                 {
                     // Without damage info every effect of the stat qualifies. With it, only
                     // effects passing the attack filter do.
-                    if (damageInfo == null || queryParams.Match(effect) == StatusEffectQueryResult.Match)
+                    if (damageInfo == null || queryParams.Match(effect) == 0)
                     {
                         // Yeah this ignores active state, empowerment, and shaping all together.
                         // I think this needs to be rethought anyway.
@@ -2031,7 +2030,7 @@ namespace Game
             // This is a weighted pick. Values 2, 3 and 5 give a total of 10. A roll of 6 passes
             // the running sums 2 and 5 and lands on the third effect at 10. The second pass has to
             // apply the same filters as the first, or the weights stop matching.
-            var randomValue = TORMERENRandom.Range(0.0f, totalValue);
+            var randomValue = OEIRandom.Range(0.0f, totalValue);
             totalValue = 0.0f;
 
             for (int i = 0, iCount = m_statusEffects.Count; i < iCount; ++i)
@@ -2040,7 +2039,7 @@ namespace Game
 
                 if (effect.IsApplied && effect.GameData.StatusEffectComponent.StatusEffectType == stat)
                 {
-                    if (damageInfo == null || queryParams.Match(effect) == StatusEffectQueryResult.Match)
+                    if (damageInfo == null || queryParams.Match(effect) == 0)
                     {
                         totalValue += effect.CalculateValue();
                         if (randomValue <= totalValue)

@@ -63,14 +63,14 @@ namespace Game
 				case StatusEffectType.DOTTickMult:
 					return StringUtility.Format(fstring, formatProvider.FormatValue(statusEffect, "-percentbonus"));
 
-				// Types not listed above fall back on their operator type. Straight operators show
+				// Types not listed above fall back on their operator type. Add operators show
 				// the raw value; every other operator is shown as a percent bonus.
 				default:
 					StatusEffectTypeData type = StatusEffectManager.GetTypeData(statusEffect.GameData.StatusEffectType);
 
 					switch (type.OperatorType)
 					{
-						case StatusEffectOperatorType.Straight:
+						case StatusEffectStatModOperatorType.Add:
 							return StringUtility.Format(fstring, formatProvider.FormatValue(statusEffect));
 
 						default:
@@ -195,7 +195,7 @@ namespace Game
 			// so its text is not shown twice.
 			for (int i = preprocessedList.Count - 1; i >= 0; i--)
 			{
-				if (preprocessedList[i].GameData.StatusEffectType == StatusEffectType.None && StatusEffectUtility.HasChildEffect(preprocessedList[i], (IEnumerable<IStatusEffectDisplayCommon>) preprocessedList))
+				if (preprocessedList[i].GameData.StatusEffectType == StatusEffectType.None && StatusEffectUtility.HasChildEffect(preprocessedList[i], preprocessedList))
 				{
 					preprocessedList.RemoveAt(i);
 				}
@@ -209,7 +209,7 @@ namespace Game
 
 				preprocessedList.RemoveAt(0);
 
-				if (statusEffect.ShowInUI(formatProvider.FormatMode, formatProvider.AdvancedMode) == false)
+				if (statusEffect.GetShowInUI(formatProvider.FormatMode, formatProvider.AdvancedMode) == false)
 				{
 					continue;
 				}
@@ -218,7 +218,7 @@ namespace Game
 
 				// A per-effect duration is added only when there is no shared one. A shared
 				// duration is appended once, after the loop.
-				if (commonEffect == null && statusEffect.DurationType == StatusEffectDurationType.Temporary)
+				if (commonEffect == null && statusEffect.DurationType == StatusEffectDurationType.UseDurationTime)
 				{
 					string duration = GetEffectDurationString(formatProvider, statusEffect, hasDurations, gameObject);
 
@@ -284,7 +284,7 @@ namespace Game
 			{
 				// The same wrapping rules as the per-effect path are applied here, once, around
 				// the whole joined text.
-				if (commonEffect != null && commonEffect.DurationType == StatusEffectDurationType.Temporary)
+				if (commonEffect != null && commonEffect.DurationType == StatusEffectDurationType.UseDurationTime)
 				{
 					string duration = GetEffectDurationString(formatProvider, commonEffect, hasDurations, gameObject);
 
@@ -397,7 +397,7 @@ namespace Game
 					stringEffects.MarkStatusEffectIncluded(effect.GameData);
 				}
 
-				if (effect.ShowInUI(formatProvider.FormatMode, formatProvider.AdvancedMode) == false)
+				if (effect.GetShowInUI(formatProvider.FormatMode, formatProvider.AdvancedMode) == false)
 				{
 					continue;
 				}
@@ -506,7 +506,7 @@ namespace Game
 			// filtered out so they are not listed a second time.
 			IEnumerable<IStatusEffectDisplayCommon> filteredEffects = effects.Where(NotIsDisplayOverriddenPredicate).Where(delegate(IStatusEffectDisplayCommon effect)
 			{
-				return effect.ShowInUI(formatProvider.FormatMode, formatProvider.AdvancedMode);
+				return effect.GetShowInUI(formatProvider.FormatMode, formatProvider.AdvancedMode);
 			});
 
 			// Every effect falls into the single group keyed by externalTarget. That key picks the

@@ -175,6 +175,11 @@ namespace UnityEngine
 			Rotate(new Vector3(xAngle, yAngle, zAngle));
 		}
 
+		public void Rotate(Vector3 axis, float angle)
+		{
+			localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
+		}
+
 		public void LookAt(Vector3 worldPosition)
 		{
 			Vector3 direction = worldPosition - position;

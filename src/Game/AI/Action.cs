@@ -6,8 +6,6 @@ using Onyx;
 
 using Game.AI;
 using Game.GameData;
-using DebugUtils = Game.Debug.DebugUtils;
-using Ability = Game.GameData.Ability;
 using guid = System.Guid;
 
 namespace Game.AI

@@ -2,9 +2,6 @@ using UnityEngine;
 
 
 using Game.GameData;
-using Game.Combat;
-using DebugUtils = Game.Debug.DebugUtils;
-using Constants = Game.GameConstants;
 
 namespace Game.AI
 {

@@ -6,7 +6,6 @@ using Game.AI;
 using Game.GameData;
 
 using Onyx;
-using DebugUtils = Game.Debug.DebugUtils;
 
 namespace Game.AI
 {

@@ -1,5 +1,4 @@
 using System;
-using UnityEngine.Audio;
 using UnityEngine;
 using Onyx;
 

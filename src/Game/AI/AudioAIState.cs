@@ -1,4 +1,3 @@
-using UnityEngine.Audio;
 using UnityEngine;
 
 namespace Game.AI

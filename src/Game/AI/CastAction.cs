@@ -5,7 +5,6 @@ using OEIFormats.FlowCharts;
 using Game.GameData;
 
 using Onyx;
-using DebugUtils = Game.Debug.DebugUtils;
 
 
 namespace Game.AI

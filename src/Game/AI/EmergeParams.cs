@@ -3,8 +3,6 @@ using UnityEngine;
 
 using Onyx;
 
-using DebugUtils = Game.Debug.DebugUtils;
-using Game.Debug;
 
 namespace Game.AI
 {

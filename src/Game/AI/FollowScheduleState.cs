@@ -1,5 +1,4 @@
 using System;
-using Game.EventSystem;
 using Game.GameData;
 using Onyx;
 using UnityEngine;

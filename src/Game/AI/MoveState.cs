@@ -1,6 +1,5 @@
 using Game.GameData;
 using Onyx;
-using Onyx.AssetStreaming;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,11 +1,9 @@
 using UnityEngine;
 
 using Game.AI;
-using Game.Debug;
 using Game.GameData;
 
 using Onyx;
-using DebugUtils = Game.Debug.DebugUtils;
 
 namespace Game.AI
 {

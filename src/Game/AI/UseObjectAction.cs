@@ -3,11 +3,9 @@ using UnityEngine;
 using OEIFormats.FlowCharts;
 
 using Game.AI;
-using Game.Debug;
 using Game.GameData;
 
 using Onyx;
-using DebugUtils = Game.Debug.DebugUtils;
 
 namespace Game.AI
 {

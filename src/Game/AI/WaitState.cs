@@ -34,7 +34,7 @@ namespace Game.AI
         public override void Update()
         {
             // Don't allow shoddy-to-Shoddy transition because that causes a pop in the head position
-            if (m_animController != null && m_animController.DesiredAnimationType != AnimationRig.MotionType.None)
+            if (m_animController != null && m_animController.DesiredAnimationType != AnimationType.None)
             {
                 m_animController.ClearCurrentAnimation();
             }

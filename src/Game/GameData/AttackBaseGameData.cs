@@ -3,14 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Linq;
-using ActionTable;
 using Onyx;
-using Gui;
-using AI;
-using AI.Decision;
-using Mortis;
-using DataExtensions;
-using Gui.Positions;
 using Game.UI;
 
 namespace Game.GameData
@@ -862,7 +855,7 @@ namespace Game.GameData
 		/// <param name="ignoreAttackPrerequisites">If true then this method will ignore the AffectedTargetConditional pre-reqs</param>
 		/// <returns>True if the target is valid for this attack</returns>
 		public bool DecisionTreeIsValidTarget(Faction target, Faction caster, GenericAbility abilityOrigin,
-			bool ignoreAttackPrerequisites)
+			bool ignoreAttackPrerequisites = false)
 		{
 			switch (AffectedTargetDeathState)
 			{
@@ -1630,7 +1623,7 @@ namespace Game.GameData
 			return true;
 		}
 
-		public void AddEffects(AttackBase instance, FormattableTarget formatTarget, GameObject character, float bounceDamageMult, StringEffects stringEffects, TargetType externalTargets, StatusEffectContext context)
+		public void AddEffects(AttackBase instance, FormattableTarget formatTarget, GameObject character, float bounceDamageMult, StringEffects stringEffects, TargetType externalTargets = TargetType.None, StatusEffectContext context = null)
 		{
 			CharacterStats casterStats = ComponentUtils.GetComponent<CharacterStats>(character);
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Galaxy;
 using UnityEngine;
 using Onyx;
 

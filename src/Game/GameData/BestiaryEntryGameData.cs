@@ -1,12 +1,10 @@
 using Game.UI;
-using Game.Utility;
 using Onyx;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.Serialization;
 
 namespace Game.GameData

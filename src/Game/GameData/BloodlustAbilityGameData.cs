@@ -1,6 +1,5 @@
 using Onyx;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 namespace Game.GameData
 {

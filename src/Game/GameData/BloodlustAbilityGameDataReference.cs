@@ -1,6 +1,5 @@
 using System;
 using Onyx;
-using UnityEngine.Assertions;
 using UnityEngine.Serialization;
 
 namespace Game.GameData

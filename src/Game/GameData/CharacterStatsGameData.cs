@@ -369,7 +369,7 @@ namespace Game.GameData
 						// between them being contiguous. Only immunities and ratings that differ
 						// from the all-type rating are listed, so an empty string means nothing
 						// special.
-						for (DamageType dt = DamageType.Slash; dt < DamageType.MAX; ++dt)
+						for (DamageType dt = DamageType.Slash; dt < DamageType.Max; ++dt)
 						{
 							if (eqSet.IsImmuneToDamageType(dt))
 							{

@@ -216,7 +216,7 @@ namespace Game.GameData
 		}
         
 		
-		public string GetString(CharacterStats attackerStats, StatusEffectContext context, AttackBaseGameData attackData, AttackBase attack, float bounceDamageMult)
+		public string GetString(CharacterStats attackerStats, StatusEffectContext context = null, AttackBaseGameData attackData = null, AttackBase attack = null, float bounceDamageMult = 1f)
 		{
 			// When attackerStats is given, a missing context is taken from its status effect
 			// manager.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Onyx;
 
-using Worlds;
 using Game;
 using Game.GameData;
 

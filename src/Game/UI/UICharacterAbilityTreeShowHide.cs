@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Onyx;
 
-using Worlds;
 
 namespace Game.UI
 {

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Game.GameData;
 using JetBrains.Annotations;
-using Lang.Shared;
 using Onyx;
 using UnityEngine;
 

@@ -1,10 +1,8 @@
 namespace Game.UI
 {
-    using Game.Systems;
     using Game.UI;
     using Onyx;
     using UnityEngine;
-    using UnityEngine.UI;
 
     public class UIJournalNoteContentText : UIJournalContentText
     {

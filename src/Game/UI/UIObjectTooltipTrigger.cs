@@ -1,4 +1,3 @@
-using Game.UI.Export;
 using Onyx;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using UnityEngine.Serialization;
 namespace Game.UI
 {
     using Game.GameData;
-    using Game.UI.Export;
     using Onyx;
     using UnityEngine;
 

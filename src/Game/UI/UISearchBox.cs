@@ -2,7 +2,6 @@ using Game.GameData;
 using Onyx;
 using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Game.UI
 {

@@ -3,7 +3,6 @@ using Onyx;
 using System;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 namespace Game.UI
 {

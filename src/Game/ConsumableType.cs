@@ -1,0 +1,13 @@
+namespace Game
+{
+	public enum ConsumableType
+	{
+		None,
+		Potion,
+		Scroll,
+		Figurine,
+		Food,
+		Drug,
+		Trap,
+	}
+}

@@ -1,0 +1,11 @@
+namespace Game
+{
+	/// <summary>
+	/// The kinds of item enchantment; an item takes one quality enchantment.
+	/// </summary>
+	public enum EnchantCategory
+	{
+		None,
+		Quality,
+	}
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+namespace Game
+{
+	/// <summary>
+	/// The mouse cursor in the world: what it points at, and the cursor the game wants shown. This
+	/// build has no mouse, so the cursor points at nothing, at the world origin.
+	/// </summary>
+	public static class GameCursor
+	{
+		public enum CursorType
+		{
+			Normal,
+			Attack,
+			AttackAdvantage
+		}
+
+		public static CursorType DesiredCursor { get; set; }
+
+		public static GameObject CharacterUnderCursor
+		{
+			get { return null; }
+		}
+
+		public static Vector3 WorldPickPosition
+		{
+			get { return Vector3.zero; }
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace Game.GameData
+{
+	public enum AfflictionModifier
+	{
+		None,
+		DowngradeOnGraze,
+		UpgradeOnCrit,
+		UpgradeOnCritAndDowngradeOnGraze,
+	}
+}

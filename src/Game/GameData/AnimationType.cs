@@ -1,0 +1,8 @@
+namespace Game.GameData
+{
+	public enum AnimationType
+	{
+		None,
+		Attack,
+	}
+}

@@ -1,0 +1,10 @@
+namespace Game.GameData
+{
+	public enum ArmorMaterial
+	{
+		None,
+		Cloth,
+		Leather,
+		Metal,
+	}
+}

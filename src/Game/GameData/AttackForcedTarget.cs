@@ -1,0 +1,10 @@
+namespace Game.GameData
+{
+	public enum AttackForcedTarget
+	{
+		None,
+		Self,
+		AnimalCompanion,
+		AnimalCompanionMaster,
+	}
+}

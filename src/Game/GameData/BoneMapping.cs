@@ -1,0 +1,10 @@
+using System;
+using Onyx;
+
+namespace Game.GameData
+{
+	[Serializable]
+	public class BoneMapping
+	{
+	}
+}

@@ -1,0 +1,12 @@
+namespace Game.GameData
+{
+	public enum DefenseType
+	{
+		Deflect,
+		Fortitude,
+		Reflex,
+		Will,
+		Count,
+		None,
+	}
+}

@@ -1,0 +1,11 @@
+namespace Game.GameData
+{
+	/// <summary>
+	/// Which side of an attack an effect is fired on.
+	/// </summary>
+	public enum EffectAttachObject
+	{
+		Caster,
+		Target
+	}
+}

@@ -1,0 +1,10 @@
+namespace Game.GameData
+{
+	public enum FirearmType
+	{
+		None,
+		Pistol,
+		Arquebus,
+		Blunderbuss,
+	}
+}

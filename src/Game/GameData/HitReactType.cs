@@ -1,0 +1,10 @@
+namespace Game.GameData
+{
+	public enum HitReactType
+	{
+		None,
+		Light,
+		Medium,
+		Heavy,
+	}
+}

@@ -1,0 +1,11 @@
+namespace Game.GameData
+{
+	public enum HitType
+	{
+		None,
+		Miss,
+		Graze,
+		Hit,
+		Crit,
+	}
+}

@@ -1,0 +1,10 @@
+namespace Game.GameData
+{
+	public enum HostilityType
+	{
+		Calculated,
+		Hostile,
+		NonHostile,
+		All,
+	}
+}

@@ -1,0 +1,32 @@
+namespace Game.GameData
+{
+	public enum IndexableStat
+	{
+		Name,
+		Level,
+		Health,
+		Accuracy,
+		Might,
+		Dexterity,
+		Resolve,
+		Intellect,
+		Constitution,
+		Perception,
+		Deflection,
+		Fortitude,
+		Reflexes,
+		Will,
+		ArmorRating,
+		SpecialArmorRatings,
+		PrimaryDamage,
+		SecondaryDamage,
+		Abilities,
+		Immunities,
+		Resistances,
+		Weaknesses,
+		Race,
+		Description,
+		Picture,
+		Kills,
+	}
+}

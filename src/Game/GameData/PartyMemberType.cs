@@ -1,0 +1,10 @@
+namespace Game.GameData
+{
+	public enum PartyMemberType
+	{
+		None,
+		Primary,
+		AnimalCompanion,
+		Summoned,
+	}
+}

@@ -1,0 +1,15 @@
+namespace Game.GameData
+{
+	/// <summary>
+	/// What happens when an effect is applied to a target that already has a similar one.
+	/// </summary>
+	public enum StatusEffectApplyBehavior
+	{
+		ApplyNew,
+		RemoveExistingIfAlreadyApplied,
+		UseLongerDurationIfAlreadyApplied,
+		AddDurationIfAlreadyApplied,
+		StackIfAlreadyApplied,
+		StackWithAllSimilarDataEffects,
+	}
+}

@@ -1,0 +1,7 @@
+namespace Game.GameData
+{
+	public enum Subrace
+	{
+		None,
+	}
+}

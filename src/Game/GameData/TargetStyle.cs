@@ -1,0 +1,8 @@
+namespace Game.GameData
+{
+	public enum TargetStyle
+	{
+		Object,
+		Location,
+	}
+}

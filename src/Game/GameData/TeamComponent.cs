@@ -1,0 +1,37 @@
+using System;
+using System.Collections.Generic;
+using Onyx;
+using UnityEngine;
+
+namespace Game.GameData
+{
+	public class TeamComponent : GameDataComponent
+	{
+		public static TeamComponent Empty
+		{
+			get
+			{
+				if (s_empty == null)
+				{
+					s_empty = new TeamComponent();
+				}
+				return s_empty;
+			}
+		}
+
+		public StringTableType DisplayNameStringTable { get; private set; } = StringTableType.Gui;
+		public int DisplayName { get; private set; } = -1;
+
+		public string GetDisplayName()
+		{
+			return GetDisplayName(Gender.Neuter);
+		}
+
+		public string GetDisplayName(Gender gender)
+		{
+			return DisplayName < 0 ? string.Empty : StringTableManager.GetText(DisplayNameStringTable, DisplayName, gender);
+		}
+
+		private static TeamComponent s_empty = null;
+	}
+}

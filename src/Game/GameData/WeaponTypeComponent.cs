@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+using Onyx;
+using UnityEngine;
+
+namespace Game.GameData
+{
+	public class WeaponTypeComponent : GameDataComponent
+	{
+		public static WeaponTypeComponent Empty
+		{
+			get
+			{
+				if (s_empty == null)
+				{
+					s_empty = new WeaponTypeComponent();
+				}
+				return s_empty;
+			}
+		}
+
+		public StringTableType DisplayNameStringTable { get; private set; } = StringTableType.Gui;
+		public int DisplayName { get; private set; } = -1;
+
+		public string GetDisplayName()
+		{
+			return GetDisplayName(Gender.Neuter);
+		}
+
+		public string GetDisplayName(Gender gender)
+		{
+			return DisplayName < 0 ? string.Empty : StringTableManager.GetText(DisplayNameStringTable, DisplayName, gender);
+		}
+
+		public WeaponType Type { get; private set; }
+
+		private static WeaponTypeComponent s_empty = null;
+	}
+}

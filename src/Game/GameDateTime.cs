@@ -1,0 +1,38 @@
+using System;
+
+namespace Game
+{
+	/// <summary>
+	/// A moment of game time, counted in game seconds from the start of the calendar.
+	/// </summary>
+	[Serializable]
+	public struct GameDateTime
+	{
+		public long TotalSeconds;
+
+		public GameDateTime(long totalSeconds)
+		{
+			TotalSeconds = totalSeconds;
+		}
+
+		public int Day
+		{
+			get { return (int)(TotalSeconds / GameTimeInterval.SecondsPerDay); }
+		}
+
+		public int Hour
+		{
+			get { return (int)(TotalSeconds % GameTimeInterval.SecondsPerDay / GameTimeInterval.SecondsPerHour); }
+		}
+
+		public int Minute
+		{
+			get { return (int)(TotalSeconds % GameTimeInterval.SecondsPerHour / GameTimeInterval.SecondsPerMinute); }
+		}
+
+		public override string ToString()
+		{
+			return "Day " + Day + ", " + Hour.ToString("00") + ":" + Minute.ToString("00");
+		}
+	}
+}

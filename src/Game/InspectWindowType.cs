@@ -1,0 +1,8 @@
+namespace Game
+{
+	public enum InspectWindowType
+	{
+		Small,
+		Large,
+	}
+}

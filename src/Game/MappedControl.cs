@@ -1,0 +1,10 @@
+namespace Game
+{
+	/// <summary>
+	/// A player control that the key bindings map to keys and buttons.
+	/// </summary>
+	public enum MappedControl
+	{
+		MOUSE_CAMERA_LOOKAHEAD
+	}
+}

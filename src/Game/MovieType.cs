@@ -1,0 +1,11 @@
+namespace Game
+{
+	/// <summary>
+	/// The movie shown while the party rests.
+	/// </summary>
+	public enum MovieType
+	{
+		None,
+		Rest,
+	}
+}

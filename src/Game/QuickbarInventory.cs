@@ -1,0 +1,52 @@
+using Game.GameData;
+
+namespace Game
+{
+	/// <summary>
+	/// The items a character has at hand in its quick slots; the character's stats decide how many.
+	/// </summary>
+	public class QuickbarInventory : BaseInventory
+	{
+		public override int GetMaxItems()
+		{
+			CharacterStats stats = GetComponent<CharacterStats>();
+			return stats != null ? stats.MaxQuickSlots : 0;
+		}
+
+		/// <summary>
+		/// Adds up to count items of the data, as many as there are free slots; returns how many
+		/// were added.
+		/// </summary>
+		public int AddItems(ItemGameData data, int count)
+		{
+			int added = 0;
+			while (added < count)
+			{
+				Item item = ItemManager.Allocate(data);
+				if (item == null || AddItem(item) == null)
+				{
+					break;
+				}
+				added++;
+			}
+			return added;
+		}
+
+		/// <summary>
+		/// Destroys up to count items of the data; returns how many were destroyed.
+		/// </summary>
+		public int DestroyItems(ItemGameData data, int count)
+		{
+			int destroyed = 0;
+			for (int i = m_itemList.Count - 1; i >= 0 && destroyed < count; i--)
+			{
+				if (i < m_itemList.Count && m_itemList[i].ItemData == data)
+				{
+					DestroyItem(m_itemList[i]);
+					destroyed++;
+				}
+			}
+			return destroyed;
+		}
+	}
+}

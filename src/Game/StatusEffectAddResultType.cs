@@ -1,0 +1,14 @@
+namespace Game
+{
+	public enum StatusEffectAddResultType
+	{
+		Invalid,
+		Success,
+		Merged,
+		Stacked,
+		StackTooHigh,
+		ResistedCompletely,
+		CancelledOut,
+		FailedRequirement,
+	}
+}

@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Game.GameData;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+
+namespace Game
+{
+	/// <summary>
+	/// Looks strings up by table and ID. Each table is a JSON object in data/Strings mapping an ID
+	/// to its text, or to {"Text": ..., "FemaleText": ...} when the text has a feminine form. A
+	/// table is read on first use. An ID the table lacks gives "*MISSING STRING id*"; a negative ID
+	/// gives an empty string.
+	/// </summary>
+	public static class StringTableManager
+	{
+		public const string StringsFolderName = "data/Strings";
+
+		private class Entry
+		{
+			public string Text;
+			public string FemaleText;
+		}
+
+		private static readonly Dictionary<StringTableType, Dictionary<int, Entry>> s_tables = new Dictionary<StringTableType, Dictionary<int, Entry>>();
+
+		public static event Action<Language> OnLanguageChanged;
+
+		public static string StringsFolder
+		{
+			get { return Path.Combine(AppContext.BaseDirectory, StringsFolderName); }
+		}
+
+		public static string GetText(StringTableType table, int stringID, Gender gender = Gender.Neuter)
+		{
+			if (stringID < 0)
+			{
+				return string.Empty;
+			}
+			Entry entry;
+			if (!GetTable(table).TryGetValue(stringID, out entry))
+			{
+				return "*MISSING STRING " + stringID + "*";
+			}
+			if (gender == Gender.Female && entry.FemaleText != null)
+			{
+				return entry.FemaleText;
+			}
+			return entry.Text;
+		}
+
+		public static string GetCharacterName(CharacterStatsGameData data, Gender gender)
+		{
+			if (data == null)
+			{
+				return string.Empty;
+			}
+			return GetText(StringTableType.Characters, data.DisplayName, gender);
+		}
+
+		private static Dictionary<int, Entry> GetTable(StringTableType table)
+		{
+			Dictionary<int, Entry> entries;
+			if (!s_tables.TryGetValue(table, out entries))
+			{
+				entries = LoadTable(Path.Combine(StringsFolder, table.ToString().ToLowerInvariant() + ".json"));
+				s_tables[table] = entries;
+			}
+			return entries;
+		}
+
+		private static Dictionary<int, Entry> LoadTable(string path)
+		{
+			Dictionary<int, Entry> entries = new Dictionary<int, Entry>();
+			if (!File.Exists(path))
+			{
+				return entries;
+			}
+			JObject root;
+			try
+			{
+				root = JObject.Parse(File.ReadAllText(path));
+			}
+			catch (Newtonsoft.Json.JsonException e)
+			{
+				Debug.LogError("String table '" + path + "' could not be read: " + e.Message);
+				return entries;
+			}
+			foreach (JProperty property in root.Properties())
+			{
+				int id;
+				if (!int.TryParse(property.Name, out id))
+				{
+					continue;
+				}
+				Entry entry = new Entry();
+				JObject forms = property.Value as JObject;
+				if (forms != null)
+				{
+					entry.Text = (string)forms["Text"] ?? string.Empty;
+					entry.FemaleText = (string)forms["FemaleText"];
+				}
+				else
+				{
+					entry.Text = (string)property.Value ?? string.Empty;
+				}
+				entries[id] = entry;
+			}
+			return entries;
+		}
+	}
+}

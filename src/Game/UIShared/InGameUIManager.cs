@@ -1,0 +1,27 @@
+using UnityEngine;
+
+namespace Game.UI
+{
+	/// <summary>
+	/// The in-game interface as a whole: the camera it is drawn with, and whether the mouse is over
+	/// it.
+	/// </summary>
+	public static class InGameUIManager
+	{
+		/// <summary>
+		/// The interface camera; without one, the main camera.
+		/// </summary>
+		public static Camera NGUICamera
+		{
+			get { return Camera.main; }
+		}
+
+		/// <summary>
+		/// This build draws no interface, so the mouse is never over it.
+		/// </summary>
+		public static bool MouseOverUI
+		{
+			get { return false; }
+		}
+	}
+}

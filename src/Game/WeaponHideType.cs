@@ -1,0 +1,13 @@
+namespace Game
+{
+	/// <summary>
+	/// Which of a character's weapons an animation hides.
+	/// </summary>
+	public enum WeaponHideType
+	{
+		None,
+		Primary,
+		Secondary,
+		All,
+	}
+}

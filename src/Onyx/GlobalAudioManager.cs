@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+
+namespace Onyx
+{
+  /// <summary>
+  /// The audio that runs across levels, such as music, and the global audio parameters that steer
+  /// it. The audio engine plays nothing; the parameters are kept.
+  /// </summary>
+  public class GlobalAudioManager : SingletonBehavior<GlobalAudioManager>
+  {
+    private readonly Dictionary<string, float> m_parameters = new Dictionary<string, float>();
+
+    public void SetParameter(string parameter, float value)
+    {
+      m_parameters[parameter] = value;
+    }
+  }
+}

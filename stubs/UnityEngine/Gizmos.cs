@@ -1,0 +1,22 @@
+// Stand-in for the engine's UnityEngine.Gizmos: editor drawing; it keeps its colour and matrix and draws nothing.
+namespace UnityEngine
+{
+	public static class Gizmos
+	{
+		public static Color color { get; set; } = Color.white;
+
+		public static Matrix4x4 matrix { get; set; }
+
+		public static void DrawLine(Vector3 from, Vector3 to)
+		{
+		}
+
+		public static void DrawCube(Vector3 center, Vector3 size)
+		{
+		}
+
+		public static void DrawWireSphere(Vector3 center, float radius)
+		{
+		}
+	}
+}
