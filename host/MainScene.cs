@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using Game;
+using Game.GameData;
 using Onyx;
 using UnityEngine;
 using UnityEngine.AI;
@@ -29,14 +32,29 @@ namespace Host
 
 		public int FramesRun { get; private set; }
 
+		public GameObject PlayerCharacter { get; private set; }
+
+		public GameObject Hostile { get; private set; }
+
+		public static readonly Guid PlayerStatsID = new Guid("21b45a85-914e-531e-93d8-1923dcf27ddd");
+		public static readonly Guid HostileStatsID = new Guid("b1358a89-536c-5830-bb58-8259092cce0f");
+		public static readonly Guid PartyTeamID = new Guid("937e4060-86e9-5551-b6d7-d9673404604c");
+		public static readonly Guid HostileTeamID = new Guid("6de7b45f-0fc0-5ce7-b208-f18040dcc568");
+
 		public static MainScene Build()
 		{
 			EngineLoop.Reset();
-			Random.InitState(1);
+			UnityEngine.Random.InitState(1);
 			var scene = new MainScene();
+			if (!ResourceManager.IsGameDataLoaded)
+			{
+				ResourceManager.LoadGameData();
+			}
+			scene.m_started.Add("game data loaded from " + ResourceManager.DefaultGameDataFolder);
 			scene.BuildGlobals();
 			scene.BuildHierarchy();
 			scene.BuildOffMeshArea();
+			scene.BuildCharacters();
 			return scene;
 		}
 
@@ -46,6 +64,94 @@ namespace Host
 			m_started.Add("OnScreenStopwatch on 'Stopwatch'");
 			GuiHelper = new GameObject("IMGUIHelper").AddComponent<IMGUIHelper>();
 			m_started.Add("IMGUIHelper on 'IMGUIHelper'");
+			AddGlobal<GameState>();
+			AddGlobal<TimeController>();
+			AddGlobal<WorldTime>();
+			AddGlobal<PartyManager>();
+			TeamManager teams = AddGlobal<TeamManager>();
+			TeamGameData partyTeam = ResourceManager.GetGameDataObject<TeamGameData>(PartyTeamID);
+			TeamGameData hostileTeam = ResourceManager.GetGameDataObject<TeamGameData>(HostileTeamID);
+			teams.PlayerTeamData = partyTeam;
+			teams.SetRelationship(partyTeam, hostileTeam, Relationship.Hostile);
+			AddGlobal<CharacterObjectManager>();
+			AddGlobal<AttackManager>();
+			AddGlobal<CombatEventManager>();
+			AddGlobal<ChatterManager>();
+			AddGlobal<RangeManager>();
+			AddGlobal<InGameHUD>();
+			AddGlobal<GameAudioManager>();
+			AddGlobal<Game.UI.UIWindowManager>();
+		}
+
+		private T AddGlobal<T>() where T : Component
+		{
+			T component = new GameObject(typeof(T).Name).AddComponent<T>();
+			m_started.Add(typeof(T).Name + " on '" + typeof(T).Name + "'");
+			return component;
+		}
+
+		private void BuildCharacters()
+		{
+			PlayerCharacter = BuildCharacter("Player Character", PlayerStatsID, PartyTeamID, Vector3.zero, true);
+			StartAtFirstLevel(PlayerCharacter);
+			Hostile = BuildCharacter("Wolf", HostileStatsID, HostileTeamID, new Vector3(10f, 0f, 0f), false);
+		}
+
+		/// <summary>
+		/// Builds a character as its prefab would: the components a character has, with the serialized
+		/// fields set before it wakes.
+		/// </summary>
+		public GameObject BuildCharacter(string name, Guid statsID, Guid teamID, Vector3 position, bool partyMember)
+		{
+			var character = new GameObject(name);
+			character.SetActive(false);
+			character.transform.position = position;
+			CharacterStats stats = character.AddComponent<CharacterStats>();
+			stats.CharacterStatsData.ID = statsID;
+			character.AddComponent<Health>();
+			character.AddComponent<StatusEffectManager>();
+			character.AddComponent<Animator>();
+			character.AddComponent<AnimationController>();
+			character.AddComponent<Mover>();
+			character.AddComponent<AIController>();
+			character.AddComponent<Equipment>();
+			character.AddComponent<AbilityList>();
+			Faction faction = character.AddComponent<Faction>();
+			faction.RealTeam = ResourceManager.GetGameDataObject<TeamGameData>(teamID);
+			if (partyMember)
+			{
+				character.AddComponent<PartyMember>();
+				character.AddComponent<Player>();
+			}
+			character.SetActive(true);
+			m_started.Add("character '" + name + "' (" + (partyMember ? "party member" : "hostile") + ")");
+			return character;
+		}
+
+		/// <summary>
+		/// The player character skips the creatures' starting progression: a new game starts it in its
+		/// progression table's class at level 1, at full health, as character creation leaves it.
+		/// </summary>
+		private static void StartAtFirstLevel(GameObject character)
+		{
+			CharacterStats stats = character.GetComponent<CharacterStats>();
+			stats.SetClassLevel(stats.ProgressionTable.DefaultClass, 1);
+			Health health = character.GetComponent<Health>();
+			health.SetCurrentHealth(health.MaxHealth);
+		}
+
+		/// <summary>
+		/// One line per character: name, level, health and faction.
+		/// </summary>
+		public IEnumerable<string> DescribeCharacters()
+		{
+			foreach (GameObject character in new[] { PlayerCharacter, Hostile })
+			{
+				CharacterStats stats = character.GetComponent<CharacterStats>();
+				Health health = character.GetComponent<Health>();
+				Faction faction = character.GetComponent<Faction>();
+				yield return string.Format("{0}: level {1}, health {2}/{3}, faction {4}, {5} to the player", stats.GetName(stats.Gender), stats.Level, health.CurrentHealth, health.MaxHealth, faction.RealTeam.DebugName, faction.GetRelationshipToPlayer());
+			}
 		}
 
 		private void BuildHierarchy()

@@ -20,6 +20,10 @@ namespace Host
 				Console.WriteLine("started: " + line);
 			}
 			scene.Run(frames);
+			foreach (string line in scene.DescribeCharacters())
+			{
+				Console.WriteLine(line);
+			}
 			Console.WriteLine("frames run: " + scene.FramesRun);
 			return 0;
 		}

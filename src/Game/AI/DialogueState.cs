@@ -7,7 +7,7 @@ namespace Game.AI
 	/// <summary>
 	/// Dialogue action executes conversations
 	/// </summary>
-	public class DialogueState : Onyx.AIState
+	public class DialogueState : AIState
 	{
 		protected AIController						m_aiController			= null;
 		protected AnimationController				m_animController		= null;

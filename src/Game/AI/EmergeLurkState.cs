@@ -10,7 +10,7 @@ namespace Game.AI
     /// Keeps a creature hidden and untargetable while lurking, then fades it back in once its
     /// EmergeController releases it.
     /// </summary>
-    public class EmergeLurkState : Onyx.AIState
+    public class EmergeLurkState : AIState
     {
 		protected AnimationController	m_animController;
 		private float m_minimumStateDuration = 0f;

@@ -3,9 +3,9 @@ using Game.GameData;
 namespace Game.AI
 {
 	/// <summary>
-	/// Plays a reaction on the owner's animation controller from the first update. A play-once
-	/// reaction finishes when it has played out; a looping one runs until something else ends the
-	/// state. The reaction is cleared on exit.
+	/// Plays a reaction on the owner's animation controller from the first update, with the owner
+	/// held in place. A play-once reaction finishes when it has played out; a looping one runs until
+	/// something else ends the state. The reaction is cleared on exit.
 	/// </summary>
 	public abstract class PlayReactionState : AudioAIState
 	{
@@ -32,6 +32,12 @@ namespace Game.AI
 		{
 			base.OnEnter();
 			m_animController = Owner.GetComponent<AnimationController>();
+
+			Mover mover = Owner.GetComponent<Mover>();
+			if (mover != null)
+			{
+				mover.Stop();
+			}
 		}
 
 		public override void OnFirstUpdate()
