@@ -11,7 +11,7 @@ namespace Host
 	/// <summary>
 	/// Does the engine's part: builds the scene the game's code expects and runs its frames.
 	/// </summary>
-	public class MainScene
+	public partial class MainScene
 	{
 		public const float FrameTime = 1f / 30f;
 
@@ -55,8 +55,29 @@ namespace Host
 			scene.BuildHierarchy();
 			scene.BuildOffMeshArea();
 			scene.BuildCharacters();
+			scene.BuildGameDataParts();
+			scene.BuildCharacterStatsParts();
+			scene.BuildStatusEffectParts();
+			scene.BuildCombatParts();
+			scene.BuildAIParts();
+			scene.BuildWorldParts();
+			scene.BuildUIParts();
 			return scene;
 		}
+
+		partial void BuildGameDataParts();
+
+		partial void BuildCharacterStatsParts();
+
+		partial void BuildStatusEffectParts();
+
+		partial void BuildCombatParts();
+
+		partial void BuildAIParts();
+
+		partial void BuildWorldParts();
+
+		partial void BuildUIParts();
 
 		private void BuildGlobals()
 		{

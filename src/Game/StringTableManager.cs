@@ -64,18 +64,31 @@ namespace Game
 			Dictionary<int, Entry> entries;
 			if (!s_tables.TryGetValue(table, out entries))
 			{
-				entries = LoadTable(Path.Combine(StringsFolder, table.ToString().ToLowerInvariant() + ".json"));
+				entries = new Dictionary<int, Entry>();
+				string name = table.ToString().ToLowerInvariant();
+				LoadTable(Path.Combine(StringsFolder, name + ".json"), entries);
+				if (Directory.Exists(StringsFolder))
+				{
+					string[] parts = Directory.GetFiles(StringsFolder, name + ".*.json");
+					Array.Sort(parts, StringComparer.Ordinal);
+					foreach (string part in parts)
+					{
+						LoadTable(part, entries);
+					}
+				}
 				s_tables[table] = entries;
 			}
 			return entries;
 		}
 
-		private static Dictionary<int, Entry> LoadTable(string path)
+		/// <summary>
+		/// Adds the entries of one file of a table: its main file, or a part named table.part.json.
+		/// </summary>
+		private static void LoadTable(string path, Dictionary<int, Entry> entries)
 		{
-			Dictionary<int, Entry> entries = new Dictionary<int, Entry>();
 			if (!File.Exists(path))
 			{
-				return entries;
+				return;
 			}
 			JObject root;
 			try
@@ -85,7 +98,7 @@ namespace Game
 			catch (Newtonsoft.Json.JsonException e)
 			{
 				Debug.LogError("String table '" + path + "' could not be read: " + e.Message);
-				return entries;
+				return;
 			}
 			foreach (JProperty property in root.Properties())
 			{
@@ -107,7 +120,6 @@ namespace Game
 				}
 				entries[id] = entry;
 			}
-			return entries;
 		}
 	}
 }
