@@ -58,6 +58,7 @@ namespace Host
 			scene.BuildGameDataParts();
 			scene.BuildCharacterStatsParts();
 			scene.BuildStatusEffectParts();
+			scene.BuildStatusEffectInstanceParts();
 			scene.BuildCombatParts();
 			scene.BuildAIParts();
 			scene.BuildWorldParts();
@@ -70,6 +71,8 @@ namespace Host
 		partial void BuildCharacterStatsParts();
 
 		partial void BuildStatusEffectParts();
+
+		partial void BuildStatusEffectInstanceParts();
 
 		partial void BuildCombatParts();
 
