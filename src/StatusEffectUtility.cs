@@ -1025,8 +1025,8 @@ public static class StatusEffectUtility
 
     public static bool IsStatusEffectCharacterClass(StatusEffectGameData effectData, CharacterClassGameData classType)
     {
-        // An effect with no class value matches every class. This is the opposite of the race and
-        // weapon checks.
+        // An effect with no class value matches every class. This is the opposite of the race
+        // check.
         if (DataObject.IsNullOrEmpty(effectData.ClassValue))
         {
             return true;
@@ -1042,10 +1042,10 @@ public static class StatusEffectUtility
 
     public static bool IsStatusEffectWeaponType(StatusEffectGameData effectData, WeaponType weaponType)
     {
-        // An effect for all weapons matches no specific weapon query here.
+        // An effect for all weapons matches every weapon query, as DamageType.All does.
         if (effectData.WeaponTypeValue == WeaponType.All)
         {
-            return false;
+            return true;
         }
 
         return effectData.WeaponTypeValue == weaponType;

@@ -10,7 +10,9 @@ namespace Game
 	/// <summary>
 	/// Builds AI behaviors from their definitions and pools everything they are made of: the
 	/// behaviors, their states, their params and the actions the params carry. Allocated pieces
-	/// are Reset before they are handed out; freed ones wait in the pools for reuse.
+	/// are Reset before they are handed out; freed ones wait in the pools for reuse. The core
+	/// behaviors are defined here; the game data's AIBehaviorGameData records define the others,
+	/// and a record replaces the definition here of the same type.
 	/// </summary>
 	public class AIBehaviorManager
 	{
@@ -35,6 +37,10 @@ namespace Game
 		private readonly Dictionary<Type, Stack<AI.Action>> m_actionPools = new Dictionary<Type, Stack<AI.Action>>();
 
 		private readonly Dictionary<AIBehaviorType, AIStateData[]> m_definitions = new Dictionary<AIBehaviorType, AIStateData[]>();
+
+		private readonly Dictionary<AIBehaviorType, AIBehaviorGameData> m_dataDefinitions = new Dictionary<AIBehaviorType, AIBehaviorGameData>();
+
+		private int m_dataVersion = -1;
 
 		private AIBehaviorManager()
 		{
@@ -283,18 +289,68 @@ namespace Game
 			m_definitions[behaviorType] = states;
 		}
 
-		private AIBehavior AllocateBehavior(AIBehaviorType behaviorType, Onyx.AIParams aiParams)
+		/// <summary>
+		/// A behavior of the given type, with its states as its definition lists them, sharing
+		/// aiParams. A type with no definition logs an error and gives null.
+		/// </summary>
+		public AIBehavior AllocateBehavior(AIBehaviorType behaviorType, Onyx.AIParams aiParams)
 		{
+			LoadDataDefinitions();
+			AIStateData[] states;
+			if (!m_definitions.TryGetValue(behaviorType, out states))
+			{
+				Debug.LogError("No AI behavior is defined for " + behaviorType + ".");
+				return null;
+			}
+
+			AIBehaviorGameData data;
+			bool isData = m_dataDefinitions.TryGetValue(behaviorType, out data);
 			AIBehavior behavior = m_behaviorPool.Count > 0 ? m_behaviorPool.Pop() : new AIBehavior();
 			behavior.Reset();
-			behavior.Setup(behaviorType, GetPriority(behaviorType), behaviorType == AIBehaviorType.Patrol, aiParams);
+			behavior.Setup(behaviorType, isData ? data.Priority : GetPriority(behaviorType), isData ? data.Repeats : behaviorType == AIBehaviorType.Patrol, aiParams);
 
-			AIStateData[] states = m_definitions[behaviorType];
 			for (int i = 0; i < states.Length; ++i)
 			{
 				behavior.AddState(AllocateState(states[i].StateType), states[i]);
 			}
 			return behavior;
+		}
+
+		/// <summary>
+		/// Reads the behavior definitions of the game data loaded since the last look.
+		/// </summary>
+		private void LoadDataDefinitions()
+		{
+			if (m_dataVersion == ResourceManager.LoadVersion)
+			{
+				return;
+			}
+			m_dataVersion = ResourceManager.LoadVersion;
+
+			List<AIBehaviorGameData> records = new List<AIBehaviorGameData>();
+			ResourceManager.GetGameDataObjects(records);
+			foreach (AIBehaviorGameData record in records)
+			{
+				AIStateData[] states = new AIStateData[record.States.Count];
+				for (int i = 0; i < states.Length; ++i)
+				{
+					AIStateGameData state = record.States[i] ?? AIStateGameData.Empty;
+					Type stateType = typeof(AI.AIState).Assembly.GetType("Game.AI." + state.StateType);
+					if (stateType == null || !typeof(AI.AIState).IsAssignableFrom(stateType) || stateType.IsAbstract)
+					{
+						Debug.LogError("AI behavior '" + record.DebugName + "' names an unknown state '" + state.StateType + "'.");
+						states = null;
+						break;
+					}
+					states[i] = new AIStateData(stateType, state.Settings, state.Condition);
+				}
+
+				if (states != null)
+				{
+					m_definitions[record.BehaviorType] = states;
+					m_dataDefinitions[record.BehaviorType] = record;
+				}
+			}
 		}
 
 		/// <summary>
@@ -348,7 +404,7 @@ namespace Game
 			}
 		}
 
-		private T AllocateParams<T>() where T : Onyx.AIParams, new()
+		public T AllocateParams<T>() where T : Onyx.AIParams, new()
 		{
 			Stack<Onyx.AIParams> pool;
 			T aiParams;
@@ -378,7 +434,7 @@ namespace Game
 			}
 		}
 
-		private T AllocateAction<T>() where T : AI.Action, new()
+		public T AllocateAction<T>() where T : AI.Action, new()
 		{
 			Stack<AI.Action> pool;
 			T action;

@@ -202,6 +202,10 @@ namespace Game
 			{
 				return new GenericAbilityWithPrimaryAttackOverrides();
 			}
+			if (abilityData is GenericAbilityWithPositionSwapGameData)
+			{
+				return new GenericAbilityWithPositionSwap();
+			}
 			if (abilityData is WeaponAttackAbilityGameData)
 			{
 				return new WeaponAttackAbility();

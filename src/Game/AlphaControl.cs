@@ -25,6 +25,14 @@ namespace Game
 		private FadeOutBehavior m_fadeOutBehavior = FadeOutBehavior.None;
 
 		/// <summary>
+		/// How visible the object is now, from 0 (hidden) to 1 (fully visible).
+		/// </summary>
+		public float Alpha
+		{
+			get { return m_alpha; }
+		}
+
+		/// <summary>
 		/// Fades the object out, then deactivates or destroys it as asked.
 		/// </summary>
 		public static void HandleFadeOutBehavior(GameObject obj, FadeOutBehavior behavior)

@@ -1310,7 +1310,7 @@ namespace Game
             else
             {
                 // graceful blend
-                if (InstantBlendToController(ambientAnim.Controller))
+                if (BlendToController(ambientAnim.Controller))
                 {
                     Instant = false;
                     succeededOnInitialBlend = true;
@@ -1631,8 +1631,8 @@ namespace Game
 
         #region Standard Animation Events
         /// <summary>
-        /// While a hit interrupt is active, a Hit from a clip below full weight is dropped, and its
-        /// bit stays set for the rest of the frame.
+        /// While a hit interrupt is active, a Hit from a clip below full weight is dropped without
+        /// using up the frame's Hit, so a full-weight clip can still send it.
         /// </summary>
         public virtual void AnimEventHit(AnimationEvent animEvent)
         {
@@ -1640,7 +1640,6 @@ namespace Game
             {
                 return;
             }
-            m_eventUsed.Set((int)AnimEvent.Hit, true);
 
             if (m_hitInterrupted)
             {
@@ -1649,6 +1648,7 @@ namespace Game
                     return;
                 }
             }
+            m_eventUsed.Set((int)AnimEvent.Hit, true);
             
             if (OnEventHit != null)
             {

@@ -448,7 +448,7 @@ namespace Game
         {
             get
             {
-                return true;
+                return AttackData.CanGraze;
             }
         }
         public bool CanCrit
@@ -1105,8 +1105,8 @@ namespace Game
                     {
                         // The sort delegate reads this static, so this is the reference point for
                         // the whole sort. Candidates are ordered by squared distance from the
-                        // owner, not from the last target.
-                        AttackBase.s_bouncePosition = Owner.transform.position;
+                        // last target.
+                        AttackBase.s_bouncePosition = lastTarget.transform.position;
                         creatures.Sort(delegate (GameObject i1, GameObject i2) 
                         { 
                             float d1 = Vector3.SqrMagnitude(i1.transform.position - s_bouncePosition);
@@ -1165,10 +1165,9 @@ namespace Game
             }
             if(extraStraightBounces)
             {
-                // Both vectors keep their lengths, so this compares the raw dot product against
-                // 0.7071 rather than a cosine. How far the creatures are apart changes the result
-                // as much as the angle does.
-                if(Vector3.Dot(lastTarget.transform.position - Owner.transform.position, target.transform.position - lastTarget.transform.position) < 0.7071f)
+                // Only creatures within 45 degrees of straight on from the owner through the last
+                // target pass.
+                if(Vector3.Dot((lastTarget.transform.position - Owner.transform.position).normalized, (target.transform.position - lastTarget.transform.position).normalized) < 0.7071f)
                 {
                     return false;
                 }
@@ -1434,7 +1433,7 @@ namespace Game
             CharacterStats hitStats = target.GetComponent<CharacterStats>();
             if (hitStats != null && hitHealth != null && !(hitHealth.IsDeadOrUnconscious))
             {
-                AnimationController animController = TargetObject.GetComponent<AnimationController>();
+                AnimationController animController = target.GetComponent<AnimationController>();
                 if (animController != null)
                 {
                     if (hitStats.RecoveryTimer > GlobalGameSettingsGameData.Instance.RemainingRecoveryDodgeTimer || 
@@ -1575,7 +1574,7 @@ namespace Game
                 // corpse does not count as a kill.
                 if (!hitInfoInitial.TargetPreviouslyDead && hitInfoInitial.IsKillingBlow && OnKill != null)
                 {
-                    OnKill(this, new CombatEventArgs(hitInfoInitial, Owner, TargetObject));
+                    OnKill(this, new CombatEventArgs(hitInfoInitial, Owner, target));
                 }
                 string hitSpecificEffect = GetHitEffect(hitInfoInitial.Damage.DamageType, target);
                 if(!string.IsNullOrEmpty(hitSpecificEffect))
@@ -2002,6 +2001,10 @@ namespace Game
         /// </summary>
         protected void SetHitAngle()
         {
+            if (TargetObject == null)
+            {
+                return;
+            }
             AnimationController targetAnimController = TargetObject.GetComponent<AnimationController>();
             if (targetAnimController != null)
             {

@@ -4,8 +4,9 @@ using UnityEngine;
 namespace Game
 {
 	/// <summary>
-	/// A sustained attack: from its impact it hits its target again at every beam interval until
-	/// the beam duration ends or the target is no longer valid.
+	/// A sustained attack: from its impact it hits its target, and the creatures between the owner
+	/// and the target, again at every beam interval until the beam duration ends or the target is
+	/// no longer valid.
 	/// </summary>
 	[Serializable]
 	public class AttackBeam : AttackBase
@@ -75,7 +76,8 @@ namespace Game
 		}
 
 		/// <summary>
-		/// Applies the attack to the target if it is still a valid one. Returns whether it was.
+		/// Applies the attack to the creatures along the beam and, unless the beam excludes it, to
+		/// the target, if the target is still a valid one. Returns whether it was.
 		/// </summary>
 		private bool BeamHit()
 		{
@@ -85,11 +87,15 @@ namespace Game
 				return false;
 			}
 
+			HandleBeam(Owner, target);
 			if (m_ownerStats != null)
 			{
 				m_ownerStats.TriggerWhenBeamHits(target);
 			}
-			ApplyEffects(target);
+			if (!AttackBeamData.BeamExcludesMainTarget)
+			{
+				ApplyEffects(target);
+			}
 			return true;
 		}
 

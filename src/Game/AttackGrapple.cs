@@ -115,6 +115,7 @@ namespace Game
                 damage.HitType = m_cachedHitInfo.HitType;
                 damage.IsResisted = m_cachedHitInfo.IsResisted;
                 damage.IsForcedMiss = m_cachedHitInfo.IsForcedMiss;
+                damage.ApplyHitTypeDamageMultiplier(damage.DamageBreakdown);
                 m_cachedHitInfo = null;
             }
             else

@@ -78,7 +78,7 @@ namespace Game
                     adjustedIdealAttackDistance = characterStats.StatusEffectManager.CalculateStatValueForAttack(adjustedIdealAttackDistance, Game.GameData.StatusEffectType.MeleeAttackDistanceMultiplier, this);
                 }
 
-                return UnityEngine.Mathf.Min(MinIdealAttackDistance, (float)adjustedIdealAttackDistance);
+                return UnityEngine.Mathf.Max(MinIdealAttackDistance, (float)adjustedIdealAttackDistance);
             }
         }
 

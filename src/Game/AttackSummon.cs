@@ -92,7 +92,8 @@ namespace Game
 		}
 
 		/// <summary>
-		/// Makes a copy of the creature at the location and puts it on its owner's team.
+		/// Makes a copy of the creature at the location and puts it on its owner's team. The
+		/// creature of the owner's pet ability becomes the owner's pet.
 		/// </summary>
 		protected GameObject SummonCreature(CharacterStats creature, Vector3 location, Faction ownerFaction)
 		{
@@ -107,6 +108,12 @@ namespace Game
 			if (summonedFaction != null && ownerFaction != null)
 			{
 				summonedFaction.RealTeam = ownerFaction.CurrentTeam;
+			}
+
+			CombatPetManager petManager = ComponentUtils.GetComponent<CombatPetManager>(Owner);
+			if (petManager != null && AbilityOrigin != null && petManager.SummonAbility == AbilityOrigin)
+			{
+				petManager.Init(summoned, AbilityOrigin);
 			}
 			return summoned;
 		}

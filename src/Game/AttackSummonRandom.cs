@@ -123,11 +123,10 @@ namespace Game
                     // randomize the summon order
                     IList<Game.GameData.SummonPath> shuffledSummoningObjects = AttackSummonData.SummonFileList.CloneShuffle();
 
-                    // The loop takes the first min(list length, maxSummonNum) shuffled entries, so
-                    // each entry is tried at most once. An entry with an empty filename or no
-                    // CharacterStats still uses up a slot. With 5 entries and a maximum of 3, only
-                    // the first 3 shuffled entries are tried.
-                    for (int i = 0; i < shuffledSummoningObjects.Count && i < maxSummonNum; i++)
+                    // Each shuffled entry is tried at most once, until maxSummonNum summons are made.
+                    // An entry with an empty filename or no CharacterStats is skipped without using
+                    // up a slot.
+                    for (int i = 0; i < shuffledSummoningObjects.Count && numSummoned < maxSummonNum; i++)
                     {
                         if (!string.IsNullOrEmpty(shuffledSummoningObjects[i].Filename))
                         {

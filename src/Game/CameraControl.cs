@@ -47,6 +47,14 @@ namespace Game
 			get { return m_syncSettings; }
 		}
 
+		/// <summary>
+		/// Seconds the running shake has left; 0 when the camera is still.
+		/// </summary>
+		public float ShakeTimeRemaining
+		{
+			get { return m_shakeTimeRemaining; }
+		}
+
 		public float GetShakeDuration(ScreenShakeType type)
 		{
 			return Lookup(ShakeDurations, type);

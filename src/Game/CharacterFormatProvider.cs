@@ -65,6 +65,11 @@ namespace Game
 				format = string.Empty;
 			}
 
+			if (!(arg is CharacterStats) && !(arg is CharacterStatsGameData) && !(arg is Game.UI.CharacterCreationCharacter))
+			{
+				return HandleOtherFormats(format, arg);
+			}
+
 			// Parse out format and specifier.
 			string[] formatParameters = format.Split(':');
 			// "Race:icon" splits into key "RACE" and specifier "icon". The key is upper-cased so

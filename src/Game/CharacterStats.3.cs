@@ -1150,15 +1150,15 @@ namespace Game
 		}
 
 		/// <summary>
-		/// Only IsPartyMember is checked here, so party summons also use the story time crit
-		/// threshold.
+		/// Like the difficulty properties, the story time crit threshold applies only to
+		/// characters outside the party and its summons.
 		/// </summary>
 		public int MinimumRollToCrit
 		{
 			get
 			{
 				int result;
-				if (GameState.Instance && GameState.Instance.IsDifficultyStoryTime && !IsPartyMember)
+				if (GameState.Instance && GameState.Instance.IsDifficultyStoryTime && !IsPartyMember && !IsPartySummon)
 				{
 					result = GlobalGameSettingsGameData.Instance.StoryTimeMinimumRollToCrit;
 				}

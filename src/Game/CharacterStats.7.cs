@@ -306,17 +306,17 @@ namespace Game
             CombatEventArgs eventArgs = new CombatEventArgs(damageInfo, attacker, gameObject);
 
             // called before anything else because we may have the opportunity to completely absorb the hit
-            if (attackerStats != null && attackerStats.OnPreCalculateDamageTaken != null)
+            if (OnPreCalculateDamageTaken != null)
             {
 				// Must run first, because a handler may set AttackAbsorbed and cancel the rest of
 				// the calculation.
-				attackerStats.OnPreCalculateDamageTaken(gameObject, eventArgs);
+				OnPreCalculateDamageTaken(gameObject, eventArgs);
             }
 
             // Explicitly broadcast this event after OnPreCalculateDamageTaken, so AttackerAbilityProperty can react to it even if we are completely absorbing the hit.
-            if (OnPreOutgoingCalculateDamageTaken != null)
+            if (attackerStats != null && attackerStats.OnPreOutgoingCalculateDamageTaken != null)
             {
-                OnPreOutgoingCalculateDamageTaken(gameObject, new CombatEventArgs(damageInfo, attacker, gameObject));
+                attackerStats.OnPreOutgoingCalculateDamageTaken(gameObject, new CombatEventArgs(damageInfo, attacker, gameObject));
             }
 
             // Returning before anything else gets triggered
@@ -937,11 +937,9 @@ namespace Game
         {
             if (OnEngagement != null)
             {
-                // The attacker slot holds the other character even though this character did the
-                // engaging.
                 DamageInfo dummyDamage = new DamageInfo();
-                dummyDamage.Attacker = other.gameObject;
-                dummyDamage.Target = gameObject;
+                dummyDamage.Attacker = gameObject;
+                dummyDamage.Target = other.gameObject;
                 dummyDamage.AttackIsHostile = true;
                 OnEngagement(gameObject, new CombatEventArgs(dummyDamage, dummyDamage.Attacker, dummyDamage.Target));
             }
@@ -979,8 +977,8 @@ namespace Game
             if (OnEngagementBreak != null)
             {
                 DamageInfo dummyDamage = new DamageInfo();
-                dummyDamage.Attacker = other.gameObject;
-                dummyDamage.Target = gameObject;
+                dummyDamage.Attacker = gameObject;
+                dummyDamage.Target = other.gameObject;
                 dummyDamage.AttackIsHostile = true;
                 OnEngagementBreak(gameObject, new CombatEventArgs(dummyDamage, dummyDamage.Attacker, dummyDamage.Target));
             }

@@ -99,6 +99,7 @@ namespace Game
 			if (spellLevel >= castCounts.Length)
 			{
 				Array.Resize(ref castCounts, spellLevel + 1);
+				m_spellCastCounts[spellClass] = castCounts;
 			}
 
 			// Counts hold casts consumed, so restoring lowers the count, floored at 0. With 3
@@ -127,6 +128,7 @@ namespace Game
 			if (spellLevel >= castCounts.Length)
 			{
 				Array.Resize(ref castCounts, spellLevel + 1);
+				m_spellCastCounts[spellClass] = castCounts;
 			}
 
 			// Counts track consumption, so expending a cast raises the count. There is no upper
@@ -401,8 +403,8 @@ namespace Game
 					--m_invisState;
 				}
 
-				// The linger timer starts only when the last source ends. The ac.Show() call below
-				// still runs on every false, even while other sources remain.
+				// The linger timer starts only when the last source ends, and only then is the
+				// character shown again.
 				if (m_invisState == 0)
 				{
 					StartInvisibleLinger();
@@ -413,7 +415,7 @@ namespace Game
 			{
 				ac.Hide();
 			}
-			else
+			else if (m_invisState == 0)
 			{
 				ac.Show();
 			}
@@ -491,11 +493,11 @@ namespace Game
 
 			if (OverrideStartingDisplayName.IsValidString)
 			{
-				result = StringTableManager.GetText(OverrideStartingDisplayName.GetStringTable(), OverrideStartingDisplayName.StringID, Gender);
+				result = StringTableManager.GetText(OverrideStartingDisplayName.GetStringTable(), OverrideStartingDisplayName.StringID, gender);
 			}
 			else if (!DataObject.IsNullOrEmpty(CharacterStatsData.Data) && CharacterStatsData.DisplayName >= 0)
 			{
-				result = StringTableManager.GetCharacterName(CharacterStatsData.Data, Gender);
+				result = StringTableManager.GetCharacterName(CharacterStatsData.Data, gender);
 			}
 			else if (!DataObject.IsNullOrEmpty(CharacterStatsData.Data) && (CharacterStatsData.SpeakerID == Guid.Empty || CharacterStatsData.SpeakerID == SpecialCharacterInstanceID.NarratorGuid))
 			{

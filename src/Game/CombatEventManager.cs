@@ -45,10 +45,9 @@ namespace Game
 
         void BroadcastEvent(ScriptEvent.ScriptEvents evnt, GameObject source)
         {
-            // Destroyed Unity listeners compare equal to null and are skipped. A listener that
-            // registers or unregisters during the loop would change the list while it is being
-            // enumerated.
-            foreach (CombatEventListener listener in listeners)
+            // Destroyed Unity listeners compare equal to null and are skipped. A copy is walked, so
+            // a listener that registers or unregisters during the loop does not change it.
+            foreach (CombatEventListener listener in listeners.ToArray())
             {
                 if (listener != null)
                 {

@@ -217,7 +217,7 @@ namespace Game
                     StatBreakdown accuracyBreakdown = new StatBreakdown(StringTableType.Gui, (int)CharSheetString.AccuracyRoll, "CS_Accuracy");
                     StatBreakdown defenseBreakdown = new StatBreakdown(GuiStringTable.GetDefenseTypeDatabaseString(defendedBy), UICharacterStatIconGetter.GetDefenseTypeSprite(defendedBy));
                     int accuracy = attacker.CalculateAccuracy(attack, enemy, accuracyBreakdown);
-                    int defense = enemyStats.CalculateDefense(defendedBy, attack, enemy, true, true, defenseBreakdown);
+                    int defense = enemyStats.CalculateDefense(defendedBy, attack, damage.Attacker, true, true, defenseBreakdown);
                     // The d100 roll plus accuracy minus defense, e.g. roll 60 + 20 accuracy - 30
                     // defense = 50, goes through ComputeHitType.
                     int hitValue = accuracyRoll + accuracy - defense;

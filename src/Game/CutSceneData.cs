@@ -100,11 +100,11 @@ namespace Game
         }
 
         /// <summary>
-        /// Intentionally empty; the flag is set only during deserialization.
+        /// A shot being saved keeps its values, so the defaults are not applied when it loads.
         /// </summary>
         public void OnBeforeSerialize()
         {
-           
+            m_hasBeenSerialized = true;
         }
 
         #endregion // ISerializationCallbackReceiver Implementation

@@ -582,6 +582,19 @@ namespace Game
 			m_props.Clear();
 		}
 
+		/// <summary>
+		/// The props in hand, the last pushed at the end.
+		/// </summary>
+		public IList<GameDataReference> EquippedProps
+		{
+			get { return m_props.AsReadOnly(); }
+		}
+
+		public bool IsSlotHidden(EquipmentSlot slot)
+		{
+			return m_hiddenSlots.Contains(slot.ToString());
+		}
+
 		#endregion
 	}
 }

@@ -98,6 +98,14 @@ namespace Game
 		}
 
 		/// <summary>
+		/// The wearer: an equipped item's effects come from the character it is equipped on.
+		/// </summary>
+		public override GameObject GetStatusEffectOriginGameObjectOwner()
+		{
+			return m_ownerEquipment != null ? m_ownerEquipment.gameObject : null;
+		}
+
+		/// <summary>
 		/// Gives or takes the owner's proficiency ability for the item, as the owner is or is not
 		/// proficient with it.
 		/// </summary>

@@ -585,9 +585,12 @@ namespace Game
 		{
 		}
 
+		/// <summary>
+		/// A beam hit carries no damage, so the beam is this ability's while its attack is out.
+		/// </summary>
 		private void OnStatsBeamHits(GameObject source, CombatEventArgs args)
 		{
-			if (IsMyAttack(args))
+			if (m_attack != null && m_attack.CurrentState == AttackBase.State.Independent)
 			{
 				HandleStatsOnBeamHits(source, args);
 			}

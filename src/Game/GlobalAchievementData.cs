@@ -212,8 +212,7 @@ namespace Game
 
 		private void LoadVersion1(System.IO.BinaryReader reader)
 		{
-			// Version 1 data holds no god challenges, so CompletedGodChallenges keeps whatever it
-			// held before this load.
+			// Version 1 data holds no god challenges, so CompletedGodChallenges is left empty.
 			CompletedAchievements.Clear();
 			int completedAchievementCount = PersistentUtils.ReadInt(reader);
 			for (int i = 0; i < completedAchievementCount; ++i)
@@ -232,6 +231,7 @@ namespace Game
 			{
 				this.m_persistentGlobalAchievementData.TrackedAchievementStats.Add(PersistentUtils.ReadInt(reader));
 			}
+			CompletedGodChallenges.Clear();
 		}
 	}
 }

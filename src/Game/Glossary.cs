@@ -513,9 +513,9 @@ namespace Game
 							{
 								if (text[ k ] == '>')
 								{
-									// After the removal the loop moves on from i + 1, so a tag
-									// that starts right at i is skipped.
+									// The next character now sits at i, so it is checked again.
 									text = text.Remove( i, k - i + 1 );
+									i--;
 									break;
 								}
 							}

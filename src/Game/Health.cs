@@ -1034,8 +1034,8 @@ namespace Game
 			var sourceStats = ComponentUtils.GetComponent<CharacterStats>(source);
 			sourceStats?.NotifyDamageDealt(eventArgs);
 
-			// Only the highest threshold crossed fires. A drop from 0.8 to 0.2 runs only the 25%
-			// event. The original health is divided by the current max.
+			// Each threshold crossed fires, so a drop from 0.8 to 0.2 runs the 25%, 50% and 75%
+			// events. The original health is divided by the current max.
 			float origHealth = damageInfo.TargetOriginalHealth / MaxHealth;
 			float newHealth = CurrentHealthRatio;
 
@@ -1055,7 +1055,7 @@ namespace Game
 
 				SingletonBehavior<ChatterManager>.Instance.StartSoundSetChatter(ChatterEventType.LowHealth, gameObject);
 			}
-			else if (origHealth > 0.5f && newHealth <= 0.5f)
+			if (origHealth > 0.5f && newHealth <= 0.5f)
 			{
 				var scriptEvent = GetComponent<ScriptEvent>();
 				if (scriptEvent)
@@ -1063,7 +1063,7 @@ namespace Game
 					scriptEvent.ExecuteScript(ScriptEvent.ScriptEvents.OnHealthPercent50);
 				}
 			}
-			else if (origHealth > 0.75f && newHealth <= 0.75f)
+			if (origHealth > 0.75f && newHealth <= 0.75f)
 			{
 				var scriptEvent = GetComponent<ScriptEvent>();
 				if (scriptEvent)

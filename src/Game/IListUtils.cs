@@ -20,5 +20,19 @@ namespace Game
 			}
 			return result;
 		}
+
+		/// <summary>
+		/// Shuffles the list in place with the game's random source.
+		/// </summary>
+		public static void Shuffle<T>(this IList<T> list)
+		{
+			for (int i = list.Count - 1; i > 0; i--)
+			{
+				int j = OEIRandom.Index(i + 1);
+				T swap = list[i];
+				list[i] = list[j];
+				list[j] = swap;
+			}
+		}
 	}
 }

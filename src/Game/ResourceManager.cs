@@ -215,16 +215,49 @@ namespace Game
 		}
 
 		/// <summary>
-		/// There is no art to load: every asset comes back null, which callers take as a failed load.
+		/// An asset loaded with the level comes back as itself, or a copy when asked to instantiate.
+		/// There is no art to load: an animation controller, or a model asked to be instantiated,
+		/// comes back as a blank placeholder named after its path; any other asset, and an empty
+		/// path, come back null, which callers take as a failed load.
 		/// </summary>
 		public static UnityEngine.Object LoadAsset(string path, AssetBundleHint hint, bool instantiate = false, RootObjectContainer.ContainerType containerType = RootObjectContainer.ContainerType.LocalScene)
 		{
+			if (string.IsNullOrEmpty(path))
+			{
+				return null;
+			}
+			string name = Path.GetFileNameWithoutExtension(path);
+			UnityEngine.Object loaded;
+			if (s_loadedAssets.TryGetValue(name, out loaded) && loaded != null)
+			{
+				return instantiate ? UnityEngine.Object.Instantiate(loaded) : loaded;
+			}
+			if (hint == AssetBundleHint.Animation)
+			{
+				return new RuntimeAnimatorController { name = name };
+			}
+			if (instantiate)
+			{
+				return new GameObject(name);
+			}
 			return null;
+		}
+
+		private static readonly Dictionary<string, UnityEngine.Object> s_loadedAssets = new Dictionary<string, UnityEngine.Object>(StringComparer.OrdinalIgnoreCase);
+
+		/// <summary>
+		/// Keeps an asset loaded with the level (a creature it can summon) under its file name, for
+		/// IsAssetLoaded and LoadAsset. A destroyed asset counts as not loaded.
+		/// </summary>
+		public static void AddLoadedAsset(string path, UnityEngine.Object asset)
+		{
+			s_loadedAssets[Path.GetFileNameWithoutExtension(path)] = asset;
 		}
 
 		public static bool IsAssetLoaded(string path)
 		{
-			return false;
+			UnityEngine.Object loaded;
+			return !string.IsNullOrEmpty(path) && s_loadedAssets.TryGetValue(Path.GetFileNameWithoutExtension(path), out loaded) && loaded != null;
 		}
 
 		/// <summary>

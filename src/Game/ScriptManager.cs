@@ -15,7 +15,12 @@ namespace Game
 
 		public delegate bool ConditionalFunction(GameObject caster, GameObject owner, List<string> parameters);
 
-		private static readonly Dictionary<string, ScriptFunction> s_scripts = new Dictionary<string, ScriptFunction>(StringComparer.OrdinalIgnoreCase);
+		private static readonly Dictionary<string, ScriptFunction> s_scripts = new Dictionary<string, ScriptFunction>(StringComparer.OrdinalIgnoreCase)
+		{
+			{ "SetGlobalValue", (owner, parameters) => GlobalVariables.Instance.SetVariable(parameters[0], int.Parse(parameters[1])) },
+			{ "IncrementGlobalValue", (owner, parameters) => GlobalVariables.Instance.SetVariable(parameters[0], GlobalVariables.Instance.GetVariable(parameters[0]) + int.Parse(parameters[1])) },
+			{ "StartTimer", StartTimer },
+		};
 
 		private static readonly Dictionary<string, ConditionalFunction> s_conditionals = new Dictionary<string, ConditionalFunction>(StringComparer.OrdinalIgnoreCase)
 		{
@@ -108,6 +113,21 @@ namespace Game
 				}
 			}
 			return result;
+		}
+
+		/// <summary>
+		/// Starts the timer of the object named by the first parameter, or of the owner when none
+		/// is named.
+		/// </summary>
+		private static void StartTimer(GameObject owner, List<string> parameters)
+		{
+			GameObject target = parameters.Count > 0 ? GameObject.Find(parameters[0]) : owner;
+			Timer timer = target != null ? target.GetComponent<Timer>() : null;
+			if (timer == null)
+			{
+				throw new ArgumentException("No timer on '" + (parameters.Count > 0 ? parameters[0] : GameUtilities.GetDebugName(owner)) + "'.");
+			}
+			timer.StartTimer();
 		}
 
 		private static Health HealthOf(GameObject owner)

@@ -648,9 +648,16 @@ namespace Game
             {
                 int objHash = obj.GetHashCode();
 
-                // Only the hash is checked for duplicates, not the type. The same object queued
-                // under a second type is ignored until the first entry expires.
-                if( !m_delayedRemoveObjectHashes.Contains( objHash ) )
+                // An object already queued under this type keeps its first timer; under another
+                // type it is queued again.
+                bool alreadyQueued = false;
+                for( int i = 0; i < m_delayedRemoveObjectHashes.Count; ++i )
+                {
+                    if( m_delayedRemoveObjectHashes[i] == objHash && m_delayedRemoveObjectTypes[i] == targetType )
+                        alreadyQueued = true;
+                }
+
+                if( !alreadyQueued )
                 {
                     m_delayedRemoveObjectHashes.Add( objHash );
                     m_delayedRemoveObjectTimers.Add( cooldown );
@@ -747,9 +754,9 @@ namespace Game
                         return;
 
                     string displayTextF = string.Empty;
-                    // Flavour text for party events is shown in the AllOff and PartyOnly modes,
+                    // Flavour text for party events is shown in the AllOn and PartyOnly modes,
                     // and suppressed otherwise.
-                    if( GameState.Option.KillCamFlavorDisplayMode == GameMode.KillCamFlavorMode.AllOff ||
+                    if( GameState.Option.KillCamFlavorDisplayMode == GameMode.KillCamFlavorMode.AllOn ||
                         GameState.Option.KillCamFlavorDisplayMode == GameMode.KillCamFlavorMode.PartyOnly )
                         displayTextF = isPartyCount ? GuiStringTable.GetText( 5102 ) : string.Format( GuiStringTable.GetText( 5104, CharacterStatsUtility.GetGender( source ) ), CharacterStatsUtility.NameColored( source ) );
 
@@ -779,7 +786,7 @@ namespace Game
                         return;
                     
                     string displayTextD = string.Empty;
-                    if( GameState.Option.KillCamFlavorDisplayMode == GameMode.KillCamFlavorMode.AllOff ||
+                    if( GameState.Option.KillCamFlavorDisplayMode == GameMode.KillCamFlavorMode.AllOn ||
                         GameState.Option.KillCamFlavorDisplayMode == GameMode.KillCamFlavorMode.PartyOnly )
                         displayTextD = isPartyCountDeath ? GuiStringTable.GetText( 5102 ) : string.Format( GuiStringTable.GetText( 5103, CharacterStatsUtility.GetGender( source ) ), CharacterStatsUtility.NameColored( source ) );
 
@@ -809,7 +816,7 @@ namespace Game
                         return;
 
                     string displayTextH = string.Empty;
-                    if( GameState.Option.KillCamFlavorDisplayMode == GameMode.KillCamFlavorMode.AllOff ||
+                    if( GameState.Option.KillCamFlavorDisplayMode == GameMode.KillCamFlavorMode.AllOn ||
                         GameState.Option.KillCamFlavorDisplayMode == GameMode.KillCamFlavorMode.EnemiesOnly )
                         displayTextH = isEnemyCount ? GuiStringTable.GetText( KillCamEncounterCompleteStringIDs[Random.Range( 0, KillCamEncounterCompleteStringIDs.Length )] ) : GuiStringTable.GetText( KillCamEnemyKilledStringIDs[Random.Range( 0, KillCamEnemyKilledStringIDs.Length )], CharacterStatsUtility.GetGender( source ) );
 
@@ -837,7 +844,7 @@ namespace Game
                         return;
 
                     string displayTextG = string.Empty;
-                    if( GameState.Option.KillCamFlavorDisplayMode == GameMode.KillCamFlavorMode.AllOff ||
+                    if( GameState.Option.KillCamFlavorDisplayMode == GameMode.KillCamFlavorMode.AllOn ||
                         GameState.Option.KillCamFlavorDisplayMode == GameMode.KillCamFlavorMode.EnemiesOnly )
                         displayTextG = GuiStringTable.GetText( KillCamEnemyGibbedStringIDs[Random.Range( 0, KillCamEnemyGibbedStringIDs.Length )], CharacterStatsUtility.GetGender( source ) );
 
@@ -1195,7 +1202,7 @@ namespace Game
         public void OnCameraPan()
         {
             if( DisableFollowOnCameraPan )
-                m_followActive = false;
+                CancelFollow();
 
             m_preventTrackingTimer = PanDisableTime;
             m_timeToUseStrongSpring = 0;
@@ -1211,9 +1218,10 @@ namespace Game
 
         public void OnPartyMoveCommand()
         {
-            if( EnableFollowOnPartyMoveCommand )
+            if( EnableFollowOnPartyMoveCommand && !m_followActive )
             {
                 m_followActive = true;
+                OnFollowActiveChanged.Trigger( m_followActive );
             }
 
             Bounds selectedPartyMemberBounds = GetFocusBounds( TrackingTargetType.SelectedPartyMember );
@@ -1379,12 +1387,10 @@ namespace Game
             // now start dropping outliers
 
             float outDist = (Vector3.SqrMagnitude( focusPoint.center - trackedPartyReference.transform.position ));
-            // The loop compares a squared distance against
-            // MaxDistanceFromPartyLeaderBeforeDropping, so the setting acts as a squared
-            // threshold. The default of 64 drops outliers once the bounds centre is more than 8
-            // units from the reference member. The Count > 1 guard keeps at least one member, so
-            // the loop always ends.
-            while( outDist > MaxDistanceFromPartyLeaderBeforeDropping && m_filteredPartyTrackingList.Count > 1 )
+            // Outliers are dropped while the bounds centre is more than
+            // MaxDistanceFromPartyLeaderBeforeDropping from the reference member. The Count > 1
+            // guard keeps at least one member, so the loop always ends.
+            while( outDist > MaxDistanceFromPartyLeaderBeforeDropping * MaxDistanceFromPartyLeaderBeforeDropping && m_filteredPartyTrackingList.Count > 1 )
             {
                 // 1. Find the furthest away object
                 float largestDistance = -1f;

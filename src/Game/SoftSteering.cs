@@ -206,7 +206,7 @@ namespace Game
 				if (pathingMover.SoftSteering.SoftObstacle == m_mover)
 				{
 					// If we are not on the player team, never steer to a player team mover that is already steering around me.
-					if (!IsPlayerSteerTeam(pathingMover))
+					if (!IsPlayerSteerTeam(m_mover))
 						continue;
 
 					// If we are both on the player team, ignore

@@ -913,7 +913,7 @@ namespace Game
 
 			// Instances that are missing game data or a target are removed during load rather than
 			// kept half-built.
-			if (DataObject.IsNullOrEmpty(GameData))
+			if (GameData == null)
 			{
 				Debug.LogWarning("StatusEffect '" + ToString() + "' was missing Game Data after load (Origin is '" + Origin + "'). Killing it.");
 				Remove(false);				
@@ -1023,10 +1023,6 @@ namespace Game
 
 				origin = origin.GetOrigin();
 			}
-
-			// Every fresh add resets DurationScale to 1. Any scaling has to be set after OnAdd and
-			// before OnStart computes the duration.
-			DurationScale = 1.0f;
 
 			StatusEffectAddResult result = new StatusEffectAddResult(StatusEffectAddResultType.Success, this);
 
@@ -1780,6 +1776,7 @@ namespace Game
 				else
 				{
 					m_stackedEffects.Add(effect);
+					effect.StackedParent = this;
 				}
 			}
 			// The moved instance keeps no stack of its own after the transfer.
@@ -1943,7 +1940,7 @@ namespace Game
 					// raw values. Each stacked multiplier is turned into steps, the steps are
 					// summed, and the sum is turned back into one multiplier. MultiplierToSteps
 					// and StepsToMultiplier must stay inverse for this to hold.
-					float steps = Onyx.Math.MultiplierToSteps(value);
+					float steps = Onyx.Math.MultiplierToSteps(value.BaseValue);
 					steps += Onyx.Math.MultiplierToSteps(stackedValue);
 					value.BaseValue = Onyx.Math.StepsToMultiplier(steps);
 				}
@@ -1952,7 +1949,7 @@ namespace Game
 					// Same step-space sum as the Multiply case, except each stacked value
 					// contributes only its square root. Extra stacks therefore add less than the
 					// first instance does.
-					float steps = Onyx.Math.MultiplierToSteps(value);
+					float steps = Onyx.Math.MultiplierToSteps(value.BaseValue);
 					steps += Onyx.Math.MultiplierToSteps(Mathf.Sqrt(stackedValue));
 					value.BaseValue = Onyx.Math.StepsToMultiplier(steps);
 				}

@@ -371,7 +371,7 @@ namespace Game
 		private static Func<IStatusEffectDisplayCommon, bool> NotIsDisplayOverriddenPredicate = NotIsDisplayOverridden;
 		/// <summary>
 		/// This builds stat block entries in two passes. The first pass recurses into attacks and
-		/// child effects. The second adds one entry for each affliction and non-affliction group of
+		/// child effects. The second adds one entry for each hostile and beneficial group of
 		/// the effects that display themselves.
 		/// </summary>
 		public static void ListToStringEffects(StatusEffectListFormatProvider formatProvider, IEnumerable<IStatusEffectDisplayCommon> effects, IStatusEffectContextDataSource source,
@@ -519,11 +519,11 @@ namespace Game
 			WeaponAttackAbilityGameData weaponAttack = source as WeaponAttackAbilityGameData;
 			foreach (var targetGroup in groupedStatusEffects)
 			{
-				// Afflictions and non-afflictions become separate entries, each with its own
+				// Hostile and beneficial effects become separate entries, each with its own
 				// hostile and negative flags.
 				foreach (var hostileGroup in targetGroup.GroupBy(delegate(IStatusEffectDisplayCommon effect)
 				{
-					return effect.GameData.IsAffliction;
+					return effect.GameData.IsHostile;
 				}))
 				{
 					bool hostile = false;

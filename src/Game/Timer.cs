@@ -112,11 +112,11 @@ namespace Game
 				Delay -= Time.deltaTime;
 				if(Delay <= 0.0f)
 				{
+					// Cleared before the script runs, so a script that calls StartTimer restarts
+					// it; the event fires once per run.
+					m_running = false;
 					if(m_ScriptEvent)
 						m_ScriptEvent.ExecuteScript(ScriptEvent.ScriptEvents.OnTimerFinished);
-					// Cleared after the script runs, so a script that calls StartTimer is
-					// overridden; the event fires once per run.
-					m_running = false;
 				}
 			}
 		}

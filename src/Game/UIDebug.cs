@@ -64,6 +64,15 @@ namespace Game
 			m_texts[tag] = text;
 		}
 
+		/// <summary>
+		/// The text the tag shows; null when it shows none.
+		/// </summary>
+		public string GetText(string tag)
+		{
+			string text;
+			return m_texts.TryGetValue(tag, out text) ? text : null;
+		}
+
 		public void RemoveText(string tag)
 		{
 			m_texts.Remove(tag);

@@ -6,8 +6,9 @@ namespace Onyx
   /// <summary>
   /// Drives an Animator for the AnimationController: it keeps the animation asked for (desired)
   /// and the one the animator has entered (current), forwards parameters to the bound animator and
-  /// tracks the state the animator is in. An animation plays for the length of its state and then
-  /// the animator falls back to idle; the current animation stays recorded until it is cleared.
+  /// tracks the state the animator is in. An animation plays for the length of its state (the
+  /// length of the controller's clip of that name, 0 without one) and then the animator falls
+  /// back to idle; the current animation stays recorded until it is cleared.
   /// </summary>
   public class AnimationPlayer
   {
@@ -50,6 +51,7 @@ namespace Onyx
     private int m_stateVariation;
     private float m_stateTime;
     private float m_stateLength;
+    private float m_blendTimeRemaining;
 
     public Animator Avatar
     {
@@ -186,6 +188,8 @@ namespace Onyx
         return;
       }
 
+      m_blendTimeRemaining = Mathf.Max(0f, m_blendTimeRemaining - Time.deltaTime);
+
       if (m_pending)
       {
         m_pending = false;
@@ -237,6 +241,25 @@ namespace Onyx
       return m_avatar != null && m_avatar.IsInTransition(0) && m_stateTagHash == tagHash;
     }
 
+    /// <summary>
+    /// The animator has entered a state with this tag, as its state machine does after a trigger
+    /// (the stand-in animator runs none, so its driver reports it). It plays for the length given,
+    /// then the animator returns to idle.
+    /// </summary>
+    public void EnterTaggedState(string tag, float length)
+    {
+      EnterState(tag, 0);
+      m_stateLength = length;
+    }
+
+    /// <summary>
+    /// True while a controller swap is still cross-fading from the old controller.
+    /// </summary>
+    public bool IsBlendingController
+    {
+      get { return m_blendTimeRemaining > 0f; }
+    }
+
     public float GetCurrentAnimationLength()
     {
       return m_stateLength;
@@ -263,6 +286,7 @@ namespace Onyx
         return false;
       }
       m_avatar.runtimeAnimatorController = controller;
+      m_blendTimeRemaining = blendTime;
       EnterIdle();
       return true;
     }
@@ -339,7 +363,26 @@ namespace Onyx
       m_stateVariation = variation;
       m_stateTagHash = Animator.StringToHash(stateName);
       m_stateTime = 0f;
-      m_stateLength = 0f;
+      m_stateLength = GetClipLength(stateName);
+    }
+
+    /// <summary>
+    /// The length of the controller's clip named after the state; 0 when it has none.
+    /// </summary>
+    private float GetClipLength(string stateName)
+    {
+      RuntimeAnimatorController controller = m_avatar != null ? m_avatar.runtimeAnimatorController : null;
+      if (controller != null && controller.animationClips != null)
+      {
+        foreach (AnimationClip clip in controller.animationClips)
+        {
+          if (clip != null && clip.name == stateName)
+          {
+            return clip.length;
+          }
+        }
+      }
+      return 0f;
     }
 
     private void EnterIdle()

@@ -14,5 +14,14 @@ namespace Onyx
     {
       m_parameters[parameter] = value;
     }
+
+    /// <summary>
+    /// The value last set for the parameter; 0 when it was never set.
+    /// </summary>
+    public float GetParameter(string parameter)
+    {
+      float value;
+      return m_parameters.TryGetValue(parameter, out value) ? value : 0f;
+    }
   }
 }

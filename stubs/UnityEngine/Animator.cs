@@ -57,9 +57,12 @@ namespace UnityEngine
 			m_integers[id] = value;
 		}
 
+		/// <summary>
+		/// A trigger reads as a bool that stays set until it is reset.
+		/// </summary>
 		public bool GetBool(int id)
 		{
-			return m_bools.TryGetValue(id, out bool value) && value;
+			return (m_bools.TryGetValue(id, out bool value) && value) || m_triggers.Contains(id);
 		}
 
 		public void SetBool(int id, bool value)

@@ -6,7 +6,8 @@ namespace Game.AI
 {
 	/// <summary>
 	/// An ordered list of states that share one params object. The behavior runs its states one
-	/// after another, each until it is finished; a repeating behavior starts over from its first
+	/// after another, each until it is finished, skipping those kept for a hit when its action
+	/// missed and those kept for a miss when it hit; a repeating behavior starts over from its first
 	/// state while its params have more to do. Behaviors come from AIBehaviorManager's pool and go
 	/// back to it when they are popped.
 	/// </summary>
@@ -255,6 +256,10 @@ namespace Game.AI
 			CurrentState.OnExit();
 
 			++m_stateIndex;
+			while (m_stateIndex < m_states.Count && !ShouldRun(m_stateData[m_stateIndex]))
+			{
+				++m_stateIndex;
+			}
 			if (m_stateIndex >= m_states.Count)
 			{
 				if (m_repeats && PrepareRepeat())
@@ -270,6 +275,21 @@ namespace Game.AI
 			}
 
 			EnterCurrentState();
+		}
+
+		/// <summary>
+		/// A state kept for a hit or a miss runs only when the behavior's action ended that way.
+		/// </summary>
+		private bool ShouldRun(AIStateData stateData)
+		{
+			if (stateData.Condition == AIStateCondition.Always)
+			{
+				return true;
+			}
+
+			ActionParams actionParams = m_params as ActionParams;
+			bool isMiss = actionParams != null && actionParams.IsMiss;
+			return (stateData.Condition == AIStateCondition.OnMiss) == isMiss;
 		}
 
 		/// <summary>

@@ -8,7 +8,7 @@ namespace Game.AI
 	/// A character's behaviors, the newest on top. Only the top behavior runs; the ones beneath it
 	/// are suspended (their state exited) and resume when everything above them is popped. The
 	/// default behavior sits at the bottom and is never popped by finishing. A behavior pushed while
-	/// the current state is running a sub-behavior, such as a jump, waits as the queued behavior.
+	/// the current state is in the middle of a jump waits as the queued behavior.
 	/// </summary>
 	public class AIBehaviorStack
 	{
@@ -93,7 +93,7 @@ namespace Game.AI
 
 		/// <summary>
 		/// Puts a behavior on top. A behavior of lower priority than the current one is turned away
-		/// and freed; while the current state runs a sub-behavior the new one is queued instead.
+		/// and freed; while the current state runs a jump the new one is queued instead.
 		/// With replaceSameType, behaviors of the same type already on the stack, and everything
 		/// above them, are popped first so the new one takes their place.
 		/// </summary>
@@ -111,7 +111,7 @@ namespace Game.AI
 				return false;
 			}
 
-			if (current != null && current.CurrentState != null && current.CurrentState.SubBehavior != null)
+			if (current != null && current.CurrentState != null && current.CurrentState.SubBehavior != null && current.CurrentState.SubBehavior.BehaviorType == AIBehaviorType.Jump)
 			{
 				if (m_queuedBehavior != null)
 				{

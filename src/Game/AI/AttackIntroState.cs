@@ -49,7 +49,7 @@ namespace Game.AI
 
 			if (m_attack != null)
 			{
-				Vector2 targetPos = m_actionParams.GetPosition();
+				Vector3 targetPos = m_actionParams.GetPosition();
 
 				if( m_aiController.IsFacingTarget( targetPos ) )
 				{
@@ -72,13 +72,12 @@ namespace Game.AI
 		}
 		public override void Update()
 		{
-			// The state ends if the attack now belongs to another owner, though the rest of this
-			// update still runs.
 			if (m_attack.Owner != Owner)
 			{
 				// This could happen if this attack has been stolen by someone else
 				m_actionParams.CurrentAction.IsActionFinished = true;
 				m_isStateFinished = true;
+				return;
 			}
 			if (m_hasAttackAnimStarted)
 			{
@@ -100,7 +99,7 @@ namespace Game.AI
 			{
 				// The animation waits until the owner faces the target; FaceTarget below turns it
 				// each frame.
-				Vector2 targetPos = m_actionParams.GetPosition();
+				Vector3 targetPos = m_actionParams.GetPosition();
 				if( m_aiController.IsFacingTarget( targetPos ) )
 				{
 					PlayAttackAnimation();

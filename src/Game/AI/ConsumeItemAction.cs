@@ -28,9 +28,6 @@ namespace Game.AI
             return ActionType.ConsumeItem;
         }
 
-        /// <summary>
-        /// m_attack is not cleared here, so it can keep a value from an earlier use.
-        /// </summary>
         public override void Reset()
         {
             base.Reset();
@@ -38,6 +35,7 @@ namespace Game.AI
             m_ability = null;
             m_isAbilityTriggered = false;
             m_animationVariation = 0;
+            m_attack = null;
         }
 
         /// <summary>

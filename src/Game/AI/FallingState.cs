@@ -46,6 +46,7 @@ namespace Game.AI
             m_mover               = null;
             m_skeleton            = null;
             m_velocity            = Vector3.zero;
+            m_launchVelocity      = 0.0f;
 
             base.Reset();
         }
@@ -73,7 +74,7 @@ namespace Game.AI
 
             // The character stays busy while airborne, and OnExit clears the flag again.
             m_aiController.IsBusy = true;
-            m_faction.HideUIInfo = false;
+            m_faction.HideUIInfo = true;
 
             m_mover.enabled = true;
             // A child named "ModelVisuals" is preferred; the skeleton search is only the fallback,

@@ -19,11 +19,9 @@ namespace Game.AI
             PerformRequestHelpOnArrival = false;
             RequestHelpTimer = null;
         }
-        /// <summary>
-        /// base.Reset is not called here.
-        /// </summary>
         public override void Reset()
         {
+            base.Reset();
             Waypoint = null;
             Guard = null;
             Enemy = null;

@@ -62,6 +62,7 @@ namespace Game.AI
             base.Reset();
 
             m_aiController = null;
+            m_townie       = null;
             m_fleeParams   = null;
         }
 

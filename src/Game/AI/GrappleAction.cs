@@ -25,12 +25,10 @@ namespace Game.AI
         {
         }
 
-        /// <summary>
-        /// m_ability is not cleared here; SetAbility replaces it.
-        /// </summary>
         public override void Reset()
         {
             base.Reset();
+            m_ability = null;
             m_attack = null;
         }
 

@@ -94,13 +94,13 @@ namespace Game.AI
 
 		public override void OnExit()
 		{
-			base.OnExit();
-
 			// Nothing was reserved or changed when entry ended early.
 			if (this.m_waypoint == null)
 			{
 				return;
 			}
+
+			base.OnExit();
 
 			if (m_animationController != null)
 			{

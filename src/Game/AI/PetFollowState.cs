@@ -75,9 +75,16 @@ namespace Game.AI
 
 			m_mover.enabled = true;
 			m_pathingController.Init(Owner, m_pathingParams, true);
-			// This handler stays subscribed after the state exits; the Owner check below catches
-			// calls that come later.
 			m_pathingController.Mover.OnMovementBlocked += OnMovementBlocked;
+		}
+
+		public override void OnExit()
+		{
+			if (m_mover != null)
+			{
+				m_mover.OnMovementBlocked -= OnMovementBlocked;
+			}
+			base.OnExit();
 		}
 
 		private void OnMovementBlocked(System.Object sender, EventArgs e)

@@ -53,9 +53,7 @@ namespace Game.AI
 
 			for (int i = 0; i < maxAttempts && !success; ++i)
 			{
-				// insideUnitCircle gives a length below 1, so the real distance can be shorter
-				// than minRange, anywhere from 0 up to 4.5.
-				m_pathingParams.Destination = summoner.transform.position + Onyx.Math.ToVector3(UnityEngine.Random.insideUnitCircle * UnityEngine.Random.Range(minRange, maxRange));
+				m_pathingParams.Destination = summoner.transform.position + Onyx.Math.ToVector3(UnityEngine.Random.insideUnitCircle.normalized * UnityEngine.Random.Range(minRange, maxRange));
 
 				bool hasLOS = GameUtilities.LineofSight(summoner.transform.position, m_pathingParams.Destination, 1f);
 

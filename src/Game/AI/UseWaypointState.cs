@@ -23,6 +23,7 @@ namespace Game.AI
         float               m_timeToExit;
         bool                m_isReadyToExit = true;
         bool                m_hasStartedAnimation;
+        bool                m_isOccupying;
         GameObject          m_conversationFaceObject;
         FlowChartPlayer     m_activeConversation;
         Transform           m_skeleton;
@@ -51,6 +52,7 @@ namespace Game.AI
             m_timeToExit                = 0.0f;
             m_isReadyToExit             = true;
             m_hasStartedAnimation       = false;
+            m_isOccupying               = false;
             m_conversationFaceObject    = null;
             m_activeConversation        = null;
             m_skeleton                  = null;
@@ -107,9 +109,9 @@ namespace Game.AI
                 m_mover.TargetWaypoint = waypointObject;
             }
 
-            // Every path that gets here is balanced by ClearOccupied in OnExit, which only skips
-            // when no waypoint was found.
+            // Balanced by ClearOccupied in OnExit, which skips a waypoint never occupied.
             m_waypoint.Occupy();
+            m_isOccupying = true;
 
             SnapToWaypointPosition();
 
@@ -126,7 +128,10 @@ namespace Game.AI
                 return;
             }
 
-            m_waypoint.ClearOccupied();
+            if (m_isOccupying)
+            {
+                m_waypoint.ClearOccupied();
+            }
 
             if (m_animController != null)
             {

@@ -6,7 +6,7 @@ using Game.AI;
 
 namespace Game.GameData
 {
-	public class AttackAOEGameData : AttackBaseGameData
+	public class AttackAOEGameData : AttackRangedGameData
 	{
 		public new const string DataTypeID = "17b4dd75-792b-4050-863c-896a5d58e34e";
 		public new const string BundleName = "attacks";

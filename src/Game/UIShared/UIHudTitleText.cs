@@ -13,6 +13,14 @@ namespace Game.UI
 		private float m_timeRemaining;
 
 		/// <summary>
+		/// The text showing; empty when none is.
+		/// </summary>
+		public string Title
+		{
+			get { return m_title; }
+		}
+
+		/// <summary>
 		/// Shows the text for the duration plus the fade; a new text replaces the one showing.
 		/// </summary>
 		public void ShowText(string title, string subtitle, float duration, float fadeTime, Color color)

@@ -5,11 +5,5 @@ namespace Game.UI
 	/// </summary>
 	public class UIInterstitialManager : UISingletonHudWindow<UIInterstitialManager>
 	{
-		private bool m_windowActive;
-
-		public bool WindowActive()
-		{
-			return m_windowActive;
-		}
 	}
 }

@@ -1,0 +1,56 @@
+using Game;
+using UnityEngine;
+
+namespace Host
+{
+	public partial class MainScene
+	{
+		/// <summary>
+		/// Seconds the characters' attack clip plays.
+		/// </summary>
+		public const float AttackClipLength = 1.5f;
+
+		public PathFindingManager PathFindingManager { get; private set; }
+
+		public ConversationManager ConversationManager { get; private set; }
+
+		public WeatherManager WeatherManager { get; private set; }
+
+		/// <summary>
+		/// The first waypoint of the patrol route; its next one leads on to the route's end.
+		/// </summary>
+		public Waypoint PatrolStart { get; private set; }
+
+		partial void BuildAIParts()
+		{
+			PathFindingManager = AddGlobal<PathFindingManager>();
+			ConversationManager = AddGlobal<ConversationManager>();
+			WeatherManager = AddGlobal<WeatherManager>();
+
+			var controller = new RuntimeAnimatorController { name = "Character Animations" };
+			controller.animationClips = new[] { new AnimationClip { name = "attack", length = AttackClipLength } };
+			foreach (GameObject character in new[] { PlayerCharacter, Hostile })
+			{
+				character.GetComponent<Animator>().runtimeAnimatorController = controller;
+				AddChild(character.transform, "ModelVisuals");
+			}
+			m_started.Add("character animations with a " + AttackClipLength + " s attack clip, and character models");
+
+			Waypoint end = AddWaypoint("Patrol End", new Vector3(5f, 0f, 20f), 0f, null);
+			PatrolStart = AddWaypoint("Patrol Start", new Vector3(0f, 0f, 20f), 1f, end);
+			m_started.Add("patrol route 'Patrol Start' -> 'Patrol End'");
+		}
+
+		private static Waypoint AddWaypoint(string name, Vector3 position, float pauseTime, Waypoint next)
+		{
+			var waypoint = new GameObject(name);
+			waypoint.SetActive(false);
+			waypoint.transform.position = position;
+			Waypoint component = waypoint.AddComponent<Waypoint>();
+			component.PauseTime = pauseTime;
+			component.NextWaypoint = next;
+			waypoint.SetActive(true);
+			return component;
+		}
+	}
+}

@@ -1,0 +1,6 @@
+namespace Game.GameData
+{
+	public class SliderAudioEventListGameDataReference
+	{
+	}
+}

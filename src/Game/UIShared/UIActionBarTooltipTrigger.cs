@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Game.UI
+{
+	public class UIActionBarTooltipTrigger : MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using Onyx;
+
+namespace Game.UI
+{
+	public class UIJournalContentText : OnyxBehavior
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace Game.UI
+{
+	public class UIParentSelectorListenerPopulator<T> : UIPopulator
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace Game.UI
+{
+	public class UITree : UIPopulator
+	{
+	}
+}

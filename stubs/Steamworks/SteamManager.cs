@@ -1,0 +1,5 @@
+// Stand-in for the storefront's SteamManager: the storefront never runs here.
+
+public class SteamManager
+{
+}

@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Game;
+using Game.GameData;
+using Host;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Onyx;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.CharacterStatsJobs
+{
+	public class LifecycleAndSaveTests
+	{
+		[Fact]
+		public void StartingTheSceneSetsUpBothCharactersAndAnnouncesEach()
+		{
+			var started = new List<CharacterStats>();
+			EventHandler onStart = (sender, e) => started.Add((CharacterStats)sender);
+			CharacterStats.OnCharacterStatsStart += onStart;
+			try
+			{
+				using (var log = new ErrorLog())
+				using (var s = new StatsScene())
+				{
+					Assert.Equal(new[] { s.Player, s.Wolf }.OrderBy(c => c.name), started.OrderBy(c => c.name));
+					Assert.True(s.Player.IsPartyMember);
+					Assert.False(s.Wolf.IsPartyMember);
+					Assert.NotNull(s.Player.GetComponent<AnimationAudioPlayer>());
+					Assert.Equal((2, 1000), (s.Wolf.Level, s.Wolf.Experience));
+					Assert.Equal((1, 0), (s.Player.Level, s.Player.Experience));
+
+					var recruit = new GameObject("Recruit").AddComponent<CharacterStats>();
+					Assert.Same(recruit.AbilityList, recruit.GetComponent<AbilityList>());
+					Assert.Same(recruit.StatusEffectManager, recruit.GetComponent<StatusEffectManager>());
+					Assert.Empty(log.Errors);
+				}
+			}
+			finally
+			{
+				CharacterStats.OnCharacterStatsStart -= onStart;
+			}
+		}
+
+		[Fact]
+		public void SaveAndLoadRoundTripThroughAStream()
+		{
+			using (var s = new StatsScene())
+			{
+				var retired = new GenericTalentGameData { ID = Guid.NewGuid() };
+				s.Player.AddTalent(retired);
+				s.Player.Level = 5;
+				s.Player.AttackerToHitRollOverride = 7;
+				var stream = new MemoryStream();
+				var writer = new BinaryWriter(stream);
+				PersistentUtils.WriteInt(writer, s.Player.GetSaveVersion());
+				s.Player.Save(writer);
+				writer.Flush();
+
+				s.Player.Level = 9;
+				s.Player.AttackerToHitRollOverride = -1;
+				stream.Position = 0;
+				var reader = new BinaryReader(stream);
+				s.Player.Load(reader, PersistentUtils.ReadInt(reader));
+
+				Assert.Equal((5, 7), (s.Player.Level, s.Player.AttackerToHitRollOverride));
+				Assert.Same(GenericTalentGameData.Empty, Assert.Single(s.Player.Talents));
+				Exception e = Assert.Throws<Exception>(() => s.Player.Load(reader, 5));
+				Assert.StartsWith("Invalid version number 5", e.Message);
+			}
+		}
+
+		[Fact]
+		public void JsonSaveWritesMembersWithoutBracesAndJsonLoadOnlyRegisters()
+		{
+			using (var s = new StatsScene())
+			{
+				var json = new StringBuilder();
+				s.Player.SaveJson(json);
+				string members = json.ToString();
+				Assert.StartsWith("\"m_experience\":0,", members);
+				Assert.EndsWith("\"AbilityHistory\":[]", members);
+				Assert.Equal(1, (int)JObject.Parse("{" + members + "}")["Level"]);
+
+				s.Player.Level = 3;
+				s.Player.LoadJson(new JsonTextReader(new StringReader("{" + members + "}")));
+				Assert.Equal(3, s.Player.Level);
+				SaveLoadManager.LoadedObject loaded = SaveLoadManager.LoadedObjects.Last();
+				Assert.Same(s.Player, loaded.Data);
+				Assert.Equal(1, loaded.Version);
+			}
+		}
+	}
+}
