@@ -1,4 +1,6 @@
+using System;
 using Game;
+using Game.GameData;
 using UnityEngine;
 
 namespace Host
@@ -16,15 +18,27 @@ namespace Host
 
 		public WeatherManager WeatherManager { get; private set; }
 
+		public static readonly Guid LeanAmbientID = new Guid("d918e0d6-469d-4b14-be93-2b80bfe46faa");
+
 		/// <summary>
 		/// The first waypoint of the patrol route; its next one leads on to the route's end.
 		/// </summary>
 		public Waypoint PatrolStart { get; private set; }
 
+		/// <summary>
+		/// Where townsfolk spend 5 s leaning at a market stall, 1 s of it getting up again.
+		/// </summary>
+		public Waypoint MarketStall { get; private set; }
+
+		/// <summary>
+		/// A waypoint under a roof, where townsfolk take cover from bad weather.
+		/// </summary>
+		public Waypoint Shelter { get; private set; }
+
 		partial void BuildAIParts()
 		{
 			PathFindingManager = AddGlobal<PathFindingManager>();
-			ConversationManager = AddGlobal<ConversationManager>();
+			ConversationManager = ConversationManager.Instance;
 			WeatherManager = AddGlobal<WeatherManager>();
 
 			var controller = new RuntimeAnimatorController { name = "Character Animations" };
@@ -39,6 +53,12 @@ namespace Host
 			Waypoint end = AddWaypoint("Patrol End", new Vector3(5f, 0f, 20f), 0f, null);
 			PatrolStart = AddWaypoint("Patrol Start", new Vector3(0f, 0f, 20f), 1f, end);
 			m_started.Add("patrol route 'Patrol Start' -> 'Patrol End'");
+
+			MarketStall = AddWaypoint("Market Stall", new Vector3(-5f, 0f, 20f), 5f, null);
+			MarketStall.AmbientAnimation = new AmbientAnimationGameDataReference { ID = LeanAmbientID, ExitTime = 1f };
+			Shelter = AddWaypoint("Shelter", new Vector3(-5f, 0f, 25f), 0f, null);
+			SetField(Shelter, "m_useForWeatherCover", true);
+			m_started.Add("waypoints 'Market Stall' (lean, 5 s) and 'Shelter' (weather cover)");
 		}
 
 		private static Waypoint AddWaypoint(string name, Vector3 position, float pauseTime, Waypoint next)

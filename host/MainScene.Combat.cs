@@ -6,7 +6,8 @@ namespace Host
 {
 	/// <summary>
 	/// What a level holds for its fights: the attack effects holder, a combat event listener whose
-	/// scripts count the fight's events in global variables, and the wolf's own script events.
+	/// scripts count the fight's events in global variables, the wolf's own script events and the
+	/// creatures the level loads for summoning.
 	/// </summary>
 	public partial class MainScene
 	{
@@ -24,20 +25,8 @@ namespace Host
 
 		public CombatEventListener CombatListener { get; private set; }
 
-		public ScriptEvent WolfScriptEvents { get; private set; }
-
-		public GameObject WolfPupPrefab { get; private set; }
-
 		partial void BuildCombatParts()
 		{
-			if (ConversationManager.Instance == null)
-			{
-				AddGlobal<ConversationManager>();
-			}
-			if (GlobalVariables.Instance == null)
-			{
-				AddGlobal<GlobalVariables>();
-			}
 			BuildAttackFx();
 			BuildCombatListener();
 			BuildWolfScriptEvents();
@@ -87,10 +76,10 @@ namespace Host
 
 		private void BuildWolfScriptEvents()
 		{
-			WolfScriptEvents = Hostile.AddComponent<ScriptEvent>();
-			AddCounter(WolfScriptEvents, ScriptEvent.ScriptEvents.OnHealthPercent75, WolfHealth75Variable);
-			AddCounter(WolfScriptEvents, ScriptEvent.ScriptEvents.OnHealthPercent50, WolfHealth50Variable);
-			AddCounter(WolfScriptEvents, ScriptEvent.ScriptEvents.OnHealthPercent25, WolfHealth25Variable);
+			ScriptEvent scriptEvent = Hostile.AddComponent<ScriptEvent>();
+			AddCounter(scriptEvent, ScriptEvent.ScriptEvents.OnHealthPercent75, WolfHealth75Variable);
+			AddCounter(scriptEvent, ScriptEvent.ScriptEvents.OnHealthPercent50, WolfHealth50Variable);
+			AddCounter(scriptEvent, ScriptEvent.ScriptEvents.OnHealthPercent25, WolfHealth25Variable);
 			m_started.Add("ScriptEvent on 'Wolf' counting its health thresholds");
 		}
 
@@ -102,20 +91,20 @@ namespace Host
 		{
 			var library = new GameObject("Creature Prefabs");
 			library.SetActive(false);
-			WolfPupPrefab = new GameObject("Wolf Pup");
-			WolfPupPrefab.transform.SetParent(library.transform, false);
-			CharacterStats stats = WolfPupPrefab.AddComponent<CharacterStats>();
+			var pup = new GameObject("Wolf Pup");
+			pup.transform.SetParent(library.transform, false);
+			CharacterStats stats = pup.AddComponent<CharacterStats>();
 			stats.CharacterStatsData.ID = HostileStatsID;
-			WolfPupPrefab.AddComponent<Health>();
-			WolfPupPrefab.AddComponent<StatusEffectManager>();
-			WolfPupPrefab.AddComponent<Animator>();
-			WolfPupPrefab.AddComponent<AnimationController>();
-			WolfPupPrefab.AddComponent<Mover>();
-			WolfPupPrefab.AddComponent<AIController>();
-			WolfPupPrefab.AddComponent<Equipment>();
-			WolfPupPrefab.AddComponent<AbilityList>();
-			WolfPupPrefab.AddComponent<Faction>().RealTeam = Hostile.GetComponent<Faction>().RealTeam;
-			ResourceManager.AddLoadedAsset(WolfPupAsset, WolfPupPrefab);
+			pup.AddComponent<Health>();
+			pup.AddComponent<StatusEffectManager>();
+			pup.AddComponent<Animator>();
+			pup.AddComponent<AnimationController>();
+			pup.AddComponent<Mover>();
+			pup.AddComponent<AIController>();
+			pup.AddComponent<Equipment>();
+			pup.AddComponent<AbilityList>();
+			pup.AddComponent<Faction>().RealTeam = Hostile.GetComponent<Faction>().RealTeam;
+			ResourceManager.AddLoadedAsset(WolfPupAsset, pup);
 			var husk = new GameObject("Husk");
 			husk.transform.SetParent(library.transform, false);
 			ResourceManager.AddLoadedAsset(HuskAsset, husk);

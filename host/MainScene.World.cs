@@ -43,6 +43,8 @@ namespace Host
 
 		public GenericAppearance Statue { get; private set; }
 
+		public UITweenerToggle JournalToggle { get; private set; }
+
 		public InterstitialContainer Interstitials { get; private set; }
 
 		public GlobalAchievementData Achievements { get; private set; }
@@ -59,6 +61,7 @@ namespace Host
 			BuildArenaAudio();
 			BuildDoor();
 			BuildStatue();
+			BuildJournalToggle();
 			Interstitials = new GameObject("Interstitials").AddComponent<InterstitialContainer>();
 			Interstitials.Interstitials = ScriptableObject.CreateInstance<InterstitialList>();
 			m_started.Add("InterstitialContainer on 'Interstitials'");
@@ -93,6 +96,7 @@ namespace Host
 		private void BuildCamera()
 		{
 			var cameraObject = new GameObject("Main Camera");
+			cameraObject.tag = "MainCamera";
 			cameraObject.SetActive(false);
 			cameraObject.AddComponent<Camera>();
 			cameraObject.AddComponent<CameraControl>();
@@ -215,6 +219,23 @@ namespace Host
 			Statue.ScaleMultiplier = 1.5f;
 			statue.SetActive(true);
 			m_started.Add("GenericAppearance on 'Statue'");
+		}
+
+		/// <summary>
+		/// A button that slides the journal panel open and closed, its arrow flipping to show which.
+		/// </summary>
+		private void BuildJournalToggle()
+		{
+			var panel = new GameObject("Journal Panel");
+			TweenScale slide = panel.AddComponent<TweenScale>();
+			var button = new GameObject("Journal Toggle");
+			button.SetActive(false);
+			Transform arrow = AddChild(button.transform, "Arrow");
+			JournalToggle = button.AddComponent<UITweenerToggle>();
+			SetField(JournalToggle, "m_tweener", slide);
+			SetField(JournalToggle, "m_verticalFlipOnActive", arrow);
+			button.SetActive(true);
+			m_started.Add("UITweenerToggle on 'Journal Toggle' (closed)");
 		}
 	}
 }

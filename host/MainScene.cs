@@ -101,6 +101,8 @@ namespace Host
 			AddGlobal<AttackManager>();
 			AddGlobal<CombatEventManager>();
 			AddGlobal<ChatterManager>();
+			AddGlobal<ConversationManager>();
+			AddGlobal<GlobalVariables>();
 			AddGlobal<RangeManager>();
 			AddGlobal<InGameHUD>();
 			AddGlobal<GameAudioManager>();
@@ -130,7 +132,7 @@ namespace Host
 			var character = new GameObject(name);
 			character.SetActive(false);
 			character.transform.position = position;
-			CharacterStats stats = character.AddComponent<CharacterStats>();
+			CharacterStats stats = partyMember ? character.AddComponent<CharacterStatsMutable>() : character.AddComponent<CharacterStats>();
 			stats.CharacterStatsData.ID = statsID;
 			character.AddComponent<Health>();
 			character.AddComponent<StatusEffectManager>();

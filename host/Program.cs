@@ -9,12 +9,18 @@ namespace Host
 		public static int Main(string[] args)
 		{
 			int frames = DefaultFrames;
-			if (args.Length > 0 && !int.TryParse(args[0], out frames))
+			bool openUI = Array.IndexOf(args, "--ui") >= 0;
+			string[] numbers = Array.FindAll(args, arg => arg != "--ui");
+			if (numbers.Length > 0 && !int.TryParse(numbers[0], out frames))
 			{
-				Console.Error.WriteLine("usage: Host [frames]");
+				Console.Error.WriteLine("usage: Host [frames] [--ui]");
 				return 2;
 			}
 			MainScene scene = MainScene.Build();
+			if (openUI)
+			{
+				scene.OpenCharacterCreation();
+			}
 			foreach (string line in scene.Started)
 			{
 				Console.WriteLine("started: " + line);

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using Game.GameData;
 using Onyx;
 
@@ -21,6 +23,22 @@ namespace Game
 			get { return m_abilities; }
 		}
 
+		public GenericAbility this[int index]
+		{
+			get { return m_abilities[index]; }
+		}
+
+		/// <summary>
+		/// Raised after an ability is added (ItemAdded, at its index) or removed (ItemDeleted, at the
+		/// index it had).
+		/// </summary>
+		public event ListChangedEventHandler OnListChanged;
+
+		/// <summary>
+		/// Whether the abilities count among those the game tracks; a preview character's do not.
+		/// </summary>
+		public bool ShouldRegisterAbilitiesWithAbilityManager = true;
+
 		/// <summary>
 		/// Gives the character the ability of this data and returns it; null for no data.
 		/// </summary>
@@ -37,6 +55,7 @@ namespace Game
 			{
 				ability.Activate(gameObject);
 			}
+			RaiseListChanged(ListChangedType.ItemAdded, m_abilities.Count - 1);
 			return ability;
 		}
 
@@ -57,9 +76,34 @@ namespace Game
 
 		public void Remove(GenericAbility ability)
 		{
-			if (ability != null && m_abilities.Remove(ability))
+			int index = ability != null ? m_abilities.IndexOf(ability) : -1;
+			if (index >= 0)
 			{
+				m_abilities.RemoveAt(index);
 				ability.Release();
+				RaiseListChanged(ListChangedType.ItemDeleted, index);
+			}
+		}
+
+		/// <summary>
+		/// Removes every ability the predicate picks.
+		/// </summary>
+		public void RemoveAbilities(Func<GenericAbility, bool> shouldRemove)
+		{
+			for (int i = m_abilities.Count - 1; i >= 0; i--)
+			{
+				if (shouldRemove(m_abilities[i]))
+				{
+					Remove(m_abilities[i]);
+				}
+			}
+		}
+
+		private void RaiseListChanged(ListChangedType changeType, int index)
+		{
+			if (OnListChanged != null)
+			{
+				OnListChanged(this, new ListChangedEventArgs(changeType, index));
 			}
 		}
 

@@ -92,8 +92,9 @@ namespace Game
 		}
 
 		/// <summary>
-		/// Makes a copy of the creature at the location and puts it on its owner's team. The
-		/// creature of the owner's pet ability becomes the owner's pet.
+		/// Makes a copy of the creature at the location and puts it on its owner's team. A creature
+		/// summoned by an ability of an owner with a pet manager becomes the owner's pet, unless the
+		/// pet belongs to another ability.
 		/// </summary>
 		protected GameObject SummonCreature(CharacterStats creature, Vector3 location, Faction ownerFaction)
 		{
@@ -111,7 +112,7 @@ namespace Game
 			}
 
 			CombatPetManager petManager = ComponentUtils.GetComponent<CombatPetManager>(Owner);
-			if (petManager != null && AbilityOrigin != null && petManager.SummonAbility == AbilityOrigin)
+			if (petManager != null && AbilityOrigin != null && (petManager.SummonAbility == null || petManager.SummonAbility == AbilityOrigin))
 			{
 				petManager.Init(summoned, AbilityOrigin);
 			}

@@ -15,6 +15,12 @@ namespace Game
 
 		protected readonly List<Item> m_itemList = new List<Item>();
 
+		/// <summary>
+		/// The order in which items first came into any inventory, for sorting by time acquired.
+		/// </summary>
+		private static readonly Dictionary<Item, long> s_acquiredOrder = new Dictionary<Item, long>();
+		private static long s_nextAcquiredOrder;
+
 		public List<Item> ItemList
 		{
 			get { return m_itemList; }
@@ -56,6 +62,10 @@ namespace Game
 			}
 			m_itemList.Add(item);
 			item.StoredInventory = this;
+			if (!s_acquiredOrder.ContainsKey(item))
+			{
+				s_acquiredOrder.Add(item, s_nextAcquiredOrder++);
+			}
 			NotifyItemAdded(item);
 			return item;
 		}
@@ -125,6 +135,58 @@ namespace Game
 		IEnumerator IEnumerable.GetEnumerator()
 		{
 			return GetEnumerator();
+		}
+
+		public static int CompareItemsBySellValue(Item a, Item b)
+		{
+			return a.GetDefaultSellValue().CompareTo(b.GetDefaultSellValue());
+		}
+
+		public static int ReverseCompareItemsBySellValue(Item a, Item b)
+		{
+			return CompareItemsBySellValue(b, a);
+		}
+
+		/// <summary>
+		/// Items that cannot be enchanted first, then those with enchantments still to take, then
+		/// the fully enchanted.
+		/// </summary>
+		public static int CompareItemsByEnchantment(Item a, Item b)
+		{
+			return GetEnchantmentRank(a).CompareTo(GetEnchantmentRank(b));
+		}
+
+		public static int ReverseCompareItemsByEnchantment(Item a, Item b)
+		{
+			return CompareItemsByEnchantment(b, a);
+		}
+
+		/// <summary>
+		/// The items acquired first come first.
+		/// </summary>
+		public static int CompareItemsByTimeAcquired(Item a, Item b)
+		{
+			return GetAcquiredOrder(a).CompareTo(GetAcquiredOrder(b));
+		}
+
+		public static int ReverseCompareItemsByTimeAcquired(Item a, Item b)
+		{
+			return CompareItemsByTimeAcquired(b, a);
+		}
+
+		private static int GetEnchantmentRank(Item item)
+		{
+			if (!item.CanEnchantItem())
+			{
+				return 0;
+			}
+			return item.IsFullyEnchanted() ? 2 : 1;
+		}
+
+		private static long GetAcquiredOrder(Item item)
+		{
+			long order;
+			return s_acquiredOrder.TryGetValue(item, out order) ? order : long.MaxValue;
 		}
 	}
 }

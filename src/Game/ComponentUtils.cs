@@ -30,6 +30,15 @@ namespace Game
 		/// <summary>
 		/// For components that most objects lack; the same lookup as GetComponent.
 		/// </summary>
+		/// <summary>
+		/// The object's component of the type, added the first time it is asked for.
+		/// </summary>
+		public static T GetOrAddComponent<T>(this GameObject gameObject) where T : Component
+		{
+			T component = gameObject.GetComponent<T>();
+			return component != null ? component : gameObject.AddComponent<T>();
+		}
+
 		public static T GetComponentUnlikely<T>(this GameObject gameObject)
 		{
 			return GetComponent<T>(gameObject);

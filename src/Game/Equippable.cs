@@ -54,6 +54,11 @@ namespace Game
 		/// </summary>
 		public Soulbind Soulbind { get; set; }
 
+		/// <summary>
+		/// Only the player character may use the item.
+		/// </summary>
+		public bool RestrictedToPlayer;
+
 		public bool IsTwoHanded
 		{
 			get { return EquippableGameData.IsTwoHanded; }

@@ -211,5 +211,13 @@ namespace Game
 			TeamManager teams = TeamManager.Instance;
 			return teams != null ? teams.GetRelationship(from, to) : Relationship.Neutral;
 		}
+
+		/// <summary>
+		/// Whether the character stands where the fog of war lets the player see it.
+		/// </summary>
+		public bool IsFowVisible()
+		{
+			return FogOfWar.IsFullyVisible(transform.position);
+		}
 	}
 }

@@ -8,6 +8,17 @@ namespace Game
 	/// </summary>
 	public class GameAudioManager : SingletonBehavior<GameAudioManager>
 	{
+		/// <summary>
+		/// The kinds of sound with a volume of their own.
+		/// </summary>
+		public enum SoundCategory
+		{
+			Master,
+			Music,
+			Effects,
+			Voice
+		}
+
 		public AudioSettingsGameData settingsData = AudioSettingsGameData.Empty;
 	}
 }

@@ -15,7 +15,19 @@ namespace Game
 			AttackAdvantage
 		}
 
+		/// <summary>
+		/// What a click in the world does: the ordinary command, or an ability being aimed.
+		/// </summary>
+		public enum InputMode
+		{
+			None,
+			Empowering,
+			EmpoweredCasting
+		}
+
 		public static CursorType DesiredCursor { get; set; }
+
+		public static InputMode CurrentMode { get; set; }
 
 		public static GameObject CharacterUnderCursor
 		{

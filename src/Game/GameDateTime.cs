@@ -34,5 +34,22 @@ namespace Game
 		{
 			return "Day " + Day + ", " + Hour.ToString("00") + ":" + Minute.ToString("00");
 		}
+
+		/// <summary>
+		/// The time of day in the format, with the hour as {0} and the minute as {1}, both of two
+		/// digits.
+		/// </summary>
+		public string Format(string format)
+		{
+			return string.Format(format ?? string.Empty, Hour.ToString("00"), Minute.ToString("00"));
+		}
+
+		/// <summary>
+		/// The day, counted from 1.
+		/// </summary>
+		public string GetDate()
+		{
+			return (Day + 1).ToString();
+		}
 	}
 }

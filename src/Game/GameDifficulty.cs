@@ -10,5 +10,6 @@ namespace Game
 		Hard,
 		Expert,
 		StoryTime,
+		PathOfTheDamned,
 	}
 }

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.ComponentModel;
 using Game.GameData;
+using UnityEngine;
 
 namespace Game
 {
@@ -25,7 +27,26 @@ namespace Game
 
 		public GameDifficulty Difficulty = GameDifficulty.Normal;
 
-		public List<GodChallengeGameData> EnabledGodChallenges = new List<GodChallengeGameData>();
+		public BindingList<GodChallengeGameData> EnabledGodChallenges = new BindingList<GodChallengeGameData>();
+
+		public LevelScalingOption LevelScaling = LevelScalingOption.None;
+
+		/// <summary>
+		/// Every attack roll is made as by an expert: the interface's recommendations are hidden.
+		/// </summary>
+		public bool Expert;
+
+		/// <summary>
+		/// One save only, deleted when the party dies.
+		/// </summary>
+		public bool TrialOfIron;
+
+		/// <summary>
+		/// The game speed while in combat.
+		/// </summary>
+		public float CombatSpeed = 1f;
+
+		private const string CombatSpeedPrefsKey = "CombatSpeed";
 
 		public AutoPauseOptions AutoPause = new AutoPauseOptions();
 
@@ -51,6 +72,15 @@ namespace Game
 		public void SetOption(GameOption.BoolOption option, bool value)
 		{
 			m_boolOptions[(int)option] = value;
+		}
+
+		/// <summary>
+		/// Keeps the options that outlast a game in the player's preferences.
+		/// </summary>
+		public void SaveToPrefs()
+		{
+			PlayerPrefs.SetFloat(CombatSpeedPrefsKey, CombatSpeed);
+			PlayerPrefs.Save();
 		}
 	}
 }

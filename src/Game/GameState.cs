@@ -166,6 +166,16 @@ namespace Game
 		/// </summary>
 		public int CachedPlayerLevel;
 
+		/// <summary>
+		/// Whether the current map is a map of the sea, sailed by ship.
+		/// </summary>
+		public bool CurrentMapIsSeaMap;
+
+		/// <summary>
+		/// Whether the ship's crew is on the current map.
+		/// </summary>
+		public bool CurrentMapHasShipCrew;
+
 		private bool m_isInTrapTriggeredCombat;
 
 		/// <summary>

@@ -20,6 +20,11 @@ namespace Game
 			get { return m_spells; }
 		}
 
+		public bool HasSpell(GenericAbilityGameData spell)
+		{
+			return spell != null && m_spells.Contains(spell);
+		}
+
 		/// <summary>
 		/// The grimoire the character wears, or null.
 		/// </summary>

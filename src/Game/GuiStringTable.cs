@@ -72,11 +72,32 @@ namespace Game
 		}
 
 		/// <summary>
+		/// The string of an ID given as text; no text for an ID that is not a number or is below 0.
+		/// </summary>
+		public static string GetText(string stringID, Gender gender = Gender.Neuter)
+		{
+			int id;
+			if (!int.TryParse(stringID, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out id) || id < 0)
+			{
+				return string.Empty;
+			}
+			return GetText(id, gender);
+		}
+
+		/// <summary>
 		/// The text with its glossary terms turned into links.
 		/// </summary>
 		public static string GetTextWithLinks(int stringID, Gender gender = Gender.Neuter)
 		{
 			return Glossary.AddUrlTags(GetText(stringID, gender));
+		}
+
+		/// <summary>
+		/// An amount of money as the interface shows it, in the money colour with the coin icon.
+		/// </summary>
+		public static string FormatMoneyColored(int amount)
+		{
+			return "<color=#FFD700>" + amount.ToString("N0", System.Globalization.CultureInfo.CurrentCulture) + "</color>" + Onyx.TextTagging.CreateSpriteTag("icon_coin");
 		}
 
 		public static string Format(int stringID, params object[] args)

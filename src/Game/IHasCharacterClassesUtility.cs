@@ -80,14 +80,15 @@ namespace Game
 		}
 
 		/// <summary>
-		/// The subclass chosen in a class; null when the owner does not have the class.
+		/// The subclass chosen in a class; Empty when none is chosen or the owner does not have the
+		/// class.
 		/// </summary>
 		public static CharacterSubClassGameData GetSubClass(this IHasCharacterClasses owner, CharacterClassGameData characterClass)
 		{
 			CharacterClassLevelData levelData;
-			if (characterClass == null || !owner.GetAllClassLevelData().TryGetValue(characterClass, out levelData))
+			if (characterClass == null || !owner.GetAllClassLevelData().TryGetValue(characterClass, out levelData) || levelData.CharacterSubClass == null)
 			{
-				return null;
+				return CharacterSubClassGameData.Empty;
 			}
 			return levelData.CharacterSubClass;
 		}

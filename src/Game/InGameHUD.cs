@@ -36,5 +36,22 @@ namespace Game
 			new HealthStage { HealthRatioMin = 0.25f },
 			new HealthStage { HealthRatioMin = 0f }
 		};
+
+		/// <summary>
+		/// Shows the content's icon on the sprite; the texture, when given, is emptied, as icons
+		/// come from atlases.
+		/// </summary>
+		public static void SetWidgetIcon(UITexture texture, UISprite sprite, IIcon content)
+		{
+			if (texture != null)
+			{
+				texture.mainTexture = null;
+			}
+			if (sprite != null)
+			{
+				SpriteKey icon = content != null ? content.GetSpriteIcon() : SpriteKey.Empty;
+				icon.CopyDataToSprite(sprite);
+			}
+		}
 	}
 }

@@ -39,6 +39,18 @@ namespace Game
 			return null;
 		}
 
+		/// <summary>
+		/// Lets GetObjectByID find the object under one of the IDs scripts use for special
+		/// objects, such as the owner of what is being scripted.
+		/// </summary>
+		public static void AddSpecialObjectID(GameObject obj, Guid id)
+		{
+			if (obj != null && id != Guid.Empty)
+			{
+				s_objects[id] = obj;
+			}
+		}
+
 		private void Awake()
 		{
 			// A copy of a saved object keeps its ID only while no live object holds it.

@@ -5,6 +5,8 @@ namespace Game
 	/// </summary>
 	public enum MappedControl
 	{
-		MOUSE_CAMERA_LOOKAHEAD
+		MOUSE_CAMERA_LOOKAHEAD,
+		COMBAT_SPEED_UP,
+		COMBAT_SPEED_DOWN
 	}
 }

@@ -135,14 +135,20 @@ namespace Game
 			set { m_radius = value; }
 		}
 
+		/// <summary>
+		/// The character's own walking pace; an override changes only the pace it moves at.
+		/// </summary>
 		public float WalkSpeed
 		{
-			get { return m_overrideWalkSpeed >= 0.0f ? m_overrideWalkSpeed : m_walkSpeed; }
+			get { return m_walkSpeed; }
 		}
 
+		/// <summary>
+		/// The character's own running pace; an override changes only the pace it moves at.
+		/// </summary>
 		public float RunSpeed
 		{
-			get { return m_overrideRunSpeed >= 0.0f ? m_overrideRunSpeed : m_runSpeed; }
+			get { return m_runSpeed; }
 		}
 
 		public bool IsMoving
@@ -232,11 +238,18 @@ namespace Game
 		}
 
 		/// <summary>
-		/// The pace of the current gait, before status effects.
+		/// The pace of the current gait, overridden or the character's own, before status effects.
 		/// </summary>
 		public float DesiredSpeed
 		{
-			get { return (m_movementType == MovementType.Run && !ForceWalk) ? RunSpeed : WalkSpeed; }
+			get
+			{
+				if (m_movementType == MovementType.Run && !ForceWalk)
+				{
+					return m_overrideRunSpeed >= 0.0f ? m_overrideRunSpeed : m_runSpeed;
+				}
+				return m_overrideWalkSpeed >= 0.0f ? m_overrideWalkSpeed : m_walkSpeed;
+			}
 		}
 
 		/// <summary>

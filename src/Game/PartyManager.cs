@@ -17,6 +17,11 @@ namespace Game
 		public static OnyxEvent<GameObject> OnPartyMemberPermanentDeath = new OnyxEvent<GameObject>();
 		public static OnyxEvent OnPartyMemberRevived = new OnyxEvent();
 
+		/// <summary>
+		/// The most primary members that can be in the active party at once.
+		/// </summary>
+		public const int MaxEffectivePrimaryPartyMembers = 5;
+
 		private readonly List<PartyMemberData> m_members = new List<PartyMemberData>();
 
 		/// <summary>
@@ -75,7 +80,7 @@ namespace Game
 		public PartyMemberStatus GetPartyMemberStatus(GameObject member)
 		{
 			PartyMemberData data = FindData(member);
-			return data != null ? data.Status : PartyMemberStatus.NotPartyMember;
+			return data != null ? data.MemberStatus : PartyMemberStatus.NotPartyMember;
 		}
 
 		/// <summary>
@@ -84,11 +89,11 @@ namespace Game
 		public void SetPartyMemberStatus(GameObject member, PartyMemberStatus status)
 		{
 			PartyMemberData data = FindData(member);
-			if (data == null || data.Status == status)
+			if (data == null || data.MemberStatus == status)
 			{
 				return;
 			}
-			data.Status = status;
+			data.MemberStatus = status;
 			if (status != PartyMemberStatus.Active)
 			{
 				DeselectPartyMember(member);
@@ -127,15 +132,25 @@ namespace Game
 			return result;
 		}
 
-		public IEnumerable<PartyMember> GetActivePrimaryPartyMembers()
+		public List<PartyMember> GetActivePrimaryPartyMembers()
 		{
+			List<PartyMember> result = new List<PartyMember>(m_members.Count);
 			for (int i = 0; i < m_members.Count; i++)
 			{
 				if (m_members[i].Member != null && m_members[i].MemberType == PartyMemberType.Primary)
 				{
-					yield return m_members[i].Member;
+					result.Add(m_members[i].Member);
 				}
 			}
+			return result;
+		}
+
+		/// <summary>
+		/// Every member the party manager knows, whatever its status, in slot order.
+		/// </summary>
+		public IEnumerable<PartyMemberData> GetAllPartyMembers()
+		{
+			return m_members.ToArray();
 		}
 
 		public bool IsSelectedPartyMember(PartyMember member)

@@ -1,3 +1,4 @@
+using System;
 using Onyx;
 using UnityEngine;
 
@@ -10,6 +11,11 @@ namespace Game
 	{
 		private CharacterStats m_stats;
 		private PlayerInventory m_inventory;
+
+		/// <summary>
+		/// The ID of the game session this player character was made in.
+		/// </summary>
+		public Guid SessionID { get; set; } = Guid.NewGuid();
 
 		public CharacterStats Stats
 		{

@@ -1,4 +1,5 @@
 using Onyx;
+using UnityEngine;
 
 namespace Game
 {
@@ -7,6 +8,12 @@ namespace Game
 	/// </summary>
 	public class Portrait : OnyxBehavior
 	{
+		public enum Style
+		{
+			Small,
+			Large
+		}
+
 		/// <summary>
 		/// The suffix that tells a small portrait's file from the large one of the same picture.
 		/// </summary>
@@ -22,6 +29,16 @@ namespace Game
 		{
 			TextureSmallPath = smallPath ?? string.Empty;
 			TextureLargePath = TextureSmallPath.EndsWith(SmallSuffix) ? TextureSmallPath.Substring(0, TextureSmallPath.Length - SmallSuffix.Length) + "_lg" : TextureSmallPath;
+		}
+
+		public string GetTexturePath(Style style)
+		{
+			return style == Style.Small ? TextureSmallPath : TextureLargePath;
+		}
+
+		public Texture2D GetTexture(Style style)
+		{
+			return ResourceManager.LoadTextureFromPath(GetTexturePath(style));
 		}
 	}
 }

@@ -81,10 +81,33 @@ namespace Game
 		}
 
 		/// <summary>
-		/// Evaluates a list of conditions with no caster or owner, left to right as Prerequisites
-		/// does; an empty list holds.
+		/// Evaluates a flow chart's conditions with no caster or owner, each call as the conditional
+		/// of its name, left to right; an empty expression holds.
 		/// </summary>
-		public static bool EvaluateExpression(PrerequisiteData expression)
+		public static bool EvaluateExpression(OEIFormats.FlowCharts.ConditionalExpression expression)
+		{
+			PrerequisiteData conditions = new PrerequisiteData();
+			if (expression != null)
+			{
+				foreach (OEIFormats.FlowCharts.ConditionalCall call in expression.Components)
+				{
+					conditions.Conditions.Add(new ConditionalScript
+					{
+						Function = call.Data.FullName,
+						Not = call.Not,
+						Parameters = new List<string>(call.Data.Parameters),
+						Op = call.Operator
+					});
+				}
+			}
+			return EvaluateExpression(conditions);
+		}
+
+		/// <summary>
+		/// Evaluates a list of conditions about owner (none by default) with no caster, left to
+		/// right as Prerequisites does; an empty list holds.
+		/// </summary>
+		public static bool EvaluateExpression(PrerequisiteData expression, GameObject owner = null)
 		{
 			if (expression == null || expression.Conditions.Count == 0)
 			{
@@ -94,7 +117,7 @@ namespace Game
 			for (int i = 0; i < expression.Conditions.Count; i++)
 			{
 				ConditionalScript condition = expression.Conditions[i];
-				bool passes = EvaluateConditional(condition, null, null);
+				bool passes = EvaluateConditional(condition, null, owner);
 				if (condition.Not)
 				{
 					passes = !passes;

@@ -23,5 +23,30 @@ namespace Game
 		{
 			get { return !string.IsNullOrEmpty(SpriteName); }
 		}
+
+		/// <summary>
+		/// Makes the sprite show this one: its atlas, when the key has one, and its name.
+		/// </summary>
+		public void CopyDataToSprite(UISprite sprite)
+		{
+			if (sprite == null)
+			{
+				return;
+			}
+			UIAtlas atlas = Atlas as UIAtlas;
+			if (atlas != null)
+			{
+				sprite.atlas = atlas;
+			}
+			sprite.spriteName = SpriteName ?? string.Empty;
+		}
+
+		/// <summary>
+		/// A tag that shows the sprite inside a text, tinted with the text's colour.
+		/// </summary>
+		public string GetInlineTagTinted()
+		{
+			return IsValid ? Onyx.TextTagging.CreateTintedSpriteTag(SpriteName) : string.Empty;
+		}
 	}
 }

@@ -263,9 +263,10 @@ namespace Game
         }
 
         /// <summary>
-        /// This mirrors apply by adding the extra back to get the max that held before clearing.
-        /// For example, with base 100, value 1.5 and max 100, the divisor is 150 and the ratio is
-        /// 0.667, so 120 health becomes 80.
+        /// This mirrors apply. The effect still counts while it clears, as OnClearHealthMax
+        /// assumes, so the extra is taken off the max to get the max without it. For example, with
+        /// base 100 and value 1.5, the max is 150 and without the extra 100, so the ratio is 0.667
+        /// and 120 health becomes 80.
         /// </summary>
         private static void OnClearHealthMultiplier(StatusEffectInstance instance, float value)
         {
@@ -277,8 +278,8 @@ namespace Game
                 stats.ResetCachedHealth();
                 float multipliedBaseHealth = stats.BaseMaxHealth * (value - 1f);
                 float maxHealth = stats.GetMaxHealth();
-                float maxHealthNoMultiplier = maxHealth + multipliedBaseHealth;
-                float adjustmentMult = maxHealth / maxHealthNoMultiplier;
+                float maxHealthNoMultiplier = maxHealth - multipliedBaseHealth;
+                float adjustmentMult = maxHealthNoMultiplier / maxHealth;
                 health.SetCurrentHealth(health.CurrentHealth * adjustmentMult);
             }
         }
@@ -306,8 +307,8 @@ namespace Game
         }
 
         /// <summary>
-        /// This is the mirror of apply: the value is added back to constitution to rebuild the max
-        /// that held while the effect was active.
+        /// This is the mirror of apply. The effect still counts while it clears, so the value is
+        /// taken off constitution to get the max that holds once it is gone.
         /// </summary>
         private static void OnClearConstitution(StatusEffectInstance instance, float value)
         {
@@ -321,8 +322,8 @@ namespace Game
                 stats.ResetCachedHealth();
                 float maxHealth = stats.GetMaxHealth();
 
-                float newMaxHealth = stats.CalculateMaxHealth((int)(stats.Constitution + value));
-                float adjustmentMult = maxHealth / newMaxHealth;
+                float newMaxHealth = stats.CalculateMaxHealth((int)(stats.Constitution - value));
+                float adjustmentMult = newMaxHealth / maxHealth;
                 health.SetCurrentHealth(health.CurrentHealth * adjustmentMult);
             }
         }
@@ -538,44 +539,44 @@ namespace Game
         }
 
         /// <summary>
-        /// The bonus amount is not used here. Apply and clear both just recheck the slot limit
-        /// against the current max.
+        /// Apply and clear both recheck the slot limit against the current max. The clear hook
+        /// runs while the bonus still counts, so it checks against the max without the bonus.
         /// </summary>
         private static void OnApplyBonusQuickSlots(StatusEffectInstance instance, float value)
         {
             GameObject target = instance.Target.GetStatusEffectTargetGameObject();
-            ValidateQuickSlots(target);
+            ValidateQuickSlots(target, 0);
         }
 
         private static void OnClearBonusQuickSlots(StatusEffectInstance instance, float value)
         {
             GameObject target = instance.Target.GetStatusEffectTargetGameObject();
-            ValidateQuickSlots(target);
+            ValidateQuickSlots(target, (int)value);
         }
 
         private static void OnApplyBonusWeaponSets(StatusEffectInstance instance, float value)
         {
             GameObject target = instance.Target.GetStatusEffectTargetGameObject();
-            ValidateWeaponSets(target);
+            ValidateWeaponSets(target, 0);
         }
 
         private static void OnClearBonusWeaponSets(StatusEffectInstance instance, float value)
         {
             GameObject target = instance.Target.GetStatusEffectTargetGameObject();
-            ValidateWeaponSets(target);
+            ValidateWeaponSets(target, (int)value);
         }
 
         /// <summary>
         /// Moves any quick-slot item whose UiSlot is at or beyond the current max into the party
         /// inventory. Slots are numbered from 0, so with a max of 4, slots 4 and above are emptied.
         /// </summary>
-        private static void ValidateQuickSlots(GameObject target)
+        private static void ValidateQuickSlots(GameObject target, int removedSlots)
         {
             var quickbarInventory = target.GetComponent<QuickbarInventory>();
             if (quickbarInventory != null)
             {
 
-                var maxQuickSlots = quickbarInventory.GetMaxItems();
+                var maxQuickSlots = quickbarInventory.GetMaxItems() - removedSlots;
 
                 // Items are gathered first because RemoveItem changes ItemList during the loop.
                 var itemsToRemove = new List<Item>();
@@ -598,18 +599,17 @@ namespace Game
         }
 
         /// <summary>
-        /// The two handlers built on this ignore the effect value and just re-enforce the current
-        /// MaxWeaponSets. Nothing happens if the stats, the equipment or the party manager is
-        /// missing.
+        /// Re-enforces the current MaxWeaponSets, less the sets of a bonus being cleared. Nothing
+        /// happens if the stats, the equipment or the party manager is missing.
         /// </summary>
-        private static void ValidateWeaponSets(GameObject target)
+        private static void ValidateWeaponSets(GameObject target, int removedSets)
         {
             var characterStats = target.GetComponent<CharacterStats>();
             var equipment = target.GetComponent<Equipment>();
             var partyManager = Onyx.SingletonBehavior<PartyManager>.Instance;
             if (characterStats != null && equipment != null && partyManager != null)
             {
-                var maxWeaponSets = characterStats.MaxWeaponSets;
+                var maxWeaponSets = characterStats.MaxWeaponSets - removedSets;
                 // iterate from the first weapon set beyond the allowed count until length of current item sets
                 for (int i = maxWeaponSets; i<equipment.CurrentItems.WeaponSets.Length; ++i)
                 {

@@ -306,14 +306,14 @@ public static class StatusEffectEvents {
 			var health = ownerGameObject.GetComponent<Health>();
 			if ((health != null) && (!health.IsUnconscious) && (!health.IsDead)) {
 				var percent = (float)statusEffect.CalculateValue();
-				// Percent is the share kept by the target: with 0.25, 100 damage leaves 25 on the
-				// target and sends 75 to the owner.
-				var newDamage = damageInfo.FinalAdjustedDamage * (1.0f - percent);
+				// Percent is the share sent to the owner: with 0.25, 100 damage sends 25 to the
+				// owner and leaves 75 on the target.
+				var newDamage = damageInfo.FinalAdjustedDamage * percent;
 
-				damageInfo.FinalAdjustedDamage *= percent;
+				damageInfo.FinalAdjustedDamage *= (1.0f - percent);
 				// Armor-adjusted damage is scaled too so later readers of it agree with the
 				// reduced final damage.
-				damageInfo.ArmorAdjustedDamage *= percent;
+				damageInfo.ArmorAdjustedDamage *= (1.0f - percent);
 				// Owner damage is skipped entirely when the owner is missing, unconscious or dead,
 				// so the target then takes everything.
 				health.DoDamage(newDamage, statusEffect.GameData.DamageTypeValue, statusEffect);

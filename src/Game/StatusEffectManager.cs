@@ -579,10 +579,11 @@ namespace Game
                         StatusEffectInstance longestDurationExisting = GetLongestDurationForSimilarEffect(gameData);
                         if (longestDurationExisting != null)
                         {
-                            // Unlike the longer-duration rule, the full computed duration is added
-                            // on top, and an override duration on the instance is ignored. With 4
-                            // seconds left and a new duration of 10, the result is 14.
-                            float newTotalTime = (float)gameData.CalculateDuration(origin, Target, 1.0f, instance.Empowered, instance.ShapeAdjust, null);
+                            // Unlike the longer-duration rule, the full new duration is added on
+                            // top. With 4 seconds left and a new duration of 10, the result is 14.
+                            float newTotalTime = instance.IsDurationOverridden
+                                ? instance.OverrideTotalDuration
+                                : (float)gameData.CalculateDuration(origin, Target, 1.0f, instance.Empowered, instance.ShapeAdjust, null);
 
                             longestDurationExisting.AddBonusDuration(newTotalTime);
 

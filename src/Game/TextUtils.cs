@@ -73,6 +73,27 @@ namespace Game
 		/// <summary>
 		/// Joins the text func gives for each item, leaving out empty texts.
 		/// </summary>
+		/// <summary>
+		/// The culture the player reads text in.
+		/// </summary>
+		public static CultureInfo CurrentCulture
+		{
+			get { return CultureInfo.CurrentCulture; }
+		}
+
+		/// <summary>
+		/// The sprite shown inline in a text, as a link that brings up the content's tooltip.
+		/// </summary>
+		public static string GetTooltippedIcon(string spriteName, IAbilityTooltipContent content, Game.GameData.Gender gender)
+		{
+			if (string.IsNullOrEmpty(spriteName))
+			{
+				return string.Empty;
+			}
+			string name = content != null ? content.GetName(gender) : string.Empty;
+			return "<link=\"" + name + "\">" + TextTagging.CreateTintedSpriteTag(spriteName) + "</link>";
+		}
+
 		public static string FuncJoin<T>(Func<T, string> func, IEnumerable<T> items, string separator)
 		{
 			List<string> texts = new List<string>();

@@ -19,6 +19,18 @@ namespace Game
 		/// </summary>
 		public float OverrideTime = -1f;
 
+		/// <summary>
+		/// The slowest and fastest game speeds the player can pick.
+		/// </summary>
+		public float SlowTime = 0.5f;
+
+		public float FastTime = 2f;
+
+		/// <summary>
+		/// Raised with each instance as it wakes.
+		/// </summary>
+		public static readonly OnyxEvent<TimeController> OnInstanceFound = new OnyxEvent<TimeController>();
+
 		public bool IsPlayerPaused { get; set; }
 
 		/// <summary>
@@ -45,6 +57,7 @@ namespace Game
 		{
 			base.OnyxAwake();
 			Time.timeScale = TimeScale;
+			OnInstanceFound.Trigger(this);
 		}
 
 		protected override void OnyxUpdate()

@@ -39,7 +39,7 @@ namespace Game
 			}
 		}
 
-		public static void LogOnScreenWarning(string message, Department department, float timeToDisplay)
+		public static void LogOnScreenWarning(string message, Department department, float timeToDisplay = 5f)
 		{
 			UnityEngine.Debug.LogWarning(department + ": " + message);
 		}

@@ -246,6 +246,14 @@ namespace Onyx
       return m_value.ToString(CultureInfo.CurrentCulture);
     }
 
+    /// <summary>
+    /// The value in the player's culture, as ToString gives it.
+    /// </summary>
+    public string ToStringLocal()
+    {
+      return ToString();
+    }
+
     private static int SignOf(OnyxInt value)
     {
       return value.m_infinity != 0 ? value.m_infinity : System.Math.Sign(value.m_value);

@@ -64,6 +64,11 @@ namespace Onyx
       return "<sprite name=\"" + spriteName + "\">";
     }
 
+    public static string CreateSpriteTag(Game.SpriteKey sprite)
+    {
+      return CreateSpriteTag(sprite.SpriteName);
+    }
+
     /// <summary>
     /// An inline sprite drawn in the colour of the text around it.
     /// </summary>

@@ -3,4 +3,7 @@ using UnityEngine;
 
 public interface IUIWidget
 {
+	Transform cachedTransform { get; }
+
+	Vector2 localSize { get; }
 }

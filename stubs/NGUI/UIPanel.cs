@@ -3,4 +3,12 @@ using UnityEngine;
 
 public class UIPanel : MonoBehaviour
 {
+	[SerializeField]
+	private float m_alpha = 1f;
+
+	public float alpha
+	{
+		get { return m_alpha; }
+		set { m_alpha = Mathf.Clamp01(value); }
+	}
 }

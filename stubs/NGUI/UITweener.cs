@@ -13,6 +13,11 @@ public abstract class UITweener : MonoBehaviour
 		enabled = true;
 	}
 
+	public void ResetToStart()
+	{
+		ResetTo(0f);
+	}
+
 	public void ResetTo(float factor)
 	{
 		tweenFactor = Mathf.Clamp01(factor);

@@ -22,6 +22,13 @@ namespace UnityEngine
 			get { return m_Extents * 2f; }
 		}
 
+		public void Encapsulate(Bounds bounds)
+		{
+			Vector3 half = bounds.size * 0.5f;
+			Encapsulate(bounds.center - half);
+			Encapsulate(bounds.center + half);
+		}
+
 		public void Encapsulate(Vector3 point)
 		{
 			Vector3 min = m_Center - m_Extents;

@@ -133,6 +133,11 @@ namespace UnityEngine
 			return value;
 		}
 
+		public static float Lerp(float a, float b, float t)
+		{
+			return a + (b - a) * Clamp01(t);
+		}
+
 		public static float Clamp01(float value)
 		{
 			if (value < 0f)

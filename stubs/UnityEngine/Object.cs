@@ -213,6 +213,19 @@ namespace UnityEngine
 				}
 				return copy;
 			}
+			if (value != null && value.GetType().IsClass && value.GetType().IsSerializable && value.GetType().Assembly != typeof(object).Assembly && !(value is Delegate))
+			{
+				object copy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(value.GetType());
+				for (Type type = value.GetType(); type != null && type != typeof(object); type = type.BaseType)
+				{
+					foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					{
+						bool serialized = (field.IsPublic || field.GetCustomAttribute<SerializeField>() != null) && field.GetCustomAttribute<NonSerializedAttribute>() == null;
+						field.SetValue(copy, serialized ? CopyValue(field.GetValue(value), map) : field.GetValue(value));
+					}
+				}
+				return copy;
+			}
 			return value;
 		}
 

@@ -19,6 +19,7 @@ namespace Tests.AI
 		public static readonly Guid FullAttackID = new Guid("bb745f2a-5b06-4d77-a321-363320b9834f");
 		public static readonly Guid SpellID = new Guid("5da51cdb-8c07-4ca2-8698-c37bb229d0cd");
 		public static readonly Guid DraughtID = new Guid("6215617d-6d9d-40bb-b760-332238bfd8ca");
+		public static readonly Guid GrappleID = new Guid("32016fc5-8687-4381-985c-e621be4d1d80");
 
 		public static T Params<T>() where T : Onyx.AIParams, new()
 		{

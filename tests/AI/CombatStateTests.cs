@@ -15,6 +15,7 @@ namespace Tests.AI
 			MainScene scene = MainScene.Build();
 			sword = AITest.Equip(scene.PlayerCharacter, AITest.SwordID);
 			scene.Hostile.transform.position = new Vector3(1f, 0f, 0f);
+			scene.PlayerCharacter.GetComponent<AIController>().FaceTarget(scene.Hostile);
 			scene.Run(1);
 			return scene;
 		}
@@ -66,7 +67,7 @@ namespace Tests.AI
 		[Fact]
 		public void FullAttackRecoversOnTheLongerHalfAndACancelledCastFizzles()
 		{
-			MainScene scene = BuildFacingEachOther(out AttackBase sword);
+			MainScene scene = BuildFacingEachOther(out _);
 			GameObject player = scene.PlayerCharacter;
 			AttackBase dagger = AITest.Equip(player, AITest.DaggerID);
 			GenericAbility fullAttack = AITest.AddAbility(player, AITest.FullAttackID);
@@ -102,6 +103,153 @@ namespace Tests.AI
 			Assert.False(player.GetComponent<AIController>().InCastIntro);
 			Assert.Equal(messages + 1, Game.Console.Messages.Count);
 			Assert.Same(player, Game.Console.Messages.Last().Owner);
+		}
+
+		private class Lever : Usable
+		{
+			public GameObject UsedBy;
+
+			public override void PrerequisiteAction(GameObject user)
+			{
+				UsedBy = user;
+			}
+		}
+
+		[Fact]
+		public void DrinkingAndUsingPlayTheirAnimationAndActOnItsHitFrame()
+		{
+			MainScene scene = MainScene.Build();
+			scene.Run(1);
+			GameObject player = scene.PlayerCharacter;
+			Equipment equipment = player.GetComponent<Equipment>();
+			GenericAbility draught = AITest.AddAbility(player, AITest.DraughtID);
+			ActionParams drinkParams = AITest.Params<ActionParams>();
+			ConsumeItemAction drink = AITest.NewAction<ConsumeItemAction>();
+			drink.Init(player, player);
+			drink.SetAbility(draught);
+			drink.AnimationVariation = 2;
+			drinkParams.CurrentAction = drink;
+			AITest.Push(player, AIBehaviorType.ConsumeItem, drinkParams);
+			scene.Run(2);
+			Assert.True(player.GetComponent<AnimationController>().IsPlayingAnimation(AnimationType.Attack, 2));
+			AITest.Raise(player, "AnimEventHit");
+			Assert.True(drink.IsAbilityTriggered && drink.IsActionFinished);
+			Assert.False(draught.OutOfResources);
+			draught.ConsumeResources();
+			Assert.True(draught.OutOfResources);
+			scene.Run(1);
+			Assert.Equal(AIBehaviorType.Idle, AITest.Stack(player).CurrentBehavior.BehaviorType);
+
+			var lever = new GameObject("Lever");
+			lever.transform.position = new Vector3(0f, 0f, -1f);
+			Lever usable = lever.AddComponent<Lever>();
+			UseObjectParams useParams = AITest.Params<UseObjectParams>();
+			useParams.Usable = usable;
+			AITest.Push(player, AIBehaviorType.UseObject, useParams);
+			scene.Run(2);
+			Assert.True(player.GetComponent<AIController>().IsFacingTarget(lever.transform.position));
+			equipment.ToggleHideWeapons(true, WeaponHideType.All);
+			player.SendMessage("AnimEventHideSlot", "PrimaryWeapon");
+			player.SendMessage("AnimEventHideSlot", "PrimaryWeapon");
+			player.SendMessage("AnimEventHideSlot", "SecondaryWeapon");
+			player.SendMessage("AnimEventShowSlot", "SecondaryWeapon");
+			AITest.Raise(player, "AnimEventHit");
+			Assert.Same(player, usable.UsedBy);
+			Assert.True(AITest.RunUntil(scene, () => AITest.Stack(player).CurrentBehavior.BehaviorType == AIBehaviorType.Idle, 60));
+			Assert.False(equipment.IsSlotHidden(EquipmentSlot.PrimaryWeapon));
+			Assert.True(equipment.IsSlotHidden(EquipmentSlot.SecondaryWeapon));
+		}
+
+		private static ActionParams GrappleParams(MainScene scene)
+		{
+			GameObject player = scene.PlayerCharacter;
+			GenericAbility grapple = AITest.AddAbility(player, AITest.GrappleID);
+			ActionParams actionParams = AITest.Params<ActionParams>();
+			GrappleAction action = AITest.NewAction<GrappleAction>();
+			action.Init(player, scene.Hostile);
+			action.SetAbility(grapple);
+			actionParams.CurrentAction = action;
+			return actionParams;
+		}
+
+		[Fact]
+		public void GrappleHoldsAHitTargetUntilDetachedAndRecoversFromAMiss()
+		{
+			MainScene scene = BuildFacingEachOther(out _);
+			GameObject player = scene.PlayerCharacter;
+			GameObject wolf = scene.Hostile;
+			wolf.transform.position = new Vector3(0.45f, 0f, 0f);
+			AIBehavior grapple = AITest.Push(player, AIBehaviorType.Grapple, GrappleParams(scene));
+			scene.Run(2);
+			AITest.Raise(player, "AnimEventAttachTarget");
+			scene.Run(2);
+			var hold = (GrappleState)grapple.CurrentState;
+			Assert.Equal(AIBehaviorType.Grabbed, wolf.GetComponent<AIController>().GetCurrentBehaviorType());
+			Assert.True(wolf.GetComponent<AIController>().IsBusy && wolf.GetComponent<Faction>().HideUIInfo);
+			Assert.Equal(player.transform.position, wolf.transform.Find("ModelVisuals").position);
+
+			AITest.Raise(player, "AnimEventGrappleHit");
+			Assert.Same(wolf, ((AttackGrapple)((ActionParams)grapple.AIParams).CurrentAction.Attack).DamageAttack.TargetObject);
+			hold.OnInterrupt();
+			var grabbedParams = (GrabbedParams)AITest.Stack(wolf).CurrentBehavior.AIParams;
+			AITest.Raise(player, "AnimEventDetachTarget");
+			scene.Run(2);
+			Assert.IsType<GrappleReleaseState>(grapple.CurrentState);
+			Assert.IsType<KnockedDownState>(AITest.State(wolf));
+			Assert.Equal(1f, grabbedParams.Duration);
+			Assert.False(wolf.GetComponent<AIController>().IsBusy);
+			Assert.True(AITest.RunUntil(scene, () => AITest.Stack(player).CurrentBehavior != grapple, 60));
+			Assert.True(player.GetComponent<CharacterStats>().RecoveryTimer > 0f);
+
+			AITest.Stack(wolf).ClearAllBehaviors();
+			wolf.GetComponent<Health>().SetIsTargetable(false);
+			ActionParams missParams = GrappleParams(scene);
+			AIBehavior miss = AITest.Push(player, AIBehaviorType.Grapple, missParams);
+			scene.Run(2);
+			AITest.Raise(player, "AnimEventAttachTarget");
+			scene.Run(1);
+			Assert.True(missParams.IsMiss);
+			Assert.IsType<GrappleMissState>(miss.CurrentState);
+			Assert.Equal(AIBehaviorType.Idle, wolf.GetComponent<AIController>().GetCurrentBehaviorType());
+			Assert.True(AITest.RunUntil(scene, () => AITest.Stack(player).CurrentBehavior != miss, 60));
+		}
+
+		[Fact]
+		public void CombatMoveMatchesASlowerTargetAndARetreatWaitsOutItsTime()
+		{
+			MainScene scene = MainScene.Build();
+			GameObject player = scene.PlayerCharacter;
+			GameObject wolf = scene.Hostile;
+			MainScene.SetField(player.GetComponent<Mover>(), "m_runSpeed", 5f);
+			MainScene.SetField(wolf.GetComponent<Mover>(), "m_runSpeed", 3f);
+			wolf.transform.position = new Vector3(2f, 0f, 0f);
+			scene.Run(1);
+			AIController ai = player.GetComponent<AIController>();
+			ai.CurrentTarget = wolf;
+			wolf.GetComponent<Mover>().PathTo(new Vector3(2f, 0f, 20f), 0.1f, MovementType.Run);
+			AITest.Stack(player).PushBehavior(AIBehaviorManager.AllocatePreparingToActBehaviorWithPreferredTarget(wolf.GetComponent<Faction>(), false));
+			scene.Run(1);
+			for (int i = 0; i < 2; i++)
+			{
+				scene.Run(1);
+				Assert.IsType<CombatMoveState>(AITest.State(player));
+				Assert.Equal(3f, player.GetComponent<Mover>().DesiredSpeed);
+			}
+
+			AITest.Stack(player).ClearAllBehaviors();
+			Assert.Equal(5f, player.GetComponent<Mover>().DesiredSpeed);
+			PreparingToActParams retreatParams = AITest.Params<PreparingToActParams>();
+			Game.AI.Action retreatTo = AITest.NewAction<Game.AI.Action>();
+			retreatTo.Init(player, player.transform.position + new Vector3(1f, 0f, 0f));
+			retreatParams.CurrentAction = retreatTo;
+			AIBehavior retreat = AITest.Push(player, AIBehaviorType.Retreat, retreatParams);
+			Assert.True(retreat.CurrentState.IsFinished);
+			scene.Run(2);
+			Assert.IsType<CombatWaitState>(retreat.CurrentState);
+			scene.Run(59);
+			Assert.Same(retreat, AITest.Stack(player).CurrentBehavior);
+			scene.Run(2);
+			Assert.NotSame(retreat, AITest.Stack(player).CurrentBehavior);
 		}
 	}
 }

@@ -1,6 +1,4 @@
 using Game;
-using Game.GameData;
-using UnityEngine;
 using Xunit;
 
 namespace Tests.CharacterStatsJobs

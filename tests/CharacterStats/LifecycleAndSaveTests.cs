@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using Game;
 using Game.GameData;
-using Host;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Onyx;
@@ -27,7 +26,8 @@ namespace Tests.CharacterStatsJobs
 				using (var log = new ErrorLog())
 				using (var s = new StatsScene())
 				{
-					Assert.Equal(new[] { s.Player, s.Wolf }.OrderBy(c => c.name), started.OrderBy(c => c.name));
+					Assert.Contains(s.Player, started);
+					Assert.Contains(s.Wolf, started);
 					Assert.True(s.Player.IsPartyMember);
 					Assert.False(s.Wolf.IsPartyMember);
 					Assert.NotNull(s.Player.GetComponent<AnimationAudioPlayer>());

@@ -1,6 +1,5 @@
 using System;
 using Game;
-using Game.GameData;
 using Onyx;
 using Xunit;
 

@@ -31,7 +31,7 @@ namespace Tests.Combat
 		public void ResolveAfterDelayWaitsForTheDelayInGameTime()
 		{
 			MainScene scene = Fight.Scene();
-			AttackBase attack = Fight.Attack<AttackBase>(scene, "Combat Delayed Strike");
+			AttackBase attack = Fight.Attack<AttackBase>(scene, "Unarmed");
 			int entered = 0;
 			attack.OnEntered += (a, e) => entered++;
 			attack.TargetObject = scene.Hostile;

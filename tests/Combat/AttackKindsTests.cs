@@ -51,10 +51,13 @@ namespace Tests.Combat
 		{
 			MainScene scene = Fight.Scene();
 			AttackBase pack = Fight.Attack<AttackBase>(scene, "Combat Summon Pack");
-			pack.ResolveImmediately(new Vector3(2f, 0f, 2f));
-			GameObject[] pups = System.Array.FindAll(Object.FindObjectsOfType<GameObject>(), go => go.name == "Wolf Pup(Clone)");
-			Assert.Equal(3, pups.Length);
-			Assert.All(pups, pup => Assert.Equal(Relationship.Friendly, pup.GetComponent<Faction>().GetRelationshipToPlayer()));
+			for (int cast = 1; cast <= 4; cast++)
+			{
+				pack.ResolveImmediately(new Vector3(2f, 0f, 2f));
+				GameObject[] pups = System.Array.FindAll(Object.FindObjectsOfType<GameObject>(), go => go.name == "Wolf Pup(Clone)");
+				Assert.Equal(3 * cast, pups.Length);
+				Assert.All(pups, pup => Assert.Equal(Relationship.Friendly, pup.GetComponent<Faction>().GetRelationshipToPlayer()));
+			}
 		}
 
 		[Fact]

@@ -218,6 +218,19 @@ namespace Tests.World
 			Assert.Equal(100f, audio.GetParameter("Arena_Friendly_Health"));
 		}
 
+		[Fact]
+		public void TweenerToggleStartsClosedAndFlipsItsArrowOnEachClick()
+		{
+			MainScene scene = MainScene.Build();
+			UITweener slide = GameObject.Find("Journal Panel").GetComponent<UITweener>();
+			Transform arrow = scene.JournalToggle.transform.Find("Arrow");
+			Assert.Equal((0f, false, 1f), (slide.tweenFactor, slide.isForward, arrow.localScale.y));
+			scene.JournalToggle.gameObject.SendMessage("OnClick");
+			Assert.Equal((true, -1f), (slide.isForward, arrow.localScale.y));
+			scene.JournalToggle.gameObject.SendMessage("OnClick");
+			Assert.Equal((false, false, 1f), (scene.JournalToggle.State, slide.isForward, arrow.localScale.y));
+		}
+
 		private class Outline : BaseVertList
 		{
 			public override Plane GetDrawPlane()

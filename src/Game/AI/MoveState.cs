@@ -346,6 +346,12 @@ namespace Game.AI
 		{
 			this.FreeSubBehavior();
 
+			// A behavior queued behind the jump may have taken over and ended this move.
+			if (this.ParentBehavior.CurrentState != this)
+			{
+				return;
+			}
+
 			// Unsubscribed before the OnEnterMoveState call below, which subscribes again, so the
 			// handler is not added twice.
 			this.m_mover.OnJump.Unsubscribe(BeginJump);

@@ -6,7 +6,7 @@ using Game.UI;
 
 namespace Game.GameData
 {
-	public class AfflictionComponent : GameDataComponent
+	public class AfflictionComponent : GameDataComponent, IDisplayName
 	{
 		public static AfflictionComponent Empty
 		{
@@ -42,6 +42,11 @@ namespace Game.GameData
 		public string GetName()
 		{
 			return GetDisplayName();
+		}
+
+		public string GetName(Gender gender)
+		{
+			return GetDisplayName(gender);
 		}
 
 		public SpriteKey GetSpriteIcon()

@@ -27,6 +27,12 @@ namespace Game.GameData
 		}
 		public Guid HardCountersTypeID { get { return HardCountersType.ID; } }
 		public int DisplayName { get; private set; } = -1;
+		public string Icon { get; private set; } = string.Empty;
+
+		/// <summary>
+		/// Whether the interface's advanced mode tells more of the type.
+		/// </summary>
+		public bool HasAdvancedMode { get; private set; }
 
 		public string GetDisplayName()
 		{

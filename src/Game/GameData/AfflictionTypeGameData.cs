@@ -9,7 +9,7 @@ namespace Game.GameData
 	/// A kind of affliction, with its afflictions ordered from weakest to strongest and the kind it
 	/// hard-counters.
 	/// </summary>
-	public class AfflictionTypeGameData : GameDataObject
+	public class AfflictionTypeGameData : GameDataObject, IDisplayName
 	{
 		public const string DataTypeID = "8c42f482-79e9-494e-9ae5-a570b39b797b";
 		public const string BundleName = "statuseffects";
@@ -35,6 +35,8 @@ namespace Game.GameData
 		public AfflictionTypeGameData HardCountersType { get { return AfflictionTypeComponent.HardCountersType; } }
 		public Guid HardCountersTypeID { get { return AfflictionTypeComponent.HardCountersTypeID; } }
 		public int DisplayName { get { return AfflictionTypeComponent.DisplayName; } }
+		public string Icon { get { return AfflictionTypeComponent.Icon; } }
+		public bool HasAdvancedMode { get { return AfflictionTypeComponent.HasAdvancedMode; } }
 
 		public override void AssignComponentLinks()
 		{
@@ -46,6 +48,11 @@ namespace Game.GameData
 		public string GetDisplayName()
 		{
 			return AfflictionTypeComponent.GetDisplayName();
+		}
+
+		public string GetName(Gender gender)
+		{
+			return GetDisplayName();
 		}
 
 		private static AfflictionTypeGameData s_empty = null;

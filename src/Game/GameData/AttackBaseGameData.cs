@@ -1179,8 +1179,9 @@ namespace Game.GameData
 			if (context != null)
 			{
 				penetration = context.CalculateStatValueForAttack(penetration, StatusEffectType.PenetrationRating, attack, this, breakdown);
-				// For example, a base of 5 with +2 from status effects and a 1.5 multiplier gives
-				// 10.5, before the flat bonuses.
+				// The multiplier scales the base and the additive bonuses are added after it: a base
+				// of 5 with +2 from status effects and a 1.5 multiplier gives 9.5, before the flat
+				// bonuses.
 				penetration.Multiply(context.CalculateStatValueForAttack(StatusEffectType.PenetrationMult, attack, this, breakdown));
 			}
 
@@ -1307,9 +1308,9 @@ namespace Game.GameData
 					{
 						if (effect.Value.Count >= 2)
 						{
-							// Entries are removed from the end down to index 2, so only the first
-							// two effects stay under each target key.
-							for (int i = effect.Value.Count - 1; i > 1; i--)
+							// Entries are removed from the end down to index 1, so only the first
+							// effect stays under each target key.
+							for (int i = effect.Value.Count - 1; i > 0; i--)
 							{
 								StatBlockUtils.RemoveStringEffect(effect.Key, effect.Value[i], stringEffects);
 							}

@@ -153,8 +153,7 @@ namespace Game.GameData
     public PrerequisiteData AttackValidityConditional { get { return AttackBaseComponent.AttackValidityConditional; } }
     #region DataTypeIDs
     /// <summary>
-    /// Accepted type IDs, base types first and then each subclass with its component type; the only
-    /// unlabelled entry is kept as it stands.
+    /// Accepted type IDs, base types first and then each subclass with its component type.
     /// </summary>
     private static Guid[] s_dataTypeIDs = new Guid[]
 		{
@@ -170,7 +169,7 @@ new Guid("f895abaa-3ddf-4075-b6b3-0fbefdd6e5ec"), //ATTACK_BEAM_DATA_TYPE
 new Guid("b0e1f51f-b146-42bf-bba4-b9c7b58e1571"), //ATTACK_BEAM_COMPONENT_DATA_TYPE
 new Guid("74b69548-1ef2-46c1-a551-2d988c006eb3"), //ATTACK_GRAPPLE_DATA_TYPE
 new Guid("0dc6d0c3-fd70-41f0-a556-d2e45ea2e06c"), //ATTACK_GRAPPLE_COMPONENT_DATA_TYPE
-new Guid("e09ac534-b618-40e6-9cf1-9f3d145e2927"),
+new Guid("cdb8ef71-2b3a-4734-9f09-6356ead2cee6"), //ATTACK_LOWEST_DEFENSE_ABILITY_DATA_TYPE
 new Guid("264e4564-e23c-468c-982c-d0a0962dbf2b"), //ATTACK_LOWEST_DEFENSE_ABILITY_COMPONENT_DATA_TYPE
 new Guid("3a5027b5-a8e7-40b6-8366-de4c97c9ba14"), //ATTACK_MELEE_DATA_TYPE
 new Guid("582b0240-3cb5-4b48-9a12-9dbb81bcf1f2"), //ATTACK_MELEE_COMPONENT_DATA_TYPE

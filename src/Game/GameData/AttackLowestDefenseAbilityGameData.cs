@@ -11,10 +11,6 @@ namespace Game.GameData
 	/// </summary>
 	public class AttackLowestDefenseAbilityGameData : GenericAbilityGameData
 	{
-		/// <summary>
-		/// This type ID is not in the base attack reference's list, so this record is reached only
-		/// through its own reference.
-		/// </summary>
 		public new const string DataTypeID = "cdb8ef71-2b3a-4734-9f09-6356ead2cee6";
 		public new const string BundleName = "abilities";
 

@@ -34,6 +34,8 @@ namespace Game.GameData
 
 		public AttributeType AttributeType { get; private set; }
 
+		public int Description { get; private set; } = -1;
+
 		private static AttributeComponent s_empty = null;
 	}
 }

@@ -39,6 +39,11 @@ namespace Game.GameData
 			return GetDisplayName(gender);
 		}
 
+		public string GetFlavorText()
+		{
+			return AttributeComponent.Description < 0 ? string.Empty : StringTableManager.GetText(AttributeComponent.DisplayNameStringTable, AttributeComponent.Description, Gender.Neuter);
+		}
+
 		public override void AssignComponentLinks()
 		{
 			base.AssignComponentLinks();

@@ -53,6 +53,7 @@ namespace Game.GameData
 			}
 			return bonus;
 		}
+		public int Description { get; private set; } = -1;
 
 		private static BackgroundComponent s_empty = null;
 	}

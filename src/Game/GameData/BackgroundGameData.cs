@@ -8,7 +8,7 @@ namespace Game.GameData
 	/// <summary>
 	/// A background a character had, with its skill bonuses.
 	/// </summary>
-	public class BackgroundGameData : GameDataObject, IDisplayName
+	public class BackgroundGameData : GameDataObject, IDisplayName, IIcon, IInspectable, IAbilityTooltipContent
 	{
 		public const string DataTypeID = "0c53b18d-6ea5-5a0f-b942-f113360cc880";
 
@@ -39,6 +39,38 @@ namespace Game.GameData
 		public string GetName(Gender gender)
 		{
 			return GetDisplayName(gender);
+		}
+
+		public int Description { get { return BackgroundComponent.Description; } }
+
+		public string GetFlavorText()
+		{
+			return Description < 0 ? string.Empty : StringTableManager.GetText(BackgroundComponent.DisplayNameStringTable, Description, Gender.Neuter);
+		}
+
+		public string GetStatBlock(GameObject owner)
+		{
+			return CharacterOptionText.SkillBonuses(SkillBonuses);
+		}
+
+		public string GetTypeBlock()
+		{
+			return string.Empty;
+		}
+
+		public StringEffects GetStatBlockEffects(StringEffects stringEffects, GameObject owner)
+		{
+			return stringEffects;
+		}
+
+		public InspectWindowType GetInspectWindowType()
+		{
+			return InspectWindowType.Large;
+		}
+
+		public string GetTooltipContent(GameObject owner, bool advancedMode)
+		{
+			return GetFlavorText();
 		}
 
 		public override void AssignComponentLinks()

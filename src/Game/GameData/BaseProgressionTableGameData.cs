@@ -105,6 +105,24 @@ namespace Game.GameData
 			}
 		}
 
+		/// <summary>
+		/// Whether the character has the ability or talent.
+		/// </summary>
+		public static bool CharacterHasAbility(ProgressionUnlockableGameData ability, CharacterStats stats)
+		{
+			if (DataObject.IsNullOrEmpty(ability) || stats == null)
+			{
+				return false;
+			}
+			GenericTalentGameData talent = ability as GenericTalentGameData;
+			if (talent != null)
+			{
+				return stats.HasTalent(talent);
+			}
+			GenericAbilityGameData genericAbility = ability as GenericAbilityGameData;
+			return genericAbility != null && stats.HasAbility(genericAbility);
+		}
+
 		public override void AssignComponentLinks()
 		{
 			base.AssignComponentLinks();

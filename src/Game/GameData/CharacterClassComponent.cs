@@ -92,6 +92,41 @@ namespace Game.GameData
 		}
 
 		private BaseStatsGameData m_baseStats;
+		public int Description { get; private set; } = -1;
+		public bool RequireSubclass { get; private set; }
+		public AttributeRecommendation[] GodTierAttributes { get; private set; } = new AttributeRecommendation[0];
+		public AttributeRecommendation[] ProTierAttributes { get; private set; } = new AttributeRecommendation[0];
+		public string Icon { get; private set; } = string.Empty;
+		public string PowerPoolIcon { get; private set; } = string.Empty;
+		public string AccruedResourceIcon { get; private set; } = string.Empty;
+		public StringTableType AccruedResourceNameStringTable { get; private set; } = StringTableType.Gui;
+		public int AccruedResourceName { get; private set; } = -1;
+		public OEIFormats.OEIColor LightColor { get; private set; } = new OEIFormats.OEIColor(1f, 1f, 1f, 1f);
+
+		public SpriteKey GetSpriteIcon()
+		{
+			return GetSprite(Icon);
+		}
+
+		public SpriteKey GetPowerPoolIcon()
+		{
+			return GetSprite(PowerPoolIcon);
+		}
+
+		public SpriteKey GetAccruedResourceIcon()
+		{
+			return GetSprite(AccruedResourceIcon);
+		}
+
+		public string GetAccruedResourceName()
+		{
+			return AccruedResourceName < 0 ? string.Empty : StringTableManager.GetText(AccruedResourceNameStringTable, AccruedResourceName, Gender.Neuter);
+		}
+
+		private static SpriteKey GetSprite(string path)
+		{
+			return string.IsNullOrEmpty(path) ? SpriteKey.Empty : new SpriteKey(null, System.IO.Path.GetFileNameWithoutExtension(path));
+		}
 
 		private static CharacterClassComponent s_empty = null;
 	}

@@ -8,7 +8,7 @@ namespace Game.GameData
 	/// <summary>
 	/// A character class: its names, base stats and skill bonuses.
 	/// </summary>
-	public class CharacterClassGameData : GameDataObject, IDisplayName
+	public class CharacterClassGameData : GameDataObject, IDisplayName, IIcon, IInspectable, IAbilityTooltipContent
 	{
 		public const string DataTypeID = "023b3441-be0d-5e57-afcf-c14168bb4bd4";
 
@@ -56,6 +56,57 @@ namespace Game.GameData
 		public string GetName(Gender gender)
 		{
 			return GetDisplayName(gender);
+		}
+
+		public int Description { get { return CharacterClassComponent.Description; } }
+
+		public string GetFlavorText()
+		{
+			return Description < 0 ? string.Empty : StringTableManager.GetText(CharacterClassComponent.DisplayNameStringTable, Description, Gender.Neuter);
+		}
+
+		public string GetStatBlock(GameObject owner)
+		{
+			return GetSkillStatBlock(owner, false);
+		}
+
+		public string GetTypeBlock()
+		{
+			return string.Empty;
+		}
+
+		public StringEffects GetStatBlockEffects(StringEffects stringEffects, GameObject owner)
+		{
+			return stringEffects;
+		}
+
+		public InspectWindowType GetInspectWindowType()
+		{
+			return InspectWindowType.Large;
+		}
+
+		public string GetTooltipContent(GameObject owner, bool advancedMode)
+		{
+			return GetFlavorText();
+		}
+
+		public bool RequireSubclass { get { return CharacterClassComponent.RequireSubclass; } }
+		public AttributeRecommendation[] GodTierAttributes { get { return CharacterClassComponent.GodTierAttributes; } }
+		public AttributeRecommendation[] ProTierAttributes { get { return CharacterClassComponent.ProTierAttributes; } }
+		public int AccruedResourceName { get { return CharacterClassComponent.AccruedResourceName; } }
+		public OEIFormats.OEIColor LightColor { get { return CharacterClassComponent.LightColor; } }
+		public SpriteKey GetSpriteIcon() { return CharacterClassComponent.GetSpriteIcon(); }
+		public SpriteKey GetPowerPoolIcon() { return CharacterClassComponent.GetPowerPoolIcon(); }
+		public SpriteKey GetAccruedResourceIcon() { return CharacterClassComponent.GetAccruedResourceIcon(); }
+		public string GetAccruedResourceName() { return CharacterClassComponent.GetAccruedResourceName(); }
+
+		/// <summary>
+		/// The skill bonuses the class gives, those of a class taken with another when the
+		/// character has two.
+		/// </summary>
+		public string GetSkillStatBlock(GameObject owner, bool multiclassed)
+		{
+			return CharacterOptionText.SkillBonuses(multiclassed ? MulticlassedSkillBonuses : SkillBonuses);
 		}
 
 		public override void AssignComponentLinks()

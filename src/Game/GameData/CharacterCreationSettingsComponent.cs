@@ -20,6 +20,14 @@ namespace Game.GameData
 		}
 
 		public CharacterCreationAppearanceStructure[] DefaultAppearances { get; private set; } = new CharacterCreationAppearanceStructure[0];
+		public List<CharacterCreationPortrait> Portraits { get; private set; } = new List<CharacterCreationPortrait>();
+
+		/// <summary>
+		/// The classes offered in character creation, in the order they are shown.
+		/// </summary>
+		public List<CharacterClassGameData> PlayableClasses { get; private set; } = new List<CharacterClassGameData>();
+		public int MulticlassAttributeGoldStarThreshold { get; private set; } = 3;
+		public int MulticlassAttributeSilverStarThreshold { get; private set; } = 2;
 
 		/// <summary>
 		/// The default appearance set for this subrace and gender; null when there is none.

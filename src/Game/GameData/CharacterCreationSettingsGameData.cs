@@ -31,6 +31,10 @@ namespace Game.GameData
 
 		public CharacterCreationAppearanceStructure[] DefaultAppearances { get { return CharacterCreationSettingsComponent.DefaultAppearances; } }
 		public CharacterCreationAppearanceStructure GetMatchingDefaultAppearance(SubraceGameData subrace, Gender gender) { return CharacterCreationSettingsComponent.GetMatchingDefaultAppearance(subrace, gender); }
+		public List<CharacterCreationPortrait> Portraits { get { return CharacterCreationSettingsComponent.Portraits; } }
+		public List<CharacterClassGameData> PlayableClasses { get { return CharacterCreationSettingsComponent.PlayableClasses; } }
+		public int MulticlassAttributeGoldStarThreshold { get { return CharacterCreationSettingsComponent.MulticlassAttributeGoldStarThreshold; } }
+		public int MulticlassAttributeSilverStarThreshold { get { return CharacterCreationSettingsComponent.MulticlassAttributeSilverStarThreshold; } }
 
 		/// <summary>
 		/// The first loaded CharacterCreationSettingsGameData, looked up again after each load; Empty while none is loaded.

@@ -44,6 +44,15 @@ namespace Game.GameData
 		public int GetMulticlassTitle(CharacterClassGameData first, CharacterClassGameData second) { return CharacterProgressionComponent.GetMulticlassTitle(first, second); }
 
 		/// <summary>
+		/// The gui string ID, as text, of the title of a character with both classes; "-1" when none
+		/// is set.
+		/// </summary>
+		public string GetHybridClassTitleID(CharacterClassGameData first, CharacterClassGameData second)
+		{
+			return GetMulticlassTitle(first, second).ToString(System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>
 		/// The first loaded CharacterProgressionGameData, looked up again after each load; Empty while none is loaded.
 		/// </summary>
 		public static CharacterProgressionGameData Instance

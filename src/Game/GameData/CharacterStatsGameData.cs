@@ -168,11 +168,8 @@ namespace Game.GameData
 				// returns 0 rather than falling back to DefaultBaseStats.
 				if (count > 0)
 				{
-					// Divides by the class count from IHasCharacterClassesUtility, not by the
-					// local count of classes that passed the filter above, so a skipped entry
-					// still weighs in the divisor. Integer division truncates: defenses 25 and 30
-					// over two classes give 27.
-					sum = (sum / IHasCharacterClassesUtility.GetClassCount(instance));
+					// Integer division truncates: defenses 25 and 30 over two classes give 27.
+					sum = (sum / count);
 				}
 
 				return sum;
@@ -243,15 +240,15 @@ namespace Game.GameData
         }
 
 		/// <summary>
-		/// Uses only stored data (BaseClassLevel, raw BasePerception without race or culture) so it
-		/// can run outside a live character. The better of melee and ranged accuracy bonus is
-		/// taken, not both.
+		/// Uses only stored data (BaseClassLevel, Perception from base, race and culture) so it can
+		/// run outside a live character. The better of melee and ranged accuracy bonus is taken,
+		/// not both.
 		/// </summary>
 		public int CalculateBaseAccuracyForBestiary()
 		{
 			int value = 0;
 			value += CharacterStatsUtility.GetAccuracyBonusFromLevel(BaseClassLevel);
-			value += CharacterStatsUtility.GetStatBonusAccuracy(BasePerception);
+			value += CharacterStatsUtility.GetStatBonusAccuracy(CalculateBaseAttribute(AttributeType.Perception));
 			value += Mathf.Max(DefaultBaseStats.MeleeAccuracyBonus, DefaultBaseStats.RangedAccuracyBonus);
 			// The difficulty bonus is only applied when a game state exists; the index assumes
 			// EnemyDifficultyAdjustments has an entry for every difficulty value.

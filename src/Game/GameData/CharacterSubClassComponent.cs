@@ -32,14 +32,16 @@ namespace Game.GameData
 			return DisplayName < 0 ? string.Empty : StringTableManager.GetText(DisplayNameStringTable, DisplayName, gender);
 		}
 
-		public CharacterClassGameData ParentClass
+		public CharacterClassGameData ForClass
 		{
-			get { return m_parentClass ?? CharacterClassGameData.Empty; }
-			private set { m_parentClass = value; }
+			get { return m_forClass ?? CharacterClassGameData.Empty; }
+			private set { m_forClass = value; }
 		}
-		public Guid ParentClassID { get { return ParentClass.ID; } }
+		public Guid ForClassID { get { return ForClass.ID; } }
 
-		private CharacterClassGameData m_parentClass;
+		private CharacterClassGameData m_forClass;
+		public int Description { get; private set; } = -1;
+		public List<CharacterSubClassGameData> BannedSubclasses { get; private set; } = new List<CharacterSubClassGameData>();
 
 		private static CharacterSubClassComponent s_empty = null;
 	}

@@ -8,7 +8,7 @@ namespace Game.GameData
 	/// <summary>
 	/// A subclass chosen within a character class.
 	/// </summary>
-	public class CharacterSubClassGameData : GameDataObject, IDisplayName
+	public class CharacterSubClassGameData : GameDataObject, IDisplayName, IIcon, IInspectable
 	{
 		public const string DataTypeID = "ffa77dde-2cfc-52d9-94ae-ed67b9a05db6";
 
@@ -32,13 +32,65 @@ namespace Game.GameData
 		public int DisplayName { get { return CharacterSubClassComponent.DisplayName; } }
 		public string GetDisplayName() { return CharacterSubClassComponent.GetDisplayName(); }
 		public string GetDisplayName(Gender gender) { return CharacterSubClassComponent.GetDisplayName(gender); }
-		public CharacterClassGameData ParentClass { get { return CharacterSubClassComponent.ParentClass; } }
-		public Guid ParentClassID { get { return CharacterSubClassComponent.ParentClassID; } }
+		public CharacterClassGameData ForClass { get { return CharacterSubClassComponent.ForClass; } }
+		public Guid ForClassID { get { return CharacterSubClassComponent.ForClassID; } }
 
 		public string GetName(Gender gender)
 		{
 			return GetDisplayName(gender);
 		}
+
+		public int Description { get { return CharacterSubClassComponent.Description; } }
+
+		public string GetFlavorText()
+		{
+			return Description < 0 ? string.Empty : StringTableManager.GetText(CharacterSubClassComponent.DisplayNameStringTable, Description, Gender.Neuter);
+		}
+
+		public string GetStatBlock(GameObject owner)
+		{
+			return string.Empty;
+		}
+
+		public string GetTypeBlock()
+		{
+			return string.Empty;
+		}
+
+		public StringEffects GetStatBlockEffects(StringEffects stringEffects, GameObject owner)
+		{
+			return stringEffects;
+		}
+
+		public InspectWindowType GetInspectWindowType()
+		{
+			return InspectWindowType.Large;
+		}
+
+		public List<CharacterSubClassGameData> BannedSubclasses { get { return CharacterSubClassComponent.BannedSubclasses; } }
+
+		public SpriteKey GetSpriteIcon()
+		{
+			return ForClass.GetSpriteIcon();
+		}
+
+		/// <summary>
+		/// The subclasses a character with this one may not take for its other class.
+		/// </summary>
+		public static List<CharacterSubClassGameData> GetBannedSubclasses(CharacterSubClassGameData subclass)
+		{
+			return DataObject.IsNullOrEmpty(subclass) ? s_noSubclasses : subclass.BannedSubclasses;
+		}
+
+		/// <summary>
+		/// Two subclasses go together unless either bans the other.
+		/// </summary>
+		public static bool SubclassesAreCompatible(CharacterSubClassGameData first, CharacterSubClassGameData second)
+		{
+			return !GetBannedSubclasses(first).Contains(second) && !GetBannedSubclasses(second).Contains(first);
+		}
+
+		private static readonly List<CharacterSubClassGameData> s_noSubclasses = new List<CharacterSubClassGameData>();
 
 		public override void AssignComponentLinks()
 		{

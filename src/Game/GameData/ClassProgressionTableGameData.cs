@@ -31,6 +31,8 @@ namespace Game.GameData
 
 		public CharacterClassGameData CharacterClass { get { return ClassProgressionTableComponent.CharacterClass; } }
 		public Guid CharacterClassID { get { return ClassProgressionTableComponent.CharacterClassID; } }
+		public ProgressionPointUnlock[] AbilityPointUnlocks { get { return ClassProgressionTableComponent.AbilityPointUnlocks; } }
+		public string GetCategoryName(ProgressionCategoryFlag category) { return ClassProgressionTableComponent.GetCategoryName(category); }
 
 		public override void AssignComponentLinks()
 		{

@@ -66,6 +66,8 @@ namespace Game.GameData
 					return 0;
 			}
 		}
+		public int Description { get; private set; } = -1;
+		public List<BackgroundGameData> CharacterCreationBackgrounds { get; private set; } = new List<BackgroundGameData>();
 
 		private static CultureComponent s_empty = null;
 	}

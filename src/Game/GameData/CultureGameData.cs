@@ -8,7 +8,7 @@ namespace Game.GameData
 	/// <summary>
 	/// A culture a character comes from, with its attribute bonuses.
 	/// </summary>
-	public class CultureGameData : GameDataObject, IDisplayName
+	public class CultureGameData : GameDataObject, IDisplayName, IIcon, IInspectable, IAbilityTooltipContent
 	{
 		public const string DataTypeID = "99f89053-9f2f-5ec0-a28e-821648f2868e";
 
@@ -45,6 +45,40 @@ namespace Game.GameData
 		{
 			return GetDisplayName(gender);
 		}
+
+		public int Description { get { return CultureComponent.Description; } }
+
+		public string GetFlavorText()
+		{
+			return Description < 0 ? string.Empty : StringTableManager.GetText(CultureComponent.DisplayNameStringTable, Description, Gender.Neuter);
+		}
+
+		public string GetStatBlock(GameObject owner)
+		{
+			return CharacterOptionText.AttributeBonuses(GetAttributeBonus);
+		}
+
+		public string GetTypeBlock()
+		{
+			return string.Empty;
+		}
+
+		public StringEffects GetStatBlockEffects(StringEffects stringEffects, GameObject owner)
+		{
+			return stringEffects;
+		}
+
+		public InspectWindowType GetInspectWindowType()
+		{
+			return InspectWindowType.Large;
+		}
+
+		public string GetTooltipContent(GameObject owner, bool advancedMode)
+		{
+			return GetFlavorText();
+		}
+
+		public List<BackgroundGameData> CharacterCreationBackgrounds { get { return CultureComponent.CharacterCreationBackgrounds; } }
 
 		public override void AssignComponentLinks()
 		{

@@ -5,6 +5,10 @@ namespace Game.GameData
 		Slash,
 		Crush,
 		Pierce,
+		Burn,
+		Freeze,
+		Shock,
+		Corrode,
 		/// <summary>
 		/// The number of normal damage types; the values after it are special.
 		/// </summary>

@@ -36,7 +36,17 @@ namespace Game.GameData
 
 		public static explicit operator Gender(GenderGameData gender)
 		{
-			return gender == null ? Gender.Neuter : gender.Type;
+			return ReferenceEquals(gender, null) ? Gender.Neuter : gender.Type;
+		}
+
+		public static bool operator ==(GenderGameData gender, Gender type)
+		{
+			return (Gender)gender == type;
+		}
+
+		public static bool operator !=(GenderGameData gender, Gender type)
+		{
+			return !(gender == type);
 		}
 
 		public string GetName(Gender gender)

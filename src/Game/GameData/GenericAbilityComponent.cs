@@ -31,6 +31,11 @@ namespace Game.GameData
 		public Guid AbilityClassID { get { return AbilityClass.ID; } }
 		public int AbilityLevel { get; private set; }
 		public bool IsPassive { get; private set; }
+
+		/// <summary>
+		/// Whether spell shaping can change the ability's area and reach.
+		/// </summary>
+		public bool CanShapeAdjust { get; private set; }
 		public bool IsModal { get; private set; }
 		public bool IsSpell { get; private set; }
 		public bool IsCombatOnly { get; private set; }

@@ -12,7 +12,7 @@ namespace Game.GameData
 	/// modal, spell, uses per rest or encounter), the attack it makes and how it scales with power
 	/// level.
 	/// </summary>
-	public class GenericAbilityGameData : ProgressionUnlockableGameData, IKeywordSource, IDisplayName, IIcon
+	public class GenericAbilityGameData : ProgressionUnlockableGameData, IKeywordSource, IDisplayName, IIcon, IAbilityTooltipContent
 	{
 		public new const string DataTypeID = "5d2b0f5a-8c1e-4b7d-9e36-0a4f6c2e9b11";
 		public const string BundleName = "abilities";
@@ -42,6 +42,7 @@ namespace Game.GameData
 		public Guid AbilityClassID { get { return GenericAbilityComponent.AbilityClassID; } }
 		public int AbilityLevel { get { return GenericAbilityComponent.AbilityLevel; } }
 		public bool IsPassive { get { return GenericAbilityComponent.IsPassive; } }
+		public bool CanShapeAdjust { get { return GenericAbilityComponent.CanShapeAdjust; } }
 		public bool IsModal { get { return GenericAbilityComponent.IsModal; } }
 		public bool IsSpell { get { return GenericAbilityComponent.IsSpell; } }
 		public bool IsCombatOnly { get { return GenericAbilityComponent.IsCombatOnly; } }

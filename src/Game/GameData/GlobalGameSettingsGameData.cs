@@ -103,7 +103,24 @@ namespace Game.GameData
 
 		public float CritPenetrationMult { get { return CombatSettingsComponent.CritPenetrationMult; } }
 		public float NoPenetrationNotification { get { return CombatSettingsComponent.NoPenetrationNotification; } }
-		public float[] PenetrationRatioMultipliers { get { return CombatSettingsComponent.PenetrationRatioMultipliers; } }
+		/// <summary>
+		/// The penetration table: each ratio of penetration to armor, as a threshold, with the
+		/// damage multiplier it reaches as its value.
+		/// </summary>
+		public ThresholdValue[] PenetrationRatioMultipliers
+		{
+			get
+			{
+				float[] ratios = CombatSettingsComponent.PenetrationRatios;
+				float[] multipliers = CombatSettingsComponent.PenetrationRatioMultipliers;
+				var table = new ThresholdValue[Mathf.Min(ratios.Length, multipliers.Length)];
+				for (int i = 0; i < table.Length; i++)
+				{
+					table[i] = new ThresholdValue { Threshold = ratios[i], Value = multipliers[i] };
+				}
+				return table;
+			}
+		}
 
 		public AISettingsComponent AISettingsComponent { get; private set; }
 

@@ -53,6 +53,15 @@ namespace Game.GameData
 
 		public float ExperienceMultiplier { get; private set; } = 1f;
 
+		public GodChallengeType Type { get; private set; } = GodChallengeType.God;
+		public bool PathOfTheDamned { get; private set; }
+		public bool LevelScalingOnlyUp { get; private set; }
+		public bool ExpertMode { get; private set; }
+		public bool TrialOfIron { get; private set; }
+		public string StarsSprite { get; private set; } = string.Empty;
+		public string SelectedConstellationSprite { get; private set; } = string.Empty;
+		public string FilledConstellationSprite { get; private set; } = string.Empty;
+
 		private GenericAbilityGameData m_addAbilityToParty;
 
 		private static GodChallengeComponent s_empty = null;

@@ -38,6 +38,33 @@ namespace Game.GameData
 		public GenericAbilityGameData AddAbilityToParty { get { return GodChallengeComponent.AddAbilityToParty; } }
 		public Guid AddAbilityToPartyID { get { return GodChallengeComponent.AddAbilityToPartyID; } }
 		public float ExperienceMultiplier { get { return GodChallengeComponent.ExperienceMultiplier; } }
+		public GodChallengeType Type { get { return GodChallengeComponent.Type; } }
+		public bool PathOfTheDamned { get { return GodChallengeComponent.PathOfTheDamned; } }
+		public bool LevelScalingOnlyUp { get { return GodChallengeComponent.LevelScalingOnlyUp; } }
+		public bool ExpertMode { get { return GodChallengeComponent.ExpertMode; } }
+		public bool TrialOfIron { get { return GodChallengeComponent.TrialOfIron; } }
+		public string StarsSprite { get { return GodChallengeComponent.StarsSprite; } }
+		public string SelectedConstellationSprite { get { return GodChallengeComponent.SelectedConstellationSprite; } }
+		public string FilledConstellationSprite { get { return GodChallengeComponent.FilledConstellationSprite; } }
+
+		/// <summary>
+		/// What the challenge does, one effect a line: its description, then the ability it gives
+		/// the party.
+		/// </summary>
+		public string GetEffectsList()
+		{
+			var lines = new List<string>();
+			string description = GetDescription();
+			if (!string.IsNullOrEmpty(description))
+			{
+				lines.Add(description);
+			}
+			if (!DataObject.IsNullOrEmpty(AddAbilityToParty))
+			{
+				lines.Add(AddAbilityToParty.GetName(Gender.Neuter));
+			}
+			return string.Join("\n", lines.ToArray());
+		}
 
 		public string GetName(Gender gender)
 		{

@@ -21,6 +21,17 @@ namespace Game.GameData
 
 		public StringTableType DisplayNameStringTable { get; private set; } = StringTableType.Gui;
 		public int DisplayName { get; private set; } = -1;
+		public string Icon { get; private set; } = string.Empty;
+
+		/// <summary>
+		/// Whether the interface's advanced mode tells more of the keyword.
+		/// </summary>
+		public bool HasAdvancedMode { get; private set; }
+
+		public SpriteKey GetSpriteIcon()
+		{
+			return string.IsNullOrEmpty(Icon) ? SpriteKey.Empty : new SpriteKey(null, System.IO.Path.GetFileNameWithoutExtension(Icon));
+		}
 
 		public string GetDisplayName()
 		{

@@ -43,6 +43,18 @@ namespace Game.GameData
 			return GetDisplayName();
 		}
 
+		public static readonly Func<KeywordGameData, bool> HasNameOrIconLambda = keyword => keyword != null && (keyword.DisplayName >= 0 || keyword.GetSpriteIcon().IsValid);
+		public static readonly Func<KeywordGameData, bool> HasAdvancedModeLambda = keyword => keyword != null && keyword.HasAdvancedMode;
+		public static readonly Func<KeywordGameData, string> GetInlineIconLambda = keyword => keyword.GetSpriteIcon().GetInlineTagTinted();
+		public static readonly Func<KeywordGameData, string> GetInlineIconAndNameLambda = keyword => TextUtils.Join(" ", keyword.GetSpriteIcon().GetInlineTagTinted(), keyword.GetDisplayName());
+
+		public SpriteKey GetSpriteIcon()
+		{
+			return KeywordComponent.GetSpriteIcon();
+		}
+
+		public bool HasAdvancedMode { get { return KeywordComponent.HasAdvancedMode; } }
+
 		public string GetName(Gender gender)
 		{
 			return GetDisplayName(gender);

@@ -5,5 +5,7 @@ namespace Game.GameData
 		NotPartyMember,
 		Active,
 		ActiveNotControllable,
+		Inactive,
+		InactiveOnAdventure,
 	}
 }

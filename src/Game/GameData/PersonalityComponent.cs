@@ -34,6 +34,11 @@ namespace Game.GameData
 
 		public int Value { get; private set; }
 
+		/// <summary>
+		/// Whether the personality is offered as a pose in character creation.
+		/// </summary>
+		public bool AvailableInCharacterCreation { get; private set; }
+
 		private static PersonalityComponent s_empty = null;
 	}
 }

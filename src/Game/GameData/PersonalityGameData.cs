@@ -39,6 +39,8 @@ namespace Game.GameData
 			return GetDisplayName(gender);
 		}
 
+		public bool AvailableInCharacterCreation { get { return PersonalityComponent.AvailableInCharacterCreation; } }
+
 		public override void AssignComponentLinks()
 		{
 			base.AssignComponentLinks();

@@ -23,6 +23,11 @@ namespace Game.GameData
 		public float Linger { get; private set; }
 		public List<StatusEffectGameData> StatusEffects { get; private set; } = new List<StatusEffectGameData>();
 
+		/// <summary>
+		/// The chanter level at which the phrase is learned.
+		/// </summary>
+		public int Level { get; private set; } = 1;
+
 
 		private static PhraseComponent s_empty = null;
 	}

@@ -33,6 +33,7 @@ namespace Game.GameData
 		public float Duration { get { return PhraseComponent.Duration; } }
 		public float Linger { get { return PhraseComponent.Linger; } }
 		public List<StatusEffectGameData> StatusEffects { get { return PhraseComponent.StatusEffects; } }
+		public int Level { get { return PhraseComponent.Level; } }
 
 		public override void AssignComponentLinks()
 		{

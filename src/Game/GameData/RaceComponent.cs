@@ -76,6 +76,7 @@ namespace Game.GameData
 					return 0;
 			}
 		}
+		public int Description { get; private set; } = -1;
 
 		private static RaceComponent s_empty = null;
 	}

@@ -8,7 +8,7 @@ namespace Game.GameData
 	/// <summary>
 	/// A race a character can belong to, with its attribute bonuses.
 	/// </summary>
-	public class RaceGameData : GameDataObject, IDisplayName
+	public class RaceGameData : GameDataObject, IDisplayName, IIcon, IInspectable, IAbilityTooltipContent
 	{
 		public const string DataTypeID = "37eea51b-a8a6-5844-858f-2efd6d172bfd";
 
@@ -53,6 +53,48 @@ namespace Game.GameData
 		public string GetName(Gender gender)
 		{
 			return GetDisplayName(gender);
+		}
+
+		public int Description { get { return RaceComponent.Description; } }
+
+		public string GetFlavorText()
+		{
+			return Description < 0 ? string.Empty : StringTableManager.GetText(RaceComponent.DisplayNameStringTable, Description, Gender.Neuter);
+		}
+
+		public string GetStatBlock(GameObject owner)
+		{
+			return CharacterOptionText.AttributeBonuses(GetAttributeBonus);
+		}
+
+		public string GetTypeBlock()
+		{
+			return string.Empty;
+		}
+
+		public StringEffects GetStatBlockEffects(StringEffects stringEffects, GameObject owner)
+		{
+			return stringEffects;
+		}
+
+		public InspectWindowType GetInspectWindowType()
+		{
+			return InspectWindowType.Large;
+		}
+
+		public string GetTooltipContent(GameObject owner, bool advancedMode)
+		{
+			return GetFlavorText();
+		}
+
+		public static bool operator ==(RaceGameData race, Race type)
+		{
+			return !ReferenceEquals(race, null) && race.Type == type;
+		}
+
+		public static bool operator !=(RaceGameData race, Race type)
+		{
+			return !(race == type);
 		}
 
 		public override void AssignComponentLinks()

@@ -31,6 +31,18 @@ namespace Game.GameData
 		{
 			return DisplayName < 0 ? string.Empty : StringTableManager.GetText(DisplayNameStringTable, DisplayName, gender);
 		}
+		public int Description { get; private set; } = -1;
+		public string Icon { get; private set; } = string.Empty;
+
+		/// <summary>
+		/// Active skills are used on purpose (stealth, mechanics); the others work on their own.
+		/// </summary>
+		public bool ActiveSkill { get; private set; }
+
+		public SpriteKey GetSpriteIcon()
+		{
+			return string.IsNullOrEmpty(Icon) ? SpriteKey.Empty : new SpriteKey(null, System.IO.Path.GetFileNameWithoutExtension(Icon));
+		}
 
 		private static SkillComponent s_empty = null;
 	}

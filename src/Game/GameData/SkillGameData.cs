@@ -8,7 +8,7 @@ namespace Game.GameData
 	/// <summary>
 	/// A skill characters train.
 	/// </summary>
-	public class SkillGameData : GameDataObject, IDisplayName
+	public class SkillGameData : GameDataObject, IDisplayName, IIcon, IInspectable
 	{
 		public const string DataTypeID = "1aa00771-c8f3-5624-98ed-6f6f65afea79";
 
@@ -36,6 +36,40 @@ namespace Game.GameData
 		public string GetName(Gender gender)
 		{
 			return GetDisplayName(gender);
+		}
+
+		public int Description { get { return SkillComponent.Description; } }
+
+		public string GetFlavorText()
+		{
+			return Description < 0 ? string.Empty : StringTableManager.GetText(SkillComponent.DisplayNameStringTable, Description, Gender.Neuter);
+		}
+
+		public string GetStatBlock(GameObject owner)
+		{
+			return string.Empty;
+		}
+
+		public string GetTypeBlock()
+		{
+			return string.Empty;
+		}
+
+		public StringEffects GetStatBlockEffects(StringEffects stringEffects, GameObject owner)
+		{
+			return stringEffects;
+		}
+
+		public InspectWindowType GetInspectWindowType()
+		{
+			return InspectWindowType.Large;
+		}
+
+		public bool ActiveSkill { get { return SkillComponent.ActiveSkill; } }
+
+		public SpriteKey GetSpriteIcon()
+		{
+			return SkillComponent.GetSpriteIcon();
 		}
 
 		public override void AssignComponentLinks()

@@ -65,6 +65,14 @@ namespace Game.GameData
 			}
 		}
 
+		/// <summary>
+		/// Whether the skill referenced is used on purpose; false with none.
+		/// </summary>
+		public bool ActiveSkill
+		{
+			get { return Data.ActiveSkill; }
+		}
+
 		private static Guid[] s_dataTypeIDs = { new Guid(SkillGameData.DataTypeID) };
 		private SkillGameData m_data;
 	}

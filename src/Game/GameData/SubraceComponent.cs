@@ -44,6 +44,8 @@ namespace Game.GameData
 		public bool HasFaceCustomization { get; private set; } = true;
 
 		private RaceGameData m_race;
+		public int Description { get; private set; } = -1;
+		public int Effects { get; private set; } = -1;
 
 		private static SubraceComponent s_empty = null;
 	}

@@ -8,7 +8,7 @@ namespace Game.GameData
 	/// <summary>
 	/// A subrace of a race.
 	/// </summary>
-	public class SubraceGameData : GameDataObject, IDisplayName
+	public class SubraceGameData : GameDataObject, IDisplayName, IIcon, IInspectable
 	{
 		public const string DataTypeID = "9f776266-f7a6-558a-8659-fc1944ac40dc";
 
@@ -40,6 +40,53 @@ namespace Game.GameData
 		public string GetName(Gender gender)
 		{
 			return GetDisplayName(gender);
+		}
+
+		public int Description { get { return SubraceComponent.Description; } }
+
+		public string GetFlavorText()
+		{
+			return Description < 0 ? string.Empty : StringTableManager.GetText(SubraceComponent.DisplayNameStringTable, Description, Gender.Neuter);
+		}
+
+		public string GetStatBlock(GameObject owner)
+		{
+			return string.Empty;
+		}
+
+		public string GetTypeBlock()
+		{
+			return string.Empty;
+		}
+
+		public StringEffects GetStatBlockEffects(StringEffects stringEffects, GameObject owner)
+		{
+			return stringEffects;
+		}
+
+		public InspectWindowType GetInspectWindowType()
+		{
+			return InspectWindowType.Large;
+		}
+
+		public int Effects { get { return SubraceComponent.Effects; } }
+
+		public SpriteKey GetSpriteIcon()
+		{
+			return Race.GetSpriteIcon();
+		}
+
+		public string GetDescriptionText()
+		{
+			return GetFlavorText();
+		}
+
+		/// <summary>
+		/// What the subrace gives a character beyond its race's attributes.
+		/// </summary>
+		public string GetSubraceEffects()
+		{
+			return Effects < 0 ? string.Empty : StringTableManager.GetText(SubraceComponent.DisplayNameStringTable, Effects, Gender.Neuter);
 		}
 
 		public override void AssignComponentLinks()

@@ -124,7 +124,7 @@ namespace Game.UI
 			foreach(GameData.GodChallengeGameData gc in GameState.Option.EnabledGodChallenges)
 			{
 				if(gc.PathOfTheDamned)
-					GameState.Option.Difficulty = GameData.GameDifficulty.PathOfTheDamned;
+					GameState.Option.Difficulty = GameDifficulty.PathOfTheDamned;
 
 				if(gc.LevelScalingOnlyUp)
 				{

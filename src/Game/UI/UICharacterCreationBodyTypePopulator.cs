@@ -40,7 +40,7 @@ namespace Game.UI
                         bodyTypeSetter.name = "Bodytype_" + bodyTypeSetter.RacialBodyType.Type.ToString();
                         // The signal makes each new toggle reflect the character's current body
                         // type.
-                        bodyTypeSetter.SignalValueChanged(ValueType.BodyType);
+                        bodyTypeSetter.SignalValueChanged(UICharacterCreationElement.ValueType.BodyType);
                     }
                 }
 

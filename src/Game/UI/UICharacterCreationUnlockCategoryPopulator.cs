@@ -138,7 +138,7 @@ namespace Game.UI
             // An entry must match both the category and the loaded unlock style.
             foreach (UnlockableAbility unlockEntry in ProgressionTable.AbilityUnlocks)
             {
-                if (unlockEntry.Category != Category || unlockEntry.UnlockStyle != m_loadedUnlockStyle)
+                if (unlockEntry.Categories != Category || unlockEntry.UnlockStyle != m_loadedUnlockStyle)
                 {
                     continue;
                 }

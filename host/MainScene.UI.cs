@@ -1,0 +1,29 @@
+using UnityEngine;
+
+namespace Host
+{
+	/// <summary>
+	/// What a level holds for its interface: the windows (character creation, ability trees,
+	/// challenges, party management, options, inventory, store, stash, journal) and the HUD widgets,
+	/// all hidden until opened, with the HUD following the player character.
+	/// </summary>
+	public partial class MainScene
+	{
+		public UIScene UI { get; private set; }
+
+		partial void BuildUIParts()
+		{
+			UI = UIScene.Build(PlayerCharacter);
+			m_started.AddRange(UI.Started);
+		}
+
+		/// <summary>
+		/// Opens the character creation window on the player character, as a new character.
+		/// </summary>
+		public void OpenCharacterCreation()
+		{
+			UI.OpenCharacterCreation(PlayerCharacter);
+			m_started.Add("character creation window opened on '" + PlayerCharacter.name + "'");
+		}
+	}
+}

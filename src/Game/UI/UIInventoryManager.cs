@@ -1,0 +1,9 @@
+namespace Game.UI
+{
+	/// <summary>
+	/// The inventory window.
+	/// </summary>
+	public class UIInventoryManager : UISingletonHudWindow<UIInventoryManager>
+	{
+	}
+}

@@ -1,8 +1,0 @@
-using UnityEngine;
-
-namespace Game.UI
-{
-	public class UIActionBarTooltipTrigger : MonoBehaviour
-	{
-	}
-}

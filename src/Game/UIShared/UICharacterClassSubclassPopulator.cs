@@ -1,6 +1,0 @@
-namespace Game.UI
-{
-	public class UICharacterClassSubclassPopulator : UIPopulator
-	{
-	}
-}

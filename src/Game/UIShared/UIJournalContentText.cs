@@ -1,8 +1,0 @@
-using Onyx;
-
-namespace Game.UI
-{
-	public class UIJournalContentText : OnyxBehavior
-	{
-	}
-}
