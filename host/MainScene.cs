@@ -112,6 +112,7 @@ namespace Host
 		private T AddGlobal<T>() where T : Component
 		{
 			T component = new GameObject(typeof(T).Name).AddComponent<T>();
+			UnityEngine.Object.DontDestroyOnLoad(component.gameObject);
 			m_started.Add(typeof(T).Name + " on '" + typeof(T).Name + "'");
 			return component;
 		}

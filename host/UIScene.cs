@@ -31,6 +31,17 @@ namespace Host
 		private const int BackString = 72517;
 		private const int CancelString = 72518;
 		private const int AcceptString = 72519;
+		private const int CombatSpeedSpotStringFirst = 74110;
+
+		/// <summary>
+		/// The supplies of the store's resupply panel: medicine, arrows and repair kits.
+		/// </summary>
+		private static readonly Guid[] ResupplyItemIDs =
+		{
+			new Guid("e02ee9ad-61fb-4cf7-a2e4-bd6026b3c4c9"),
+			new Guid("03dfbefc-8ac3-4896-9dee-65e5bc6301db"),
+			new Guid("69337d14-f0d4-445f-b083-13bbc5154dd6")
+		};
 
 		private readonly List<string> m_started = new List<string>();
 
@@ -123,7 +134,13 @@ namespace Host
 
 		private void BuildGlobals()
 		{
-			GameObject globals = Child(Root, "Globals");
+			GameObject cameraObject = Child(Root, "Camera");
+			Camera camera = cameraObject.AddComponent<Camera>();
+			camera.orthographic = true;
+			camera.orthographicSize = Screen.height * 0.5f;
+			cameraObject.AddComponent<UICamera>();
+			var globals = new GameObject("UI Globals");
+			UnityEngine.Object.DontDestroyOnLoad(globals);
 			globals.AddComponent<UIAtlasManager>().GameSystemIcons = globals.AddComponent<UIAtlas>();
 			globals.AddComponent<UIAudioManager>();
 			globals.AddComponent<UIGlobalColor>();
@@ -140,7 +157,7 @@ namespace Host
 			actionBarTooltip.Label = Label(tooltip.transform, "Text");
 			tooltip.SetActive(true);
 			tooltip.SetActive(false);
-			m_started.Add("UI globals: atlases, sounds, colours, inventory drag, tooltips, input");
+			m_started.Add("UI globals: interface camera, atlases, sounds, colours, inventory drag, tooltips, input");
 		}
 
 		private static UISuccessChanceManager.ColorPair Pair(Color text)
@@ -174,6 +191,7 @@ namespace Host
 			controllers.Add(BuildRaceStep(steps, description));
 			controllers.Add(BuildCultureStep(steps, description));
 			controllers.Add(BuildClassStep(steps, description));
+			controllers.Add(BuildSecondClassStep(steps, description));
 			controllers.Add(BuildAttributesStep(steps, description));
 			controllers.Add(BuildSkillsStep(steps, description, Paperdoll.Character.GetComponent<CharacterStats>()));
 			controllers.Add(BuildAbilitiesStep(steps, description));
@@ -308,6 +326,14 @@ namespace Host
 			MainScene.SetField(showSubraces, "m_button", raceButton);
 			showSubraces.ShowElement = subraces;
 			racePopulator.RootPopulatedObject = raceTemplate;
+
+			GameObject highlight = Child(content, "RaceHighlight");
+			TweenAlpha fadeIn = highlight.AddComponent<TweenAlpha>();
+			fadeIn.enabled = false;
+			UICharacterCreationTweenTrigger fadeInTrigger = highlight.AddComponent<UICharacterCreationTweenTrigger>();
+			fadeInTrigger.Tween = fadeIn;
+			fadeInTrigger.TriggerEvent = UICharacterCreationElement.ValueType.Race;
+			fadeInTrigger.PlayOnce = true;
 			return controller;
 		}
 
@@ -347,24 +373,7 @@ namespace Host
 		private static UICharacterCreationController BuildClassStep(Transform parent, UICharacterCreationDescriptionWindow description)
 		{
 			UICharacterCreationController controller = Step(parent, "Class", UICharacterCreationController.ControllerType.Cre_BaseClass1, StageClass, description);
-			GameObject classes = Child(controller.transform, "Classes");
-			foreach (CharacterClassGameData characterClass in CharacterCreationSettingsGameData.Instance.PlayableClasses)
-			{
-				GameObject go = Child(classes.transform, characterClass.DebugName);
-				UICharacterCreationClassSetter classSetter = go.AddComponent<UICharacterCreationClassSetter>();
-				Label(go.transform, "Label", characterClass.GetDisplayName());
-				ToggleButton(go);
-				classSetter.SelectedObject = characterClass;
-			}
-
-			GameObject subclasses = Child(controller.transform, "Subclasses");
-			UICharacterClassSubclassPopulator subclassList = subclasses.AddComponent<UICharacterClassSubclassPopulator>();
-			GameObject subclassTemplate = Child(subclasses.transform, "SubclassTemplate", false);
-			UICharacterCreationSubclassSetter subclassSetter = subclassTemplate.AddComponent<UICharacterCreationSubclassSetter>();
-			MainScene.SetField(subclassSetter, "m_label", Label(subclassTemplate.transform, "Label"));
-			ToggleButton(subclassTemplate);
-			subclassList.RootPopulatedObject = subclassTemplate;
-			subclasses.AddComponent<UICharacterCreationSubclassPopulator>();
+			BuildClassChoices(controller.transform, 0);
 
 			Transform info = Child(controller.transform, "Info").transform;
 			Label(info, "ActiveClasses").gameObject.AddComponent<UICharacterCreationActiveClassesTitleLabel>();
@@ -374,6 +383,49 @@ namespace Host
 			pendingClass.AddComponent<UICharacterCreationPendingClassSelector>();
 			Label(info, "FirstClass").gameObject.AddComponent<UICharacterCreationFirstClassNameGetter>().IncludeSubclass = true;
 			return controller;
+		}
+
+		/// <summary>
+		/// The second class of a character with two classes, with its subclasses and the title of
+		/// the pair.
+		/// </summary>
+		private static UICharacterCreationController BuildSecondClassStep(Transform parent, UICharacterCreationDescriptionWindow description)
+		{
+			UICharacterCreationController controller = Step(parent, "SecondClass", UICharacterCreationController.ControllerType.Cre_BaseClass2, StageClass, description);
+			controller.MulticlassOnly = true;
+			BuildClassChoices(controller.transform, 1);
+			return controller;
+		}
+
+		/// <summary>
+		/// A button per playable class for one class slot, and the list of the subclasses of the
+		/// class picked for it.
+		/// </summary>
+		private static void BuildClassChoices(Transform parent, int classIndex)
+		{
+			GameObject classes = Child(parent, "Classes");
+			foreach (CharacterClassGameData characterClass in CharacterCreationSettingsGameData.Instance.PlayableClasses)
+			{
+				GameObject go = Child(classes.transform, characterClass.DebugName);
+				UICharacterCreationClassSetter classSetter = go.AddComponent<UICharacterCreationClassSetter>();
+				MainScene.SetField(classSetter, "m_classIndex", classIndex);
+				ToggleButton(go);
+				classSetter.SelectedObject = characterClass;
+				DatabaseStringLabel label = DatabaseLabel(go.transform, "Label", StringTableType.Characters);
+				label.DatabaseString.StringID = characterClass.DisplayName;
+				label.RefreshText();
+				MainScene.SetField(classSetter, "m_label", label);
+			}
+
+			GameObject subclasses = Child(parent, "Subclasses");
+			UICharacterClassSubclassPopulator subclassList = subclasses.AddComponent<UICharacterClassSubclassPopulator>();
+			GameObject subclassTemplate = Child(subclasses.transform, "SubclassTemplate", false);
+			UICharacterCreationSubclassSetter subclassSetter = subclassTemplate.AddComponent<UICharacterCreationSubclassSetter>();
+			MainScene.SetField(subclassSetter, "m_label", Label(subclassTemplate.transform, "Label"));
+			MainScene.SetField(subclassSetter, "m_classIndex", classIndex);
+			ToggleButton(subclassTemplate);
+			subclassList.RootPopulatedObject = subclassTemplate;
+			MainScene.SetField(subclasses.AddComponent<UICharacterCreationSubclassPopulator>(), "m_classIndex", classIndex);
 		}
 
 		/// <summary>
@@ -435,20 +487,31 @@ namespace Host
 
 		/// <summary>
 		/// The step that opens the ability tree window for the abilities of the first level, with
-		/// the abilities the class gives at once listed beside it.
+		/// the abilities the class gives at once listed beside it, and those its requirements
+		/// still keep from the character.
 		/// </summary>
 		private static UICharacterCreationController BuildAbilitiesStep(Transform parent, UICharacterCreationDescriptionWindow description)
 		{
 			UICharacterCreationController controller = Step(parent, "Abilities", UICharacterCreationController.ControllerType.Cre_AbilitiesClass1, StageClass, description);
 			controller.gameObject.AddComponent<UICharacterCreationShowAbilityTree>();
-			GameObject categories = Child(controller.transform, "FirstLevelAbilities");
+			BuildFirstLevelAbilities(controller.transform, "FirstLevelAbilities", UICharacterCreationUnlockCategoryPopulator.Style.All, true);
+			BuildFirstLevelAbilities(controller.transform, "LockedAbilities", UICharacterCreationUnlockCategoryPopulator.Style.Unavailable, false);
+			return controller;
+		}
+
+		/// <summary>
+		/// The first-level abilities of the class, one list per category, of the style given.
+		/// </summary>
+		private static void BuildFirstLevelAbilities(Transform parent, string name, UICharacterCreationUnlockCategoryPopulator.Style style, bool includeAutoGrants)
+		{
+			GameObject categories = Child(parent, name);
 			UIPopulator categoryList = categories.AddComponent<UIPopulator>();
 			GameObject category = Child(categories.transform, "CategoryTemplate", false);
 			UIPopulator abilityList = category.AddComponent<UIPopulator>();
 			UICharacterCreationUnlockCategoryPopulator unlocks = category.AddComponent<UICharacterCreationUnlockCategoryPopulator>();
 			MainScene.SetField(unlocks, "m_titleLabel", Label(category.transform, "Title"));
 			MainScene.SetField(unlocks, "m_populator", abilityList);
-			MainScene.SetField(unlocks, "m_style", UICharacterCreationUnlockCategoryPopulator.Style.All);
+			MainScene.SetField(unlocks, "m_style", style);
 			GameObject counter = Child(category.transform, "Counter");
 			counter.AddComponent<TextMeshPro>();
 			MainScene.SetField(unlocks, "m_selectionCounter", counter.AddComponent<UICharacterCreationAbilitySelectionCounter>());
@@ -457,8 +520,7 @@ namespace Host
 			ability.AddComponent<UICharacterCreationPreviewAbility>();
 			abilityList.RootPopulatedObject = ability;
 			categoryList.RootPopulatedObject = category;
-			categories.AddComponent<UICharacterCreationFirstLevelAbilityCategoryPopulator>();
-			return controller;
+			MainScene.SetField(categories.AddComponent<UICharacterCreationFirstLevelAbilityCategoryPopulator>(), "m_includeAutoGrants", includeAutoGrants);
 		}
 
 		/// <summary>
@@ -488,7 +550,20 @@ namespace Host
 			portraitPopulator.RootPopulatedObject = portraitTemplate;
 
 			GameObject colorPanel = Child(panels, "Colors", false);
-			foreach (CharacterColorType colorType in new[] { CharacterColorType.Skin, CharacterColorType.Hair, CharacterColorType.Eye, CharacterColorType.Major, CharacterColorType.Minor })
+			foreach (CharacterColorType colorType in new[] { CharacterColorType.Major, CharacterColorType.Minor })
+			{
+				GameObject palette = Child(colorPanel.transform, colorType.ToString());
+				UICharacterCreationColorPopulator colorPopulator = palette.AddComponent<UICharacterCreationColorPopulator>();
+				colorPopulator.PickerType = colorType;
+				colorPopulator.Populator = palette.GetComponent<UIPopulator>();
+				MainScene.SetField(colorPopulator, "m_label", Label(palette.transform, "Label", colorType.ToString()).gameObject);
+				GameObject swatch = Child(palette.transform, "SwatchTemplate", false);
+				swatch.AddComponent<UISprite>();
+				ToggleButton(swatch);
+				swatch.AddComponent<UICharacterCreationColorSetter>();
+				colorPopulator.Populator.RootPopulatedObject = swatch;
+			}
+			foreach (CharacterColorType colorType in new[] { CharacterColorType.Skin, CharacterColorType.Hair, CharacterColorType.Eye })
 			{
 				GameObject grid = Child(colorPanel.transform, colorType.ToString());
 				GameObject swatches = Child(grid.transform, "Swatches");
@@ -625,6 +700,11 @@ namespace Host
 			powerLevelTooltip.AddComponent<UISprite>();
 			MainScene.SetField(row, "m_powerLevelTooltip", powerLevelTooltip.AddComponent<UIActionBarTooltipTrigger>());
 			rowPopulator.RootPopulatedObject = rowTemplate;
+			MainScene.SetField(AbilitySelection, "m_powerLevelRows", rowPopulator);
+			Transform selectionButtons = Child(window.transform, "Buttons").transform;
+			MainScene.SetField(AbilitySelection, "m_nextButton", Button(selectionButtons, "Next", NextString));
+			MainScene.SetField(AbilitySelection, "m_previousButton", Button(selectionButtons, "Back", BackString));
+			MainScene.SetField(AbilitySelection, "m_closeButton", Button(selectionButtons, "Close", CancelString));
 
 			GameObject pane = Child(window.transform, "DescriptionPane");
 			UIAbilityDescriptionPane descriptionPane = pane.AddComponent<UIAbilityDescriptionPane>();
@@ -765,6 +845,11 @@ namespace Host
 			combatSpeed.AddComponent<UICombatSpeedSlider>();
 			combatSpeed.AddComponent<UIOptionsSliderTag>();
 			speedSlider.gameObject.AddComponent<UIOptionsTooltipTrigger>().TooltipString = new GUIDatabaseString(166);
+			speedSlider.SpotTooltipStrings = new GUIDatabaseString[speedSlider.Range];
+			for (int i = 0; i < speedSlider.Range; i++)
+			{
+				speedSlider.SpotTooltipStrings[i] = new GUIDatabaseString(CombatSpeedSpotStringFirst + i);
+			}
 
 			foreach (GameAudioManager.SoundCategory category in Enum.GetValues(typeof(GameAudioManager.SoundCategory)))
 			{
@@ -792,7 +877,7 @@ namespace Host
 			slider.Track = Sprite(go.transform, "Track", "slider_track");
 			slider.DownArrow = Child(go.transform, "Down").AddComponent<BoxCollider>();
 			slider.UpArrow = Child(go.transform, "Up").AddComponent<BoxCollider>();
-			slider.PuckMin = -100f;
+			slider.PuckMin = 0f;
 			slider.PuckMax = 100f;
 			slider.Range = range;
 			slider.AudioEventList = new SliderAudioEventListGameDataReference();
@@ -830,11 +915,14 @@ namespace Host
 			GameObject resupply = Child(Store.Window.transform, "Resupply");
 			UIStoreResupply resupplyPanel = resupply.AddComponent<UIStoreResupply>();
 			resupplyPanel.Root = Child(resupply.transform, "Panel");
-			foreach (string slider in new[] { "MedicineSlider", "AmmoSlider", "RepairSlider" })
+			string[] sliders = { "MedicineSlider", "AmmoSlider", "RepairSlider" };
+			for (int i = 0; i < sliders.Length; i++)
 			{
+				string slider = sliders[i];
 				GameObject go = Child(resupplyPanel.Root.transform, slider);
 				UIResourceSlider resourceSlider = go.AddComponent<UIResourceSlider>();
-				resourceSlider.UnitCost = 10;
+				resourceSlider.Resource = ResourceManager.GetGameDataObject<ItemGameData>(ResupplyItemIDs[i]);
+				resourceSlider.UnitCost = resourceSlider.Resource.Value;
 				resourceSlider.QuantityLabel = Label(go.transform, "Quantity");
 				MainScene.SetField(resupplyPanel, slider, resourceSlider);
 			}

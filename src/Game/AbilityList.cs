@@ -254,6 +254,10 @@ namespace Game
 			{
 				return new WeaponAttackAbility();
 			}
+			if (abilityData is AccruedResourceTraitGameData)
+			{
+				return new AccruedResourceTrait();
+			}
 			return new GenericAbility();
 		}
 	}

@@ -12,25 +12,29 @@ namespace Game
 	public static class ColorListManager
 	{
 		/// <summary>
-		/// The colours of the region for the subrace; null when the subrace has none. Regions
-		/// shared by every subrace, such as clothing, are listed for the empty subrace.
+		/// The colours of the region for the subrace, else the list shared by every subrace (such
+		/// as clothing, listed for the empty subrace); null when there is neither.
 		/// </summary>
 		public static List<Color> GetColorList(CharacterColorType colorType, SubraceGameData subrace)
 		{
 			List<ColorListData> lists = NPCAppearanceOptionsGameData.Instance.NPCAppearanceOptionsComponent.ColorLists;
+			List<Color> sharedColors = null;
 			for (int i = 0; i < lists.Count; i++)
 			{
 				if (lists[i].ColorType != colorType)
 				{
 					continue;
 				}
-				bool shared = DataObject.IsNullOrEmpty(lists[i].Subrace);
-				if (DataObject.IsNullOrEmpty(subrace) ? shared : lists[i].Subrace == subrace)
+				if (DataObject.IsNullOrEmpty(lists[i].Subrace))
+				{
+					sharedColors = sharedColors ?? lists[i].Colors;
+				}
+				else if (!DataObject.IsNullOrEmpty(subrace) && lists[i].Subrace == subrace)
 				{
 					return lists[i].Colors;
 				}
 			}
-			return null;
+			return sharedColors;
 		}
 	}
 }

@@ -6,9 +6,9 @@ namespace Game
 {
 	/// <summary>
 	/// The player's input as the game reads it: which mapped controls are held, and where the mouse
-	/// points in the world. This build has no input device, so no control is held and the mouse
-	/// stays at the world origin. The scene's instance asks its listeners to handle input once a
-	/// frame.
+	/// points. This build has no input device, so no control is held, the pointer stays where the
+	/// engine last put it, and the world point under it is the world origin. The scene's instance
+	/// asks its listeners to handle input once a frame.
 	/// </summary>
 	public class GameInput : SingletonBehavior<GameInput>
 	{
@@ -19,7 +19,7 @@ namespace Game
 		/// </summary>
 		public static Vector3 MousePosition
 		{
-			get { return Vector3.zero; }
+			get { return Input.mousePosition; }
 		}
 
 		public static Vector3 WorldMousePosition

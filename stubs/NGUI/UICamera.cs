@@ -6,6 +6,25 @@ public class UICamera : MonoBehaviour
 	public static GameObject hoveredObject;
 
 	/// <summary>
+	/// The camera the interface is drawn with: that of the first active UICamera; null without one.
+	/// </summary>
+	public static Camera mainCamera
+	{
+		get
+		{
+			foreach (UICamera uiCamera in FindObjectsOfType<UICamera>())
+			{
+				Camera camera = uiCamera.GetComponent<Camera>();
+				if (camera != null && uiCamera.isActiveAndEnabled)
+				{
+					return camera;
+				}
+			}
+			return null;
+		}
+	}
+
+	/// <summary>
 	/// Sends the event to every script on the object; an inactive object receives nothing.
 	/// </summary>
 	public static void Notify(GameObject go, string funcName, object obj)

@@ -1,5 +1,5 @@
 // Stand-in for the engine's UnityEngine.Camera: nothing is rendered; it projects points with a plain perspective
-// camera looking down its forward axis, over the whole screen.
+// camera looking down its forward axis, or an orthographic one when orthographic is set, over the whole screen.
 namespace UnityEngine
 {
 	public class Camera : Behaviour
@@ -9,6 +9,13 @@ namespace UnityEngine
 		public float nearClipPlane { get; set; } = 0.3f;
 
 		public float farClipPlane { get; set; } = 1000f;
+
+		public bool orthographic { get; set; }
+
+		/// <summary>
+		/// Half the height of the view in world units, for an orthographic camera.
+		/// </summary>
+		public float orthographicSize { get; set; } = 5f;
 
 		public int pixelWidth
 		{
@@ -43,12 +50,23 @@ namespace UnityEngine
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{
 			Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+			if (orthographic)
+			{
+				float pixelsPerUnit = pixelHeight * 0.5f / orthographicSize;
+				return new Vector3(pixelWidth * 0.5f + local.x * pixelsPerUnit, pixelHeight * 0.5f + local.y * pixelsPerUnit, local.z);
+			}
 			float depth = local.z == 0f ? 1e-5f : local.z;
 			return new Vector3(pixelWidth * 0.5f + local.x * FocalLength / depth, pixelHeight * 0.5f + local.y * FocalLength / depth, local.z);
 		}
 
 		public Vector3 ScreenToWorldPoint(Vector3 position)
 		{
+			if (orthographic)
+			{
+				float unitsPerPixel = orthographicSize / (pixelHeight * 0.5f);
+				var view = new Vector3((position.x - pixelWidth * 0.5f) * unitsPerPixel, (position.y - pixelHeight * 0.5f) * unitsPerPixel, position.z);
+				return transform.position + transform.rotation * view;
+			}
 			var local = new Vector3((position.x - pixelWidth * 0.5f) * position.z / FocalLength, (position.y - pixelHeight * 0.5f) * position.z / FocalLength, position.z);
 			return transform.position + transform.rotation * local;
 		}

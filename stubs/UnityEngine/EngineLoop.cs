@@ -54,13 +54,19 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>
+		/// Unloads the scene, then the objects kept across loads (DontDestroyOnLoad), as quitting does.
+		/// </summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in GameObject.s_all.ToList())
+			foreach (bool kept in new[] { false, true })
 			{
-				if (go && go.transform.parent == null)
+				foreach (GameObject go in GameObject.s_all.ToList())
 				{
-					go.DestroyNow();
+					if (go && go.transform.parent == null && go.m_dontDestroyOnLoad == kept)
+					{
+						go.DestroyNow();
+					}
 				}
 			}
 			GameObject.s_all.Clear();

@@ -12,6 +12,7 @@ namespace UnityEngine
 
 		internal readonly List<Component> m_components = new List<Component>();
 		private bool m_activeSelf = true;
+		internal bool m_dontDestroyOnLoad;
 		private Transform m_transform;
 
 		public GameObject() : this("New Game Object")

@@ -94,6 +94,11 @@ namespace UnityEngine
 
 		public static void DontDestroyOnLoad(Object target)
 		{
+			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+			if (go != null)
+			{
+				go.transform.root.gameObject.m_dontDestroyOnLoad = true;
+			}
 		}
 
 		internal virtual void DestroyNow()

@@ -8,16 +8,13 @@ namespace Game.UI
 { 
     /// <summary>
     /// Working copy of the choices made in character creation or level up. Most properties read and
-    /// write straight through to CoreData, so CoreData must be set before any of them is used, or
-    /// they throw.
+    /// write straight through to CoreData, which starts with the creation base attributes.
     /// </summary>
     public class CharacterCreationCharacter : IHasCharacterClasses, IDisplayName, IGender
     {
         public CharacterCreationCharacter()
         {
-            // CoreData starts null, so in a freshly constructed object this loop never runs. The
-            // base stats are only seeded when CoreData is set, and that never happens inside this
-            // constructor.
+            CoreData = new CharacterStats.CoreData();
             for (int i = 0; CoreData != null && i < BaseStats.Length; ++i)
             {
                 BaseStats[i] = ProgressionTableManagerGameData.Instance.CharacterCreationBaseStat;
@@ -135,8 +132,7 @@ namespace Game.UI
 
         /// <summary>
         /// The array belongs to CoreData, so writes through this property change CoreData directly.
-        /// ApplyTo reads index 0 as Resolve, 1 as Might, 2 as Dexterity, 3 as Intellect, 4 as
-        /// Constitution and 5 as Perception.
+        /// It is indexed by AttributeType.
         /// </summary>
         public int[] BaseStats
         {
@@ -353,7 +349,7 @@ namespace Game.UI
         }
 
         /// <summary>
-        /// This is a partial copy. CoreData goes through CoreData.Copy, but EyeColor, Personality,
+        /// This is a partial copy. CoreData goes through CoreData.Copy, but Personality,
         /// ClassSelections, the Has* flags, the appearance pieces, the grimoire, ability selections
         /// and the equipment set are left at their defaults. A caller needing any of those must set
         /// them on the copy.
@@ -370,6 +366,7 @@ namespace Game.UI
             c.HairColor2 = this.HairColor2;
             c.MajorColor = this.MajorColor;
             c.MinorColor = this.MinorColor;
+            c.EyeColor = this.EyeColor;
             c.CharacterPortraitLargePath = CharacterPortraitLargePath;
             c.CharacterPortraitSmallPath = CharacterPortraitSmallPath;
             c.HairModel = HairModel;
@@ -510,13 +507,12 @@ namespace Game.UI
             stats.SetSpeaker(this.Speaker);
 
             // Applies to: BaseAttributes
-            stats.SetAttributeValue(AttributeType.Dexterity, this.BaseStats[2]);
-            // Index order is not attribute order. Keep it in step with whatever fills BaseStats.
-            stats.SetAttributeValue(AttributeType.Constitution, this.BaseStats[4]);
-            stats.SetAttributeValue(AttributeType.Intellect, this.BaseStats[3]);
-            stats.SetAttributeValue(AttributeType.Might, this.BaseStats[1]);
-            stats.SetAttributeValue(AttributeType.Perception, this.BaseStats[5]);
-            stats.SetAttributeValue(AttributeType.Resolve, this.BaseStats[0]);
+            stats.SetAttributeValue(AttributeType.Dexterity, this.BaseStats[(int)AttributeType.Dexterity]);
+            stats.SetAttributeValue(AttributeType.Constitution, this.BaseStats[(int)AttributeType.Constitution]);
+            stats.SetAttributeValue(AttributeType.Intellect, this.BaseStats[(int)AttributeType.Intellect]);
+            stats.SetAttributeValue(AttributeType.Might, this.BaseStats[(int)AttributeType.Might]);
+            stats.SetAttributeValue(AttributeType.Perception, this.BaseStats[(int)AttributeType.Perception]);
+            stats.SetAttributeValue(AttributeType.Resolve, this.BaseStats[(int)AttributeType.Resolve]);
 
             // Applies to: Skills
             stats.AddToSkill(this.ActiveSkillSelection, 1);
@@ -666,8 +662,8 @@ namespace Game.UI
             if (DataObject.IsNullOrEmpty(subrace))
             {
                 // With no subrace given, it falls back to the last subrace picked for the current
-                // race and keeps this character's gender, ignoring the gender argument.
-                SetDefaultAppearance(UISingletonHudWindow<UICharacterCreationManager>.Instance.GetLastPickedSubraceForRace(Race), (Gender)Gender);
+                // race.
+                SetDefaultAppearance(UISingletonHudWindow<UICharacterCreationManager>.Instance.GetLastPickedSubraceForRace(Race), gender);
                 return;
             }
 
@@ -688,12 +684,11 @@ namespace Game.UI
             else
             {
                 // With no configured default, only colours are randomised. Major and minor colours
-                // and the model paths keep their current values. Hair2 is drawn from the Hair
-                // palette.
+                // and the model paths keep their current values.
                 SkinColor  = UIColorPairSelector.GetRandomColor(CharacterColorType.Skin, subrace);
                 SkinColor2 = UIColorPairSelector.GetRandomColor(CharacterColorType.Skin2, subrace);
                 HairColor  = UIColorPairSelector.GetRandomColor(CharacterColorType.Hair, subrace);
-                HairColor2 = UIColorPairSelector.GetRandomColor(CharacterColorType.Hair, subrace);
+                HairColor2 = UIColorPairSelector.GetRandomColor(CharacterColorType.Hair2, subrace);
                 EyeColor   = UIColorPairSelector.GetRandomColor(CharacterColorType.Eye, subrace);
             }
 

@@ -13,7 +13,11 @@ namespace Game.UI
 		/// </summary>
 		public static Camera NGUICamera
 		{
-			get { return Camera.main; }
+			get
+			{
+				Camera camera = UICamera.mainCamera;
+				return camera != null ? camera : Camera.main;
+			}
 		}
 
 		/// <summary>

@@ -81,18 +81,15 @@ namespace Game.UI
 
         private bool CanEmpower()
         {
-            // Stays null unless the selection is an animal companion, in which case its master's
-            // stats decide.
+            // Stays null unless the selection is a summoned creature or an animal companion with a
+            // master, in which case the master's stats decide, as they do for the points.
             CharacterStats characterStats = null;
             AIController ai_controller = ComponentUtils.GetComponent<AIController>(ParentSelector.SelectedObject);
             if (ai_controller != null)
             {
                 if (ai_controller.SummonType == GameData.AISummonType.AnimalCompanion || ai_controller.SummonType == GameData.AISummonType.Summoned)
                 {
-                    if (ai_controller.SummonType == GameData.AISummonType.AnimalCompanion)
-                    {
-                        characterStats = ComponentUtils.GetComponent<CharacterStats>(GameUtilities.FindMaster(ParentSelector.SelectedObject.gameObject));
-                    }
+                    characterStats = ComponentUtils.GetComponent<CharacterStats>(GameUtilities.FindMaster(ParentSelector.SelectedObject.gameObject));
                 }
             }
             // With master stats, only the master's flag counts; otherwise the selected object's

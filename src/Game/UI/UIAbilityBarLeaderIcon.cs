@@ -150,6 +150,9 @@ namespace Game.UI
             {
                 // With no selection the count shows 0 rather than keeping the last value, unless
                 // the mode is None.
+                if (ResourceMode == Mode.None)
+                    return;
+
                 quantity = 0;
             }
             else

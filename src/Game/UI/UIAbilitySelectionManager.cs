@@ -32,6 +32,22 @@ namespace Game.UI
 			Close
 		}
 
+		[Tooltip("Ends the picks and moves on.")]
+		[SerializeField]
+		private UIMultiSpriteImageButton m_nextButton;
+
+		[Tooltip("Ends the picks and goes back.")]
+		[SerializeField]
+		private UIMultiSpriteImageButton m_previousButton;
+
+		[Tooltip("Closes the window; while picking, it leaves the character creation.")]
+		[SerializeField]
+		private UIMultiSpriteImageButton m_closeButton;
+
+		[Tooltip("The background rows of the power levels.")]
+		[SerializeField]
+		private UICharacterCreationAbilityTreeRowPopulator m_powerLevelRows;
+
 		private readonly OnyxEvent<UnlockableAbility> m_onAbilitySelected = new OnyxEvent<UnlockableAbility>();
 		private readonly OnyxEvent<UnlockableAbility> m_onAbilityDeselected = new OnyxEvent<UnlockableAbility>();
 		private readonly OnyxEvent<List<UnlockableAbility>, AbilitySelectionResult> m_onAbilitySelectionsComplete = new OnyxEvent<List<UnlockableAbility>, AbilitySelectionResult>();
@@ -154,6 +170,23 @@ namespace Game.UI
 			SetClass(primary);
 		}
 
+		protected override void OnyxAwake()
+		{
+			base.OnyxAwake();
+			if (m_nextButton)
+			{
+				m_nextButton.onClick += sender => Finish(AbilitySelectionResult.Next);
+			}
+			if (m_previousButton)
+			{
+				m_previousButton.onClick += sender => Finish(AbilitySelectionResult.Previous);
+			}
+			if (m_closeButton)
+			{
+				m_closeButton.onClick += sender => Finish(AbilitySelectionResult.Exit);
+			}
+		}
+
 		public bool IsAbilitySelected(UnlockableAbility ability)
 		{
 			return ability != null && CurrentSelectionState != null && CurrentSelectionState.SelectedAbilities.Contains(ability);
@@ -248,6 +281,14 @@ namespace Game.UI
 		private void SetClass(CharacterClassGameData characterClass)
 		{
 			m_selectedClass = characterClass;
+			if (m_powerLevelRows)
+			{
+				IHasCharacterClasses character = m_creationCharacter != null ? (IHasCharacterClasses)m_creationCharacter : m_characterStats;
+				bool multiclassed = character != null && character.IsMulticlassed();
+				int powerLevel = character != null && characterClass != null ? character.GetClassPowerLevel(characterClass) : 0;
+				m_powerLevelRows.Populate(0);
+				m_powerLevelRows.Set(CharacterProgressionGameData.Instance.SingleClassPowerLevelLevels.Length, powerLevel, CurrentDisplayType == AbilityDisplay.Selection, multiclassed);
+			}
 			m_onClassChanged.Trigger();
 		}
 	}

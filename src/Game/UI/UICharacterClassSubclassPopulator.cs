@@ -11,7 +11,7 @@ namespace Game.UI
 	public class UICharacterClassSubclassPopulator : UIPopulator
 	{
 		private CharacterClassGameData m_overrideClass;
-		private readonly List<CharacterSubClassGameData> m_bannedSubclasses = new List<CharacterSubClassGameData>();
+		private List<CharacterSubClassGameData> m_bannedSubclasses = new List<CharacterSubClassGameData>();
 
 		/// <summary>
 		/// The class whose subclasses are listed.
@@ -27,18 +27,14 @@ namespace Game.UI
 		}
 
 		/// <summary>
-		/// Subclasses left out of the list; the list given is copied.
+		/// Subclasses left out of the list; the list given is kept, not copied.
 		/// </summary>
 		public List<CharacterSubClassGameData> BannedSubclasses
 		{
 			get { return m_bannedSubclasses; }
 			set
 			{
-				m_bannedSubclasses.Clear();
-				if (value != null)
-				{
-					m_bannedSubclasses.AddRange(value);
-				}
+				m_bannedSubclasses = value ?? new List<CharacterSubClassGameData>();
 				Reload();
 			}
 		}

@@ -219,6 +219,7 @@ namespace Game.UI
 				return;
 			}
 			
+			m_abilityFoundInGrimoire = false;
 			// A live character is checked before a creation character. On the live path, abilities
 			// held by the animal companion, or known through its manager, also count as already
 			// had.

@@ -25,16 +25,15 @@ namespace Game.UI
                 return;
             }
             base.SignalValueChanged(type);
-            // Major and Minor still refresh on every subrace change. The flag only records that
-            // the first refresh happened.
+            // Major and Minor do not depend on the subrace, so they are filled on the first signal
+            // only.
             if (PickerType == CharacterColorType.Major || PickerType == CharacterColorType.Minor)
             {
-                if (!m_initialized)
+                if (m_initialized)
                 {
-                    RefreshColorList();
-                    m_initialized = true;
                     return;
                 }
+                m_initialized = true;
             }
             RefreshColorList();
         }

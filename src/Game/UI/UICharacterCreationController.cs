@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Onyx;
 using UnityEngine;
 
@@ -5,8 +6,8 @@ namespace Game.UI
 {
 	/// <summary>
 	/// One step of the character creation window: a panel of elements that edit the character.
-	/// While it is the window's current step it is shown, and every value that changes is passed on
-	/// to its elements.
+	/// While it is the window's current step it is shown. Every value that changes is passed on to
+	/// the elements of every step of the window, so a hidden step is up to date when it opens.
 	/// </summary>
 	public class UICharacterCreationController : OnyxBehavior, ISelectAnObject<CharacterCreationCharacter>
 	{
@@ -121,7 +122,7 @@ namespace Game.UI
 			{
 				m_descriptionWindow.SetDefaultString(m_defaultDescriptionString >= 0 ? GuiStringTable.GetText(m_defaultDescriptionString) : string.Empty);
 			}
-			SignalValueChanged(UICharacterCreationElement.ValueType.All);
+			NotifyElements(UICharacterCreationElement.ValueType.All);
 		}
 
 		public void Hide()
@@ -130,9 +131,27 @@ namespace Game.UI
 		}
 
 		/// <summary>
-		/// Tells every shown element of this step that a value of the character changed.
+		/// Tells the elements of the window's steps that a value of the character changed; a step
+		/// outside the window tells only its own elements.
 		/// </summary>
 		public void SignalValueChanged(UICharacterCreationElement.ValueType type)
+		{
+			UICharacterCreationManager manager = UICharacterCreationManager.Instance;
+			if (manager != null && manager.HasStep(this))
+			{
+				manager.SignalValueChanged(type);
+			}
+			else
+			{
+				NotifyElements(type);
+			}
+		}
+
+		/// <summary>
+		/// Tells the elements this step shows, whether or not it is open, that a value of the
+		/// character changed.
+		/// </summary>
+		public void NotifyElements(UICharacterCreationElement.ValueType type)
 		{
 			foreach (UICharacterCreationElement element in GetElements())
 			{
@@ -167,9 +186,34 @@ namespace Game.UI
 			m_onSelectedObjectChanged.Trigger();
 		}
 
-		private UICharacterCreationElement[] GetElements()
+		/// <summary>
+		/// The elements of the step, open or not, but for those of the templates its lists are
+		/// cloned from.
+		/// </summary>
+		private List<UICharacterCreationElement> GetElements()
 		{
-			return GetComponentsInChildren<UICharacterCreationElement>();
+			var templates = new HashSet<Transform>();
+			foreach (UIPopulator populator in GetComponentsInChildren<UIPopulator>(true))
+			{
+				if (populator.RootPopulatedObject)
+				{
+					templates.Add(populator.RootPopulatedObject.transform);
+				}
+			}
+			var elements = new List<UICharacterCreationElement>();
+			foreach (UICharacterCreationElement element in GetComponentsInChildren<UICharacterCreationElement>(true))
+			{
+				Transform current = element.transform;
+				while (current != null && current != transform && !templates.Contains(current))
+				{
+					current = current.parent;
+				}
+				if (current == transform)
+				{
+					elements.Add(element);
+				}
+			}
+			return elements;
 		}
 	}
 }

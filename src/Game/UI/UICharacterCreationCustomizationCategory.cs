@@ -45,8 +45,8 @@ namespace Game.UI
         }
         /// <summary>
         /// When the next category is Face and the subrace has no face customization, Face is
-        /// skipped and the one after it is returned, which may be null. The result only tells
-        /// whether a direct next category exists.
+        /// skipped and the one after it is returned. The result tells whether there is a next
+        /// category.
         /// </summary>
         public bool TryGetNext(out ISubcontroller nextSubController)
         {
@@ -58,7 +58,7 @@ namespace Game.UI
             {
                 nextSubController = m_nextSubController;
             }
-            return m_nextSubController != null;
+            return nextSubController != null;
         }
         /// <summary>
         /// Entering Personality with no personality chosen picks the first active pose setter that

@@ -206,10 +206,17 @@ namespace Game.UI
 		}
 
 		/// <summary>
-		/// Moves back to the step before that applies; the first step stays.
+		/// Moves back to the part before of a step made of parts, or else to the step before that
+		/// applies; the first step stays.
 		/// </summary>
 		public void PreviousController()
 		{
+			UICharacterCreationController current = GetCurrentController();
+			UICharacterCreationSubcontrollerManager parts = current != null ? current.GetComponentInChildren<UICharacterCreationSubcontrollerManager>() : null;
+			if (parts != null && parts.MovePrevious())
+			{
+				return;
+			}
 			int previous = FindStep(m_currentIndex - 1, -1);
 			if (previous >= 0)
 			{
@@ -219,8 +226,9 @@ namespace Game.UI
 
 		/// <summary>
 		/// Ends the current step: its elements take their last input, and the window moves to the
-		/// next step, or, after the last one, writes the choices back to the live character and
-		/// closes. A step without what it asks for stays.
+		/// step's next part (of a step made of parts), to the next step, or, after the last one,
+		/// writes the choices back to the live character and closes. A step without what it asks
+		/// for stays.
 		/// </summary>
 		public void EndStage()
 		{
@@ -231,6 +239,11 @@ namespace Game.UI
 			}
 			current.SignalNextPressed();
 			if (!current.IsComplete())
+			{
+				return;
+			}
+			UICharacterCreationSubcontrollerManager parts = current.GetComponentInChildren<UICharacterCreationSubcontrollerManager>();
+			if (parts != null && parts.MoveNext())
 			{
 				return;
 			}
@@ -283,16 +296,23 @@ namespace Game.UI
 		}
 
 		/// <summary>
-		/// Tells the current step that a value of the character changed.
+		/// Tells every step that a value of the character changed.
 		/// </summary>
 		public void SignalValueChanged(UICharacterCreationElement.ValueType type)
 		{
-			UICharacterCreationController current = GetCurrentController();
-			if (current != null)
+			for (int i = 0; i < m_controllers.Length; i++)
 			{
-				current.SignalValueChanged(type);
+				m_controllers[i].NotifyElements(type);
 			}
 			RefreshNextButtons();
+		}
+
+		/// <summary>
+		/// Whether the step is one of the window's.
+		/// </summary>
+		public bool HasStep(UICharacterCreationController controller)
+		{
+			return Array.IndexOf(m_controllers, controller) >= 0;
 		}
 
 		/// <summary>
@@ -362,8 +382,52 @@ namespace Game.UI
 			}
 		}
 
+		/// <summary>
+		/// Gives each class the character holds its points to spend on abilities for the levels
+		/// gained in this window, keeping the picks already made within them, and works out the
+		/// abilities the classes grant.
+		/// </summary>
+		private void RefreshAbilitySelections()
+		{
+			CharacterCreationCharacter character = ActiveCharacter;
+			int level = character.GetCharacterLevel();
+			int fromLevel = CreationType == CharacterCreationType.NewCharacter ? 0 : character.StartingLevel;
+			character.AbilitySelectionStates.RemoveAll(state => !character.HasClass(state.CharacterClass));
+			foreach (CharacterClassGameData characterClass in character.ClassSelections)
+			{
+				if (DataObject.IsNullOrEmpty(characterClass))
+				{
+					continue;
+				}
+				int points = 0;
+				foreach (ProgressionPointUnlock unlock in ProgressionTableManagerGameData.Instance.GetClassProgressionTable(characterClass).AbilityPointUnlocks)
+				{
+					if (unlock.Level > fromLevel && unlock.Level <= level)
+					{
+						points++;
+					}
+				}
+				AbilitySelectionState state = character.AbilitySelectionStates.Find(existing => existing.CharacterClass == characterClass);
+				if (state == null && points > 0)
+				{
+					state = new AbilitySelectionState { CharacterClass = characterClass };
+					character.AbilitySelectionStates.Add(state);
+				}
+				if (state != null)
+				{
+					state.Points = points;
+					if (state.SelectedAbilities.Count > points)
+					{
+						state.SelectedAbilities.RemoveRange(points, state.SelectedAbilities.Count - points);
+					}
+				}
+			}
+			character.CalculateAutoGrantAbilities(level);
+		}
+
 		private void FinishCreation()
 		{
+			RefreshAbilitySelections();
 			ActiveCharacter.ApplyTo(CreationType, LiveCharacter, false, true, true, UICharacterCreationElement.ValueType.All);
 			HideWindow(true);
 		}
@@ -377,6 +441,7 @@ namespace Game.UI
 			}
 			m_currentIndex = index;
 			m_furthestIndex = Mathf.Max(m_furthestIndex, index);
+			RefreshAbilitySelections();
 			m_controllers[index].Show();
 			RefreshNextButtons();
 			if (OnStageChanged != null)

@@ -1,3 +1,6 @@
+using Game.GameData;
+using Onyx;
+
 namespace Game.UI
 {
 	[ClassTooltip("Populates the attached label with the name of the pending character creation class.")]
@@ -16,12 +19,15 @@ namespace Game.UI
 				m_label = GetComponent<DatabaseStringLabel>();
 			}
 
-			// With no selection the label is cleared, so no earlier class name stays shown.
-			if (selection == null)
+			// With no selection or no class picked the label is cleared, so no earlier class name
+			// stays shown.
+			if (selection == null || DataObject.IsNullOrEmpty(selection.LastClassSelection))
 			{
 				m_label.Clear();
 				return;
 			}
+			CharacterClassGameData pendingClass = selection.LastClassSelection;
+			m_label.SetString(pendingClass.CharacterClassComponent.DisplayNameStringTable, pendingClass.DisplayName, (Gender)selection.Gender);
 		}
 	}
 }

@@ -24,7 +24,7 @@ namespace Game.UI
 				}
 				else
 				{
-					return null;
+					return ParentSelector.SelectedObject.ClassSelections[0];
 				}
 			}
 		}

@@ -18,9 +18,9 @@ namespace Game.UI
         private UICharacterClassSubclassPopulator m_subclassPopulator;
 
         /// <summary>
-        /// Scratch list shared by all instances, cleared on every Subclass signal.
+        /// This populator's bans, cleared on every Subclass signal.
         /// </summary>
-        private static List<CharacterSubClassGameData> s_banList = new List<CharacterSubClassGameData>();
+        private List<CharacterSubClassGameData> m_banList = new List<CharacterSubClassGameData>();
 
         public override void SignalValueChanged(UICharacterCreationElement.ValueType type)
         {
@@ -40,17 +40,17 @@ namespace Game.UI
             if (type == UICharacterCreationElement.ValueType.Subclass)
             {
                 // if our index is the second class index (1), we ban the subclass from the first class.
-                s_banList.Clear();
+                m_banList.Clear();
                 // For index 0 the list stays empty.
                 if (m_classIndex == 1)
                 {
                     // Every subclass already picked contributes its banned subclasses to the list.
                     for (int i = 0; i < m_character.SubclassSelections.Count; i++)
                     {
-                        s_banList.AddRange(CharacterSubClassGameData.GetBannedSubclasses(m_character.SubclassSelections[i]));
+                        m_banList.AddRange(CharacterSubClassGameData.GetBannedSubclasses(m_character.SubclassSelections[i]));
                     }
                 }
-                m_subclassPopulator.BannedSubclasses = s_banList;
+                m_subclassPopulator.BannedSubclasses = m_banList;
             }
         }
     }

@@ -162,16 +162,15 @@ namespace Game.UI
                     }
                 }
 
-                // Throws if neither parent selector has a character.
-                if (unlockEntry.RequirementsMet(GetCoreData()) == false)
+                // Throws if neither parent selector has a character. Only the Unavailable style
+                // lists entries whose requirements are not met.
+                bool restrictedFromAbility = unlockEntry.RequirementsMet(GetCoreData()) == false;
+                if (restrictedFromAbility && m_style != Style.Unavailable)
                 {
                     continue;
                 }
 
-                // restrictedFromAbility is always false here, so Unavailable lists nothing and
-                // Available depends only on hasAbility.
                 bool hasAbility = false;
-                bool restrictedFromAbility = false;
 
                 // A live instance is preferred over the creation character when both are present.
                 if (ParentInstanceSelector != null && ParentInstanceSelector.SelectedObject != null)

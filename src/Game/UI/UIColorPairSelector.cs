@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Game.GameData;
 using UnityEngine;
 
@@ -24,6 +25,13 @@ namespace Game.UI
 			new Color(0.85f, 0.75f, 0.50f, 1f)
 		};
 
+		private static readonly Color[] s_hair2Colors =
+		{
+			new Color(0.55f, 0.55f, 0.55f, 1f),
+			new Color(0.75f, 0.30f, 0.15f, 1f),
+			new Color(0.95f, 0.90f, 0.80f, 1f)
+		};
+
 		private static readonly Color[] s_eyeColors =
 		{
 			new Color(0.30f, 0.20f, 0.10f, 1f),
@@ -32,10 +40,16 @@ namespace Game.UI
 		};
 
 		/// <summary>
-		/// A colour drawn from the palette of the part; parts without a palette stay white.
+		/// A colour drawn from the colours the subrace offers for the part, or else from the
+		/// part's own palette; parts without either stay white.
 		/// </summary>
 		public static Color GetRandomColor(CharacterColorType colorType, SubraceGameData subrace)
 		{
+			List<Color> offered = ColorListManager.GetColorList(colorType, subrace);
+			if (offered != null && offered.Count > 0)
+			{
+				return offered[UnityEngine.Random.Range(0, offered.Count)];
+			}
 			Color[] palette;
 			switch (colorType)
 			{
@@ -44,8 +58,10 @@ namespace Game.UI
 					palette = s_skinColors;
 					break;
 				case CharacterColorType.Hair:
-				case CharacterColorType.Hair2:
 					palette = s_hairColors;
+					break;
+				case CharacterColorType.Hair2:
+					palette = s_hair2Colors;
 					break;
 				case CharacterColorType.Eye:
 					palette = s_eyeColors;

@@ -110,15 +110,15 @@ namespace Game.UI
 		}
 
 		/// <summary>
-		/// Level used for import: the populator's custom level when UseCustomLevel is set,
-		/// otherwise the character's saved level.
+		/// Level used for import: the populator's custom level when UseCustomLevel is set, one
+		/// below the player's level outside a populator, otherwise the character's saved level.
 		/// </summary>
 		private int ImportLevel
 		{
 			get
 			{
 				UIExportedCharactersPopulator componentInParent = GetComponentInParent<UIExportedCharactersPopulator>();
-				if (componentInParent.UseCustomLevel)
+				if (componentInParent == null || componentInParent.UseCustomLevel)
 				{
 					CharacterStats component = GameState.PlayerCharacter.GetComponent<CharacterStats>();
 					int num = component.Level;

@@ -66,12 +66,11 @@ namespace Game.UI
 			int count = 0;
 			foreach(GameData.GodChallengeGameData gc in CustomGameDataLookup.GetAllGodChallenges())
 			{
-				// A None m_type means no category filter. A None m_excludeType still skips
-				// challenges whose Type is None.
+				// A None m_type means no category filter, and a None m_excludeType excludes nothing.
 				if(m_type != GameData.GodChallengeType.None && gc.Type != m_type)
 					continue;
 
-				if(gc.Type == m_excludeType)
+				if(m_excludeType != GameData.GodChallengeType.None && gc.Type == m_excludeType)
 					continue;
 
 				if(!m_onlySelected || GameState.Option.EnabledGodChallenges.Contains(gc))

@@ -128,7 +128,7 @@ namespace Game.UI
             if (m_trackHovered && SpotTooltipStrings != null && SpotTooltipStrings.Length > 0)
             {
                 int setting = GetSettingByMousePosition();
-                if (setting < SpotTooltipStrings.Length)
+                if (setting >= 0 && setting < SpotTooltipStrings.Length)
                     UIOptionsTooltip.Show(SpotTooltipStrings[setting].GetText());
             }
         }

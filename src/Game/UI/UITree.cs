@@ -42,9 +42,24 @@ namespace Game.UI
 			return node;
 		}
 
+		/// <summary>
+		/// Hides every node and its lines; AddNode uses them again.
+		/// </summary>
 		public void RemoveAllClones()
 		{
-			ClearClones();
+			foreach (GameObject clone in m_clones)
+			{
+				UITreeNode node = clone ? clone.GetComponent<UITreeNode>() : null;
+				if (node != null)
+				{
+					node.Parent = null;
+					if (node.Lines != null)
+					{
+						node.Lines.Populate(0);
+					}
+				}
+			}
+			Populate(0);
 			m_onRemoveAll.Trigger(this, gameObject);
 		}
 
