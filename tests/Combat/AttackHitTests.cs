@@ -31,6 +31,24 @@ namespace Tests.Combat
 		}
 
 		[Fact]
+		public void ARollOf60WithAccuracy40AgainstDefense50MakesAMarginOf50OneShortOfAHit()
+		{
+			MainScene scene = Fight.Scene();
+			scene.Hostile.transform.position = new Vector3(1f, 0f, 0f);
+			Fight.AddEffect(scene.PlayerCharacter, "Gaps Unsteady Aim");
+			Fight.AddEffect(scene.Hostile, "Gaps Thick Hide");
+			CharacterStats wolf = scene.Hostile.GetComponent<CharacterStats>();
+			AttackBase bite = Fight.Attack<AttackBase>(scene, "Unarmed");
+			bite.Enter(scene.Hostile);
+			wolf.AttackerToHitRollOverride = 60;
+			DamageInfo roll = bite.CalculateDamage(scene.Hostile);
+			Assert.Equal((60, 40, 50), (roll.RawHitRoll, roll.AccuracyRating, roll.DefenseRating));
+			Assert.True(roll.IsGraze);
+			wolf.AttackerToHitRollOverride = 61;
+			Assert.True(bite.CalculateDamage(scene.Hostile).IsPlainHit);
+		}
+
+		[Fact]
 		public void ACriticalShovePushesTheTargetFurtherAndAPullStopsAtItsSource()
 		{
 			MainScene scene = Fight.Scene();
