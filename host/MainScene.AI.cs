@@ -21,6 +21,16 @@ namespace Host
 		public static readonly Guid LeanAmbientID = new Guid("d918e0d6-469d-4b14-be93-2b80bfe46faa");
 
 		/// <summary>
+		/// A wolf whose creature type bursts into gibs when a blow kills it outright.
+		/// </summary>
+		public static readonly Guid BloatedWolfStatsID = new Guid("5d284038-b03e-416b-81e5-d372cde69a8f");
+
+		public const string BeastGibsAsset = "Effects/Gibs/Beast_Gibs";
+		public const string WolfScriptedMovesVariable = "wolf_scripted_moves";
+		public const string WolfEmergeLurksVariable = "wolf_emerge_lurks";
+		public const string WolfEmergesVariable = "wolf_emerges";
+
+		/// <summary>
 		/// The first waypoint of the patrol route; its next one leads on to the route's end.
 		/// </summary>
 		public Waypoint PatrolStart { get; private set; }
@@ -59,6 +69,18 @@ namespace Host
 			Shelter = AddWaypoint("Shelter", new Vector3(-5f, 0f, 25f), 0f, null);
 			SetField(Shelter, "m_useForWeatherCover", true);
 			m_started.Add("waypoints 'Market Stall' (lean, 5 s) and 'Shelter' (weather cover)");
+
+			ScriptEvent wolfScripts = ResourceManager.GetOrAddComponent<ScriptEvent>(Hostile);
+			AddCounter(wolfScripts, ScriptEvent.ScriptEvents.OnScriptedMoveComplete, WolfScriptedMovesVariable);
+			AddCounter(wolfScripts, ScriptEvent.ScriptEvents.OnEmergeLurk, WolfEmergeLurksVariable);
+			AddCounter(wolfScripts, ScriptEvent.ScriptEvents.OnEmerge, WolfEmergesVariable);
+			m_started.Add("ScriptEvent on 'Wolf' counting its scripted moves, lurks and emerges");
+
+			var effects = new GameObject("Gib Prefabs");
+			effects.SetActive(false);
+			Transform gibs = AddChild(effects.transform, "Beast_Gibs");
+			ResourceManager.AddLoadedAsset(BeastGibsAsset, gibs.gameObject);
+			m_started.Add("effect prefab 'Beast_Gibs' loaded for the beasts' gibs");
 		}
 
 		private static Waypoint AddWaypoint(string name, Vector3 position, float pauseTime, Waypoint next)

@@ -16,10 +16,18 @@ namespace Host
 		/// </summary>
 		public Detectable HiddenCache { get; private set; }
 
+		/// <summary>
+		/// The encounter the wolf belongs to; starting it brings the wolf up to its progression.
+		/// </summary>
+		public Encounter WolfEncounter { get; private set; }
+
 		partial void BuildCharacterStatsParts()
 		{
 			Tripwire = AddDetectable("Tripwire", new Vector3(0f, 0f, 5f), 4);
 			HiddenCache = AddDetectable("Hidden Cache", new Vector3(0f, 0f, -5f), 8);
+			WolfEncounter = new GameObject("Wolf Encounter").AddComponent<Encounter>();
+			WolfEncounter.Creatures.Add(Hostile);
+			m_started.Add("encounter 'Wolf Encounter' with " + WolfEncounter.Creatures.Count + " creature");
 		}
 
 		private Detectable AddDetectable(string name, Vector3 position, int difficulty)

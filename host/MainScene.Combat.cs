@@ -76,7 +76,7 @@ namespace Host
 
 		private void BuildWolfScriptEvents()
 		{
-			ScriptEvent scriptEvent = Hostile.AddComponent<ScriptEvent>();
+			ScriptEvent scriptEvent = ResourceManager.GetOrAddComponent<ScriptEvent>(Hostile);
 			AddCounter(scriptEvent, ScriptEvent.ScriptEvents.OnHealthPercent75, WolfHealth75Variable);
 			AddCounter(scriptEvent, ScriptEvent.ScriptEvents.OnHealthPercent50, WolfHealth50Variable);
 			AddCounter(scriptEvent, ScriptEvent.ScriptEvents.OnHealthPercent25, WolfHealth25Variable);

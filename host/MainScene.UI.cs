@@ -1,3 +1,4 @@
+using Game.UI;
 using UnityEngine;
 
 namespace Host
@@ -18,11 +19,12 @@ namespace Host
 		}
 
 		/// <summary>
-		/// Opens the character creation window on the player character, as a new character.
+		/// Opens the character creation window on the player character, as a new character or to
+		/// level it up.
 		/// </summary>
-		public void OpenCharacterCreation()
+		public void OpenCharacterCreation(UICharacterCreationManager.CharacterCreationType creationType = UICharacterCreationManager.CharacterCreationType.NewCharacter)
 		{
-			UI.OpenCharacterCreation(PlayerCharacter);
+			UI.OpenCharacterCreation(PlayerCharacter, creationType);
 			m_started.Add("character creation window opened on '" + PlayerCharacter.name + "'");
 		}
 	}

@@ -206,10 +206,20 @@ namespace Host
 		}
 
 		/// <summary>
-		/// A statue whose look is generated from its model data when it wakes, at 1.5 times size.
+		/// A statue whose look is generated from its model data when it wakes, at 1.5 times size. Its
+		/// model, loaded with the level, has a body, hair and a plume, the last two drawn with the
+		/// hair shader.
 		/// </summary>
 		private void BuildStatue()
 		{
+			var models = new GameObject("Model Prefabs");
+			models.SetActive(false);
+			Transform model = AddChild(models.transform, "Statue_Model");
+			AddChild(model, "Body").gameObject.AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material(Shader.Find("Game/Character"));
+			AddChild(model, "Hair").gameObject.AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material(Shader.Find("Game/Hair"));
+			AddChild(model, "Plume").gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Game/Hair"));
+			ResourceManager.AddLoadedAsset("Art/Characters/Statue/Statue_Model", model.gameObject);
+
 			var statue = new GameObject("Statue");
 			statue.SetActive(false);
 			statue.transform.position = new Vector3(6f, 0f, 6f);

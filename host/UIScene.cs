@@ -122,12 +122,12 @@ namespace Host
 		}
 
 		/// <summary>
-		/// Opens the character creation window on the character, as a new character.
+		/// Opens the character creation window on the character, as a new character or to level it up.
 		/// </summary>
-		public void OpenCharacterCreation(GameObject character)
+		public void OpenCharacterCreation(GameObject character, UICharacterCreationManager.CharacterCreationType creationType = UICharacterCreationManager.CharacterCreationType.NewCharacter)
 		{
 			AddCreationParts(character);
-			CharacterCreation.OpenCharacterCreation(character, UICharacterCreationManager.CharacterCreationType.NewCharacter);
+			CharacterCreation.OpenCharacterCreation(character, creationType);
 		}
 
 		#region Globals
@@ -404,18 +404,13 @@ namespace Host
 		private static void BuildClassChoices(Transform parent, int classIndex)
 		{
 			GameObject classes = Child(parent, "Classes");
-			foreach (CharacterClassGameData characterClass in CharacterCreationSettingsGameData.Instance.PlayableClasses)
-			{
-				GameObject go = Child(classes.transform, characterClass.DebugName);
-				UICharacterCreationClassSetter classSetter = go.AddComponent<UICharacterCreationClassSetter>();
-				MainScene.SetField(classSetter, "m_classIndex", classIndex);
-				ToggleButton(go);
-				classSetter.SelectedObject = characterClass;
-				DatabaseStringLabel label = DatabaseLabel(go.transform, "Label", StringTableType.Characters);
-				label.DatabaseString.StringID = characterClass.DisplayName;
-				label.RefreshText();
-				MainScene.SetField(classSetter, "m_label", label);
-			}
+			UICharacterCreationClassPopulator classList = classes.AddComponent<UICharacterCreationClassPopulator>();
+			GameObject classTemplate = Child(classes.transform, "ClassTemplate", false);
+			UICharacterCreationClassSetter classSetter = classTemplate.AddComponent<UICharacterCreationClassSetter>();
+			MainScene.SetField(classSetter, "m_classIndex", classIndex);
+			ToggleButton(classTemplate);
+			MainScene.SetField(classSetter, "m_label", DatabaseLabel(classTemplate.transform, "Label", StringTableType.Characters));
+			classList.RootPopulatedObject = classTemplate;
 
 			GameObject subclasses = Child(parent, "Subclasses");
 			UICharacterClassSubclassPopulator subclassList = subclasses.AddComponent<UICharacterClassSubclassPopulator>();
@@ -460,6 +455,7 @@ namespace Host
 		private static UICharacterCreationController BuildSkillsStep(Transform parent, UICharacterCreationDescriptionWindow description, CharacterStats previewStats)
 		{
 			UICharacterCreationController controller = Step(parent, "Skills", UICharacterCreationController.ControllerType.Cre_Skills, StageSkills, description);
+			controller.ShowInLevelUp = true;
 			GameObject content = Child(controller.transform, "Content");
 			content.AddComponent<UISelectionParent>().SelectedObject = previewStats;
 			UICharacterCreationSkillPointsLeft activePoints = Label(content.transform, "ActivePointsLeft").gameObject.AddComponent<UICharacterCreationSkillPointsLeft>();
@@ -646,6 +642,7 @@ namespace Host
 		private static UICharacterCreationController BuildSummaryStep(Transform parent, UICharacterCreationDescriptionWindow description)
 		{
 			UICharacterCreationController controller = Step(parent, "Summary", UICharacterCreationController.ControllerType.Cre_Summary, StageSummary, description);
+			controller.ShowInLevelUp = true;
 			GameObject go = Child(controller.transform, "SummarySheet", false);
 			UICharacterCreationSummary summary = go.AddComponent<UICharacterCreationSummary>();
 			foreach (string field in new[] { "m_nameLabel", "m_powerSourceLabel", "m_firstClassLabel", "m_secondClassLabel", "m_raceLabel", "m_backgroundLabel", "m_healthLabel", "m_mainHandAccuracyLabel", "m_offHandAccuracyLabel", "m_deflectionLabel", "m_deflectionValueLabel", "m_fortitudeLabel", "m_fortitudeValueLabel", "m_reflexLabel", "m_reflexValueLabel", "m_willLabel", "m_willValueLabel" })
@@ -930,6 +927,7 @@ namespace Host
 			MainScene.SetField(resupplyPanel, "CloseButton", Button(resupplyPanel.Root.transform, "Close", CancelString));
 			MainScene.SetField(resupplyPanel, "AddToCartButton", Button(resupplyPanel.Root.transform, "AddToCart", AcceptString));
 			MainScene.SetField(resupplyPanel, "GoldAmountLabel", Label(resupplyPanel.Root.transform, "Gold"));
+			MainScene.SetField(Store, "m_resupply", resupplyPanel);
 			storeRoot.SetActive(true);
 
 			GameObject stashRoot = Child(Root, "Stash", false);

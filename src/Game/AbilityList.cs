@@ -258,6 +258,14 @@ namespace Game
 			{
 				return new AccruedResourceTrait();
 			}
+			if (abilityData is FocusTraitGameData)
+			{
+				return new FocusTrait();
+			}
+			if (abilityData is ChanterTraitGameData)
+			{
+				return new ChanterTrait();
+			}
 			return new GenericAbility();
 		}
 	}

@@ -17,6 +17,14 @@ namespace Game
 		[NonSerialized]
 		private int m_phraseCount;
 
+		/// <summary>
+		/// The built-up phrases the character can spend.
+		/// </summary>
+		public int PhraseCount
+		{
+			get { return m_phraseCount; }
+		}
+
 		public IEnumerable<PhraseGameData> GetKnownPhrases()
 		{
 			return m_knownPhrases;

@@ -15,6 +15,7 @@ namespace Game
 		public OnyxEvent<GameObject, EquipmentChangedEventArgs> OnEquipmentChanged = new OnyxEvent<GameObject, EquipmentChangedEventArgs>();
 
 		private EquipmentSet m_currentItems;
+		private AnimationController m_animController;
 		private CharacterStats m_stats;
 		private bool m_weaponsSheathed = true;
 		private readonly HashSet<string> m_hiddenSlots = new HashSet<string>();
@@ -122,6 +123,12 @@ namespace Game
 		protected override void OnyxStart()
 		{
 			base.OnyxStart();
+			m_animController = GetComponent<AnimationController>();
+			if (m_animController != null)
+			{
+				m_animController.OnEventHideSlot += HandleAnimHideSlot;
+				m_animController.OnEventShowSlot += HandleAnimShowSlot;
+			}
 			CharacterStatsGameData record = Stats != null ? Stats.CharacterStatsData.Data : null;
 			EquipmentSetComponent set = record != null ? record.GetComponent<EquipmentSetComponent>() : null;
 			if (set == null)
@@ -138,6 +145,16 @@ namespace Game
 					EquipDefault(set.WeaponSets[i].SecondaryWeapon, EquipmentSlot.SecondaryWeapon, i);
 				}
 			}
+		}
+
+		protected override void OnyxDestroy()
+		{
+			if (m_animController != null)
+			{
+				m_animController.OnEventHideSlot -= HandleAnimHideSlot;
+				m_animController.OnEventShowSlot -= HandleAnimShowSlot;
+			}
+			base.OnyxDestroy();
 		}
 
 		private void EquipDefault(EquippableGameData data, EquipmentSlot slot, int weaponSet)
@@ -503,6 +520,17 @@ namespace Game
 		public void ShowSlot(EquipmentSlot slot)
 		{
 			m_hiddenSlots.Remove(slot.ToString());
+		}
+
+		/// <summary>
+		/// An animation event hides the slot it names until a show event or the end of the action.
+		/// </summary>
+		public void HandleAnimHideSlot(object slotName, EventArgs args)
+		{
+			if (slotName != null)
+			{
+				m_hiddenSlots.Add(slotName.ToString());
+			}
 		}
 
 		/// <summary>

@@ -1,4 +1,5 @@
 using System;
+using Game.GameData;
 using UnityEngine;
 
 namespace Game
@@ -14,6 +15,25 @@ namespace Game
 		[NonSerialized]
 		private float m_focus;
 
+		public float Focus
+		{
+			get { return m_focus; }
+		}
+
+		/// <summary>
+		/// The most focus the character can hold: the base maximum with the owner's max focus
+		/// effects for the trait's class.
+		/// </summary>
+		public float GetMaxFocus()
+		{
+			CharacterStats stats = OwnerStats;
+			if (stats == null)
+			{
+				return MaxFocus;
+			}
+			return Mathf.Max(0f, MaxFocus + stats.StatusEffectManager.CalculateValueForStat(StatusEffectType.MaxFocus, new StatusEffectQueryParams { Class = AbilityClass }));
+		}
+
 		public void AddFocus(float amount)
 		{
 			m_focus += amount;
@@ -25,7 +45,7 @@ namespace Game
 		/// </summary>
 		public void ValidateFocus()
 		{
-			m_focus = Mathf.Clamp(m_focus, 0f, MaxFocus);
+			m_focus = Mathf.Clamp(m_focus, 0f, GetMaxFocus());
 		}
 	}
 }

@@ -29,7 +29,24 @@ namespace Game
 
 		public BindingList<GodChallengeGameData> EnabledGodChallenges = new BindingList<GodChallengeGameData>();
 
-		public LevelScalingOption LevelScaling = LevelScalingOption.None;
+		private LevelScalingOption m_levelScaling = LevelScalingOption.None;
+
+		/// <summary>
+		/// Whether creatures scale with the party. A change raises GameState.OnLevelScalingChanged.
+		/// </summary>
+		public LevelScalingOption LevelScaling
+		{
+			get { return m_levelScaling; }
+			set
+			{
+				if (m_levelScaling == value)
+				{
+					return;
+				}
+				m_levelScaling = value;
+				GameState.OnLevelScalingChanged.Trigger(value);
+			}
+		}
 
 		/// <summary>
 		/// Every attack roll is made as by an expert: the interface's recommendations are hidden.

@@ -14,6 +14,31 @@ namespace Game
 		}
 
 		/// <summary>
+		/// Stores the item in the quick slot it names when that slot is free, otherwise in the
+		/// lowest free one.
+		/// </summary>
+		public override Item AddItem(Item item)
+		{
+			Item added = base.AddItem(item);
+			int max = GetMaxItems();
+			if (added != null && (added.UiSlot < 0 || (max > 0 && added.UiSlot >= max) || IsSlotTaken(added.UiSlot, added)))
+			{
+				int slot = 0;
+				while (IsSlotTaken(slot, added))
+				{
+					slot++;
+				}
+				added.UiSlot = slot;
+			}
+			return added;
+		}
+
+		private bool IsSlotTaken(int slot, Item except)
+		{
+			return m_itemList.Exists(other => other != except && other.UiSlot == slot);
+		}
+
+		/// <summary>
 		/// Adds up to count items of the data, as many as there are free slots; returns how many
 		/// were added.
 		/// </summary>

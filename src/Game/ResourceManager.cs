@@ -268,9 +268,12 @@ namespace Game
 			return null;
 		}
 
+		/// <summary>
+		/// An effect prefab loaded with the level; null for any other path.
+		/// </summary>
 		public static GameObject GetEffectsPrefab(string path, GameDataObject requester = null)
 		{
-			return null;
+			return LoadAsset(path, AssetBundleHint.VFX) as GameObject;
 		}
 
 		public static GameObject GetProjectilePrefab(string path)

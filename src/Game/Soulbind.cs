@@ -31,6 +31,13 @@ namespace Game
 			get { return BoundCharacter != null; }
 		}
 
+		public float GetUnlockProgress(int unlockIndex)
+		{
+			float progress;
+			m_unlockProgress.TryGetValue(unlockIndex, out progress);
+			return progress;
+		}
+
 		/// <summary>
 		/// Adds progress towards the unlock with this index.
 		/// </summary>

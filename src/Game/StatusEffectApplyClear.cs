@@ -68,7 +68,7 @@ namespace Game
             Register(Game.GameData.StatusEffectType.AddPhrases,                      OnApplyAddPhrases,                                                             true,               false);
             Register(Game.GameData.StatusEffectType.AddResource,                     OnApplyAddResource,                                                            true,               false);
             Register(Game.GameData.StatusEffectType.AddEmpowerPoints,                OnApplyAddEmpowerPoints,                                                       true,               false);
-            Register(Game.GameData.StatusEffectType.MaxFocus,                        OnResetMaxFocus,                        OnResetMaxFocus,                       true,               false);
+            Register(Game.GameData.StatusEffectType.MaxFocus,                        OnResetMaxFocus,                        OnClearMaxFocus,                       true,               false);
             Register(Game.GameData.StatusEffectType.ForceWalk,                       OnApplyForceWalk,                       OnClearForceWalk,                      false,              true);
             Register(Game.GameData.StatusEffectType.StatusEffectDurationAdjustment,  OnApplyAdjustDurationOfEffects,                                                 false,               false);
             Register(Game.GameData.StatusEffectType.StatusEffectDurationMultiplier, OnApplyMultiplyDurationOfEffects,                                                 false,              false);
@@ -1129,6 +1129,16 @@ namespace Game
             }
         }
 
+        /// <summary>
+        /// The clear hook runs while the effect still counts, so focus is revalidated without it.
+        /// </summary>
+        private static void OnClearMaxFocus(StatusEffectInstance instance, float value)
+        {
+            instance.IsApplied = false;
+            OnResetMaxFocus(instance, value);
+            instance.IsApplied = true;
+        }
+
         private static void OnApplyForceWalk(StatusEffectInstance instance, float value)
         {
             Mover mover = ComponentUtils.GetComponent<Mover>(instance.Target.GetStatusEffectTargetGameObject());
@@ -1198,9 +1208,14 @@ namespace Game
             }
         }
 
+        /// <summary>
+        /// The clear hook runs while the effect still counts, so the validation runs without it.
+        /// </summary>
         private static void OnClearWeaponProficiency(StatusEffectInstance instance, float value)
         {
+            instance.IsApplied = false;
             OnApplyWeaponProficiency(instance, value);
+            instance.IsApplied = true;
         }
 
         private static void OnApplyConcentration(StatusEffectInstance instance, float value)

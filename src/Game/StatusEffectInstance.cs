@@ -1522,9 +1522,10 @@ namespace Game
 			if (mult != 1.0f)
 			{
 				// Multiplying turns the current total into an override. Later recalculations then
-				// start from the multiplied value instead of the game data. For example, a total
-				// of 10 with mult 1.5 becomes an override of 15.
-				OverrideTotalDuration = TotalDuration * mult;
+				// start from the multiplied value instead of the game data, adding the trigger and
+				// bonus adjustments back, so those are left out of the override. For example, 10 s
+				// with a 5 s bonus and mult 1.5 becomes an override of 17.5, a total of 22.5.
+				OverrideTotalDuration = TotalDuration * mult - (TriggerCount * GameData.TriggerAdjustment.DurationAdjustment + BonusDuration);
 				for (int i = m_stackedEffects.Count - 1; i >= 0; --i)
 				{
 					m_stackedEffects[i].MultiplyTotalDuration(mult);

@@ -32,6 +32,30 @@ namespace Game
 			get { return Path.Combine(AppContext.BaseDirectory, StringsFolderName); }
 		}
 
+		/// <summary>
+		/// The language the text is read in; null for the tables of the strings folder itself.
+		/// </summary>
+		public static Language CurrentLanguage { get; private set; }
+
+		/// <summary>
+		/// Switches the text to the language, whose tables lie in its folder under the strings
+		/// folder, and tells the listeners; tables are read again on next use.
+		/// </summary>
+		public static void SetLanguage(Language language)
+		{
+			CurrentLanguage = language;
+			s_tables.Clear();
+			if (OnLanguageChanged != null)
+			{
+				OnLanguageChanged(language);
+			}
+		}
+
+		private static string LanguageFolder
+		{
+			get { return CurrentLanguage != null ? Path.Combine(StringsFolder, CurrentLanguage.Folder) : StringsFolder; }
+		}
+
 		public static string GetText(StringTableType table, int stringID, Gender gender = Gender.Neuter)
 		{
 			if (stringID < 0)
@@ -66,10 +90,10 @@ namespace Game
 			{
 				entries = new Dictionary<int, Entry>();
 				string name = table.ToString().ToLowerInvariant();
-				LoadTable(Path.Combine(StringsFolder, name + ".json"), entries);
-				if (Directory.Exists(StringsFolder))
+				LoadTable(Path.Combine(LanguageFolder, name + ".json"), entries);
+				if (Directory.Exists(LanguageFolder))
 				{
-					string[] parts = Directory.GetFiles(StringsFolder, name + ".*.json");
+					string[] parts = Directory.GetFiles(LanguageFolder, name + ".*.json");
 					Array.Sort(parts, StringComparer.Ordinal);
 					foreach (string part in parts)
 					{

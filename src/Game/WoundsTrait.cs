@@ -1,5 +1,6 @@
 using System;
 using Game.GameData;
+using UnityEngine;
 
 namespace Game
 {
@@ -11,10 +12,57 @@ namespace Game
 	{
 		[NonSerialized]
 		private int m_wounds;
+		[NonSerialized]
+		private float m_damageTowardsWound;
+		[NonSerialized]
+		private Health m_health;
+
+		public int WoundCount
+		{
+			get { return m_wounds; }
+		}
 
 		public WoundsTraitGameData WoundsTraitData
 		{
 			get { return GenericAbilityData as WoundsTraitGameData ?? WoundsTraitGameData.Empty; }
+		}
+
+		public override void Initialize(GenericAbilityGameData data, GameObject owner, AbilitySource source)
+		{
+			base.Initialize(data, owner, source);
+			m_health = owner != null ? owner.GetComponent<Health>() : null;
+			if (m_health != null)
+			{
+				m_health.OnDamaged.Subscribe(HandleOwnerDamaged);
+			}
+		}
+
+		public override void Release()
+		{
+			if (m_health != null)
+			{
+				m_health.OnDamaged.Unsubscribe(HandleOwnerDamaged);
+				m_health = null;
+			}
+			base.Release();
+		}
+
+		/// <summary>
+		/// Each DamageNeededToWound of damage taken makes a wound; the rest counts towards the next.
+		/// </summary>
+		private void HandleOwnerDamaged(GameObject sender, CombatEventArgs args)
+		{
+			float damageToWound = DamageNeededToWound();
+			if (damageToWound <= 0f || args.Damage == null)
+			{
+				return;
+			}
+			m_damageTowardsWound += args.Damage.FinalAdjustedDamage;
+			while (m_damageTowardsWound >= damageToWound)
+			{
+				m_damageTowardsWound -= damageToWound;
+				AddNewWound();
+			}
 		}
 
 		/// <summary>
@@ -51,6 +99,7 @@ namespace Game
 		{
 			base.HandleOnRest();
 			m_wounds = 0;
+			m_damageTowardsWound = 0f;
 		}
 	}
 }

@@ -185,6 +185,11 @@ namespace UnityEngine
 				{
 					((Behaviour)copy).m_enabled = behaviour.m_enabled;
 				}
+				if (component is Renderer renderer)
+				{
+					((Renderer)copy).enabled = renderer.enabled;
+					((Renderer)copy).sharedMaterial = renderer.sharedMaterial;
+				}
 				map[component] = copy;
 			}
 			foreach (Transform child in source.transform.m_children)

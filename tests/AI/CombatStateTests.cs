@@ -148,11 +148,12 @@ namespace Tests.AI
 			AITest.Push(player, AIBehaviorType.UseObject, useParams);
 			scene.Run(2);
 			Assert.True(player.GetComponent<AIController>().IsFacingTarget(lever.transform.position));
-			equipment.ToggleHideWeapons(true, WeaponHideType.All);
 			player.SendMessage("AnimEventHideSlot", "PrimaryWeapon");
 			player.SendMessage("AnimEventHideSlot", "PrimaryWeapon");
 			player.SendMessage("AnimEventHideSlot", "SecondaryWeapon");
 			player.SendMessage("AnimEventShowSlot", "SecondaryWeapon");
+			Assert.True(equipment.IsSlotHidden(EquipmentSlot.PrimaryWeapon) && !equipment.IsSlotHidden(EquipmentSlot.SecondaryWeapon));
+			equipment.ToggleHideWeapons(true, WeaponHideType.Secondary);
 			AITest.Raise(player, "AnimEventHit");
 			Assert.Same(player, usable.UsedBy);
 			Assert.True(AITest.RunUntil(scene, () => AITest.Stack(player).CurrentBehavior.BehaviorType == AIBehaviorType.Idle, 60));

@@ -75,6 +75,30 @@ namespace Tests.AI
 			Assert.IsType<MoveToWaypointState>(AITest.State(player));
 		}
 
+		private static AIBehavior ScriptedMove(GameObject character, Vector3 offset)
+		{
+			MoveParams scripted = AITest.Params<MoveParams>();
+			scripted.Position = character.transform.position + offset;
+			scripted.Radius = 0.1f;
+			scripted.ScriptCallback = true;
+			return AITest.Push(character, AIBehaviorType.Move, scripted);
+		}
+
+		[Fact]
+		public void AScriptedMoveRunsItsScriptOnArrivalButNotWhenCutShort()
+		{
+			MainScene scene = MainScene.Build();
+			scene.Run(1);
+			GameObject wolf = scene.Hostile;
+			ScriptedMove(wolf, new Vector3(0f, 0f, 2f));
+			scene.Run(5);
+			AITest.Stack(wolf).PopCurrentBehavior();
+			Assert.Equal(0, GlobalVariables.Instance.GetVariable(MainScene.WolfScriptedMovesVariable));
+			AIBehavior move = ScriptedMove(wolf, new Vector3(0f, 0f, 2f));
+			Assert.True(AITest.RunUntil(scene, () => AITest.Stack(wolf).CurrentBehavior != move, 120));
+			Assert.Equal(1, GlobalVariables.Instance.GetVariable(MainScene.WolfScriptedMovesVariable));
+		}
+
 		[Fact]
 		public void PatrolWithNoWaypointEndsWithoutError()
 		{

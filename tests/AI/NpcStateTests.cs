@@ -269,7 +269,7 @@ namespace Tests.AI
 			EmergeParams emergeParams = AITest.Params<EmergeParams>();
 			emergeParams.AnimVariation = 2;
 			AIBehavior lurk = AITest.Push(wolf, AIBehaviorType.EmergeLurk, emergeParams);
-			Assert.Equal(2, anim.EmergeIndex);
+			Assert.Equal((2, 1, 0), (anim.EmergeIndex, GlobalVariables.Instance.GetVariable(MainScene.WolfEmergeLurksVariable), GlobalVariables.Instance.GetVariable(MainScene.WolfEmergesVariable)));
 			Assert.False(wolf.GetComponent<Health>().IsTargetable() || wolf.GetComponent<Faction>().enabled);
 			Assert.True(wolf.GetComponent<AIController>().ThreatDisabled);
 			emerge.LeaveLurkState = true;
@@ -278,6 +278,7 @@ namespace Tests.AI
 			scene.Run(2);
 			Assert.IsType<EmergeState>(lurk.CurrentState);
 			Assert.True(wolf.GetComponent<AIController>().IsEmerging);
+			Assert.Equal(1, GlobalVariables.Instance.GetVariable(MainScene.WolfEmergesVariable));
 			Assert.True(AITest.RunUntil(scene, () => AITest.Stack(wolf).CurrentBehavior != lurk, 3));
 			Assert.Equal(0, anim.EmergeIndex);
 			Assert.True(wolf.GetComponent<Health>().IsTargetable() && wolf.GetComponent<Faction>().enabled);

@@ -135,5 +135,20 @@ namespace Tests.AI
 			Assert.True(AITest.Stack(wolf).IsDestroyed);
 			Assert.True(collider.enabled);
 		}
+
+		[Fact]
+		public void ABodyKilledByACriticalBlowBurstsIntoGibsAndIsRemovedAtOnce()
+		{
+			MainScene scene = MainScene.Build();
+			GameObject wolf = scene.BuildCharacter("Bloated Wolf", MainScene.BloatedWolfStatsID, MainScene.HostileTeamID, new Vector3(1f, 0f, 0f), false);
+			Tests.Combat.Fight.SureAim(scene);
+			scene.Run(1);
+			wolf.GetComponent<Health>().SetCurrentHealth(1f);
+			Tests.Combat.Fight.Strike(Tests.Combat.Fight.Attack<AttackBase>(scene, "Unarmed"), wolf);
+			Assert.True(wolf.GetComponent<Health>().WillGib);
+			Assert.NotNull(GameObject.Find("Beast_Gibs(Clone)"));
+			scene.Run(2);
+			Assert.True(wolf == null);
+		}
 	}
 }

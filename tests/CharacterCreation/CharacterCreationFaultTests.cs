@@ -95,7 +95,7 @@ namespace Tests.CharacterCreationJobs
 			CreationWindow cc = OpenOnWizard();
 			cc.Character.IsMulticlassCharacter = true;
 			cc.Next();
-			cc.Click("Fighter");
+			cc.Click("Fighter (Spellblade)");
 			Assert.Equal("UI Duelist", cc.Character.GetSubClass(cc.Character.ClassSelections[1]).DebugName);
 			Assert.Equal(new[] { "Duelist" }, cc.Find("Subclasses").GetComponentsInChildren<UICharacterCreationSubclassSetter>().Select(setter => setter.SelectedObject.GetName()));
 			UICharacterClassSubclassPopulator[] lists = cc.Window.GetComponentsInChildren<UICharacterClassSubclassPopulator>(true);

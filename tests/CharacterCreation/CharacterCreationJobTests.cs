@@ -31,7 +31,7 @@ namespace Tests.CharacterCreationJobs
 			character.IsMulticlassCharacter = true;
 			Assert.Equal(new CharacterClassGameData[] { CreationWindow.Data<CharacterClassGameData>(CreationWindow.FighterID), null }, character.ClassSelections);
 			cc.NextTo(ControllerType.Cre_BaseClass2);
-			cc.Click("Wizard");
+			cc.Click("Wizard (Spellblade)");
 			cc.Next();
 			Assert.False(character.CanSelectClass(CharacterCreationSettingsGameData.Instance.PlayableClasses.Last()));
 			Assert.True(character.CanSelectClass(character.ClassSelections[1]));
@@ -155,10 +155,9 @@ namespace Tests.CharacterCreationJobs
 
 			character.IsMulticlassCharacter = true;
 			cc.Next();
-			cc.Click("Fighter");
-			GameObject fighterButton = cc.Button("Fighter");
-			fighterButton.GetComponent<UICharacterCreationClassSetter>().SelectedObject = character.ClassSelections[1];
-			Assert.Equal("Fighter (Spellblade)", fighterButton.transform.Find("Label").GetComponent<TMP_Text>().text);
+			Assert.Equal(new[] { "Fighter (Spellblade)", "Wizard ()", "Rogue ()" }, Labels(cc.Find("Classes")));
+			cc.Click("Fighter (Spellblade)");
+			Assert.Equal(CreationWindow.Data<CharacterClassGameData>(CreationWindow.FighterID), character.ClassSelections[1]);
 
 			cc.Back();
 			cc.Click("Evoker");
@@ -218,6 +217,23 @@ namespace Tests.CharacterCreationJobs
 		}
 
 		[Fact]
+		public void LevelUpSkillShowsTheStoredValueWithThePendingPickInBold()
+		{
+			CreationWindow cc = CreationWindow.Open(null, UICharacterCreationManager.CharacterCreationType.LevelUp);
+			SkillGameData athletics = ResourceManager.GetFirstGameDataObject<SkillGameData>(skill => skill.DebugName == "Athletics");
+			Assert.Equal(3, cc.Character.SkillValues[athletics]);
+			Assert.Equal(ControllerType.Cre_Skills, cc.Window.GetCurrentControllerType());
+			Transform row = cc.Find("Athletics").transform;
+			Assert.Equal("<b>3</b>", cc.Text("Value", row));
+
+			cc.Click(cc.Find("Plus", row));
+			cc.Next();
+			Assert.Equal(ControllerType.Cre_Summary, cc.Window.GetCurrentControllerType());
+			cc.Back();
+			Assert.Equal("<b>4</b>", cc.Text("Value", row));
+		}
+
+		[Fact]
 		public void AppearancePartsFollowTheNextButtonAndSetTheLooks()
 		{
 			CreationWindow cc = CreationWindow.Open();
@@ -242,6 +258,21 @@ namespace Tests.CharacterCreationJobs
 			Assert.Equal("UI Stoic", cc.Character.Personality.DebugName);
 			cc.Next();
 			Assert.Equal(ControllerType.Cre_Name, cc.Window.GetCurrentControllerType());
+		}
+
+		[Fact]
+		public void FacialHairIsDisabledForAFemaleCharacter()
+		{
+			Host.MainScene scene = Host.MainScene.Build();
+			scene.PlayerCharacter.GetComponent<CharacterStats>().OverrideStartingGender = Gender.Female;
+			CreationWindow cc = CreationWindow.Open(scene);
+			cc.NextTo(ControllerType.Cre_Appearance);
+			cc.Next();
+			cc.Next();
+			Transform facialHair = cc.Find("Hair").transform.parent.Find("FacialHair");
+			Assert.False(facialHair.gameObject.activeSelf);
+			Assert.True(facialHair.Find("FacialHair_2").GetComponent<UICharacterAppearanceOption>().Disabled);
+			Assert.False(cc.Find("Hair_2").GetComponent<UICharacterAppearanceOption>().Disabled);
 		}
 
 		[Fact]

@@ -39,10 +39,10 @@ namespace Tests.CharacterCreationJobs
 			get { return Window.GetCurrentController(); }
 		}
 
-		public static CreationWindow Open(MainScene scene = null)
+		public static CreationWindow Open(MainScene scene = null, UICharacterCreationManager.CharacterCreationType creationType = UICharacterCreationManager.CharacterCreationType.NewCharacter)
 		{
 			var window = new CreationWindow { Scene = scene ?? MainScene.Build() };
-			window.Scene.OpenCharacterCreation();
+			window.Scene.OpenCharacterCreation(creationType);
 			window.Scene.Run(2);
 			return window;
 		}

@@ -29,7 +29,7 @@ namespace Tests.UIJobs
 			Assert.Equal(new[] { false, false, true }, tabs.GetComponentsInChildren<UIMultiSpriteImageButton>().Select(tab => tab.ToggleState));
 
 			Transform resupply = store.Window.transform.Find("Resupply");
-			resupply.GetComponent<UIStoreResupply>().Show();
+			Assert.True(resupply.Find("Panel").gameObject.activeSelf);
 			Slider(resupply, "MedicineSlider").Quantity = 2;
 			Slider(resupply, "AmmoSlider").Quantity = 5;
 			Slider(resupply, "RepairSlider").Quantity = 1;

@@ -44,6 +44,23 @@ namespace Tests.World
 		}
 
 		[Fact]
+		public void ALanguageChangeLinksTheNewTermsAndDropsTheCachedLinks()
+		{
+			MainScene scene = MainScene.Build();
+			Assert.Equal(Link(FireID, "Fire"), Glossary.AddUrlTags("Fire", GlossaryInsertParams.ForAllCached));
+			try
+			{
+				StringTableManager.SetLanguage(new Language("French", "fr"));
+				Assert.Equal("Fire", Glossary.AddUrlTags("Fire", GlossaryInsertParams.ForAllCached));
+				Assert.Equal(Link(FireWardID, "Garde du feu") + " et " + Link(FireID, "Feu"), Glossary.AddUrlTags("Garde du feu et Feu"));
+			}
+			finally
+			{
+				StringTableManager.SetLanguage(null);
+			}
+		}
+
+		[Fact]
 		public void StrippingAdjacentLinksKeepsOnlyTheirText()
 		{
 			Assert.Equal("AB", Glossary.StripGlossaryUrlTags("<link=\"glossary://a\">A</link><link=\"glossary://b\">B</link>"));

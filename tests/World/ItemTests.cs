@@ -202,5 +202,17 @@ namespace Tests.World
 			scene.Inn.PurchaseRoom(scene.Inn.Rooms[0]);
 			Assert.Equal((0, 30), (scene.PartyInventory.Money, keeper.Money));
 		}
+
+		[Fact]
+		public void QuickbarItemsTakeTheLowestFreeQuickSlot()
+		{
+			MainScene scene = MainScene.Build();
+			scene.Run(1);
+			QuickbarInventory quickbar = scene.PlayerCharacter.AddComponent<QuickbarInventory>();
+			Assert.Equal(3, quickbar.AddItems(Data(MainScene.PearlID), 3));
+			quickbar.DestroyItem(quickbar.ItemList[1]);
+			quickbar.AddItem(New(MainScene.PearlID, 1));
+			Assert.Equal(new[] { 0, 2, 1 }, quickbar.ItemList.Select(item => item.UiSlot));
+		}
 	}
 }

@@ -53,8 +53,12 @@ namespace Tests.World
 			MainScene scene = MainScene.Build();
 			GenericAppearance statue = scene.Statue;
 			GameObject firstModel = statue.Model;
-			Assert.Equal("Statue_Model", firstModel.name);
+			Assert.Equal("Statue_Model(Clone)", firstModel.name);
 			Assert.Same(statue.transform.Find(GenericAppearance.ModelTransformName), firstModel.transform.parent);
+			Renderer[] copies = firstModel.GetComponentsInChildren<Renderer>().Where(r => r.name.EndsWith(" XP")).ToArray();
+			Assert.Equal(new[] { "Hair", "Plume" }, copies.Select(r => r.transform.parent.name));
+			Assert.All(copies, r => Assert.Equal("Game/Internal/HairTransparent", r.sharedMaterial.shader.name));
+			Assert.Equal("Game/Hair", firstModel.transform.Find("Hair").GetComponent<Renderer>().sharedMaterial.shader.name);
 			Assert.NotNull(statue.GetComponent<Animator>());
 			Assert.Equal(Vector3.one * 1.5f, statue.transform.localScale);
 
@@ -177,7 +181,7 @@ namespace Tests.World
 		}
 
 		[Fact]
-		public void MouseListenerRaisesHoverEventsOnUpdateAndClicksNeedAPressOverIt()
+		public void MouseListenerRaisesHoverEventsOnUpdateAndTheInterfaceOverItBlocksThemAndItsPresses()
 		{
 			MainScene scene = MainScene.Build();
 			UnityMouseListener door = scene.DoorListener;
@@ -190,11 +194,23 @@ namespace Tests.World
 			door.gameObject.SendMessage("OnMouseEnter");
 			Assert.Empty(events);
 			scene.Run(2);
+			try
+			{
+				UICamera.hoveredObject = scene.JournalToggle.gameObject;
+				scene.Run(1);
+				door.gameObject.SendMessage("OnMouseDown");
+			}
+			finally
+			{
+				UICamera.hoveredObject = null;
+			}
+			scene.Run(1);
+			door.gameObject.SendMessage("OnMouseUpAsButton");
 			door.gameObject.SendMessage("OnMouseDown");
 			door.gameObject.SendMessage("OnMouseUpAsButton");
 			door.gameObject.SendMessage("OnMouseExit");
 			scene.Run(1);
-			Assert.Equal(new[] { "enter", "over", "over", "click", "exit" }, events);
+			Assert.Equal(new[] { "enter", "over", "over", "exit", "enter", "over", "click", "exit" }, events);
 		}
 
 		[Fact]

@@ -21,11 +21,11 @@ namespace Game.UI
 		}
 
 		/// <summary>
-		/// This build draws no interface, so the mouse is never over it.
+		/// Whether the pointer is over a widget of the interface: the widget kit's hovered object.
 		/// </summary>
 		public static bool MouseOverUI
 		{
-			get { return false; }
+			get { return UICamera.hoveredObject != null; }
 		}
 	}
 }

@@ -118,8 +118,9 @@ namespace Game.UI
 		}
 
 		/// <summary>
-		/// Opens the window on the character: its choices are copied, shown on the paperdoll, and
-		/// the first step that applies to the kind of creation is shown.
+		/// Opens the window on the character: its choices are copied, shown on the paperdoll, the
+		/// steps are told its gender, and the first step that applies to the kind of creation is
+		/// shown.
 		/// </summary>
 		public void OpenCharacterCreation(GameObject character, CharacterCreationType creationType)
 		{
@@ -148,6 +149,7 @@ namespace Game.UI
 			{
 				m_controllers[i].NotifyCharacterChanged();
 			}
+			SignalValueChanged(UICharacterCreationElement.ValueType.Gender);
 			int first = FindStep(0, 1);
 			if (first >= 0)
 			{

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Game.GameData;
+using UnityEngine;
 
 namespace Game.UI
 {
@@ -20,6 +21,10 @@ namespace Game.UI
 			public int Cost;
 		}
 
+		[Tooltip("The panel the Resupply page opens.")]
+		[SerializeField]
+		private UIStoreResupply m_resupply;
+
 		private UIStorePageType m_page;
 		private readonly List<CartEntry> m_buyCart = new List<CartEntry>();
 
@@ -35,6 +40,17 @@ namespace Game.UI
 				if (m_page != value)
 				{
 					m_page = value;
+					if (m_resupply)
+					{
+						if (m_page == UIStorePageType.Resupply)
+						{
+							m_resupply.Show();
+						}
+						else
+						{
+							m_resupply.Hide();
+						}
+					}
 					if (OnPageChanged != null)
 					{
 						OnPageChanged(m_page);
