@@ -26,12 +26,9 @@ namespace Host
 			PlayerAttack = AllocateAttack(RallyingStrikeAttackID, PlayerCharacter);
 			HostileAttack = AllocateAttack(VenomBiteAttackID, Hostile);
 
-			ScriptEvent scripts = Hostile.AddComponent<ScriptEvent>();
-			var signalled = new ScriptEvent.ScriptEventData { Event = ScriptEvent.ScriptEvents.OnScriptStatusEffectApplied };
-			signalled.Scripts.Add(new ScriptCall { Function = "IncrementGlobalValue", Parameters = { WolfSignalledVariable, "1" } });
-			scripts.Events.Add(signalled);
-			m_started.Add("script of '" + Hostile.name + "' counting scripted status effects in " + WolfSignalledVariable);
-			Hostile.AddComponent<OVS>();
+			AddCounter(ResourceManager.GetOrAddComponent<ScriptEvent>(Hostile), ScriptEvent.ScriptEvents.OnScriptStatusEffectApplied, WolfSignalledVariable);
+			m_started.Add("ScriptEvent on '" + Hostile.name + "' counting its scripted status effects");
+			ResourceManager.GetOrAddComponent<OVS>(Hostile);
 			m_started.Add("visual states of '" + Hostile.name + "'");
 		}
 

@@ -228,7 +228,7 @@ namespace Host
 			Statue.ModelVisualData.ModelPath = "Art/Characters/Statue/Statue_Model";
 			Statue.ScaleMultiplier = 1.5f;
 			statue.SetActive(true);
-			m_started.Add("GenericAppearance on 'Statue'");
+			m_started.Add("GenericAppearance on 'Statue', its model with body, hair and plume loaded with the level");
 		}
 
 		/// <summary>

@@ -8,7 +8,8 @@ using UnityEngine;
 namespace Game
 {
 	/// <summary>
-	/// Looks strings up by table and ID. Each table is a JSON object in data/Strings mapping an ID
+	/// Looks strings up by table and ID. Each table is a JSON object in data/Strings (in the folder
+	/// of the current language under it, once one is set) mapping an ID
 	/// to its text, or to {"Text": ..., "FemaleText": ...} when the text has a feminine form. A
 	/// table is read on first use. An ID the table lacks gives "*MISSING STRING id*"; a negative ID
 	/// gives an empty string.

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Game;
 using Game.GameData;
 using Host;
@@ -27,6 +28,55 @@ namespace Tests.CharacterStatsJobs
 				Assert.True(s.Player.RemoveTalent(talent));
 				Assert.Equal(0, s.Player.StatusEffectManager.CountStatusEffects(focus));
 				Assert.False(s.Player.RemoveTalent(talent));
+			}
+		}
+
+		[Fact]
+		public void ProficiencyAbilitiesFollowTheWeaponsAndAnActiveOneComesBackActive()
+		{
+			using (var s = new StatsScene())
+			{
+				Equipment equipment = s.Scene.PlayerCharacter.GetComponent<Equipment>();
+				var drill = StatsScene.Data<GenericAbilityGameData>(StatsScene.BladeDrill);
+				var bladeData = StatsScene.Data<WeaponGameData>(StatsScene.DrillBlade);
+				Equippable blade = ItemManager.Allocate(bladeData) as Equippable;
+				equipment.Equip(blade);
+				equipment.Equip(ItemManager.Allocate(bladeData) as Equippable);
+				s.Player.FindAbilityInstance(drill).Activate(s.Scene.PlayerCharacter);
+				equipment.UnEquip(EquipmentSlot.PrimaryWeapon);
+				Assert.True(s.Player.FindAbilityInstance(drill).IsActive);
+				equipment.UnEquip(EquipmentSlot.SecondaryWeapon);
+				Assert.Null(s.Player.FindAbilityInstance(drill));
+
+				equipment.Equip(blade);
+				s.Run(0.1f);
+				Assert.True(s.Player.FindAbilityInstance(drill).IsActive);
+			}
+		}
+
+		[Fact]
+		public void RefreshingProgressionRegrantsTheClassTableAndKeepsLevelOnePicksOnlyOnRespec()
+		{
+			using (var s = new StatsScene())
+			{
+				var ward = StatsScene.Data<GenericAbilityGameData>(StatsScene.SpellWard);
+				var bolt = StatsScene.Data<GenericAbilityGameData>(StatsScene.ArcaneBolt);
+				var a = StatsScene.Data<GenericAbilityGameData>(StatsScene.AbilityA);
+				s.Player.SetClassLevel(StatsScene.Data<CharacterClassGameData>(StatsScene.Wizard), 1);
+				s.Player.AbilityList.AbilitiesLevel1.Add(bolt);
+				s.Player.AddAbility(a, AbilitySource.Ability);
+				s.Player.AddAbility(StatsScene.Data<GenericAbilityGameData>(StatsScene.AbilityB), AbilitySource.Racial);
+
+				s.Player.RefreshProgressionAbilities(true);
+				Assert.Equal(new[] { a, ward, bolt }, s.Player.AbilityList.Abilities.Select(ability => ability.GenericAbilityData));
+				s.Player.RefreshProgressionAbilities(false);
+				Assert.Equal(new[] { a, ward }, s.Player.AbilityList.Abilities.Select(ability => ability.GenericAbilityData));
+
+				s.Player.ClearAllAbilities(true);
+				Assert.Empty(s.Player.AbilityList.Abilities);
+				Assert.Equal(new[] { bolt }, s.Player.AbilityList.AbilitiesLevel1);
+				s.Player.ClearAllAbilities(false);
+				Assert.Empty(s.Player.AbilityList.AbilitiesLevel1);
 			}
 		}
 

@@ -47,6 +47,26 @@ namespace Tests.CharacterStatsJobs
 		}
 
 		[Fact]
+		public void NpcProgressionRunsAgainOnALevelScalingChangeOutOfCombatAndWhenItsEncounterStarts()
+		{
+			using (var s = new StatsScene())
+			{
+				s.Wolf.OverrideStartingLevel = 4;
+				GameState.InCombat = true;
+				GameState.Option.LevelScaling = LevelScalingOption.All;
+				Assert.Equal(2, s.Wolf.Level);
+				GameState.InCombat = false;
+				GameState.Option.LevelScaling = LevelScalingOption.None;
+				Assert.Equal((4, 6000), (s.Wolf.Level, s.Wolf.Experience));
+
+				s.Wolf.OverrideStartingLevel = 6;
+				GameState.InCombat = true;
+				s.Scene.WolfEncounter.StartEncounter();
+				Assert.Equal((6, 15000), (s.Wolf.Level, s.Wolf.Experience));
+			}
+		}
+
+		[Fact]
 		public void SaveAndLoadRoundTripThroughAStream()
 		{
 			using (var s = new StatsScene())

@@ -35,6 +35,25 @@ namespace Tests.CharacterStatsJobs
 		}
 
 		[Fact]
+		public void SwitchingWeaponsInCombatAddsTheUnspentPenaltyAndRecoveryEffectsRescaleIt()
+		{
+			using (var s = new StatsScene())
+			{
+				Equipment equipment = s.Scene.PlayerCharacter.GetComponent<Equipment>();
+				var blade = StatsScene.Data<WeaponGameData>(StatsScene.DrillBlade);
+				GameState.InCombat = true;
+				equipment.Equip(ItemManager.Allocate(blade) as Equippable);
+				Assert.Equal(1f, s.Player.RecoveryTimer);
+				s.Run(0.5f);
+				GameState.InCombat = true;
+				equipment.Equip(ItemManager.Allocate(blade) as Equippable);
+				Assert.Equal(1f, s.Player.RecoveryTimer, 2);
+				StatsScene.AddEffect(s.Player, StatsScene.HeavyLimbs);
+				Assert.Equal(1.5f, s.Player.RecoveryTimer, 2);
+			}
+		}
+
+		[Fact]
 		public void ModalCooldownRunsDownAndAModalThatMustBeActiveIsTakenUp()
 		{
 			using (var s = new StatsScene())

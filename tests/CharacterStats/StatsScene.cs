@@ -32,6 +32,12 @@ namespace Tests.CharacterStatsJobs
 		public const string AbilityB = "0478afe1-4da5-466c-8388-cb883c848623";
 		public const string Talent = "61c634e7-956a-4060-a523-c8f002bef6a0";
 		public const string ChainStrike = "3f16382b-0c83-4200-bb0a-cd7b395c143b";
+		public const string BladeDrill = "42b98de6-0b6d-4c03-a10e-11ab803bc4cc";
+		public const string DrillBlade = "2cb01d8f-2827-429f-ad86-9159a88c99a2";
+		public const string HeavyLimbs = "c93ac55a-4755-4967-a0cf-9fbe862f3e66";
+		public const string Wizard = "b6aa8090-1b30-5b2c-a228-9d28eb4a996b";
+		public const string SpellWard = "d5e36df2-3329-4421-a3cb-d231c5b86779";
+		public const string ArcaneBolt = "78b26a31-b852-4f82-b445-2c29b020748c";
 		public static readonly Guid WandererID = new Guid("11d64b08-2c04-4e09-87e0-7b1ddaa9f729");
 
 		private readonly List<Action> m_restore = new List<Action>();

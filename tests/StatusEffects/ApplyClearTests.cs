@@ -1,6 +1,9 @@
 using Game;
+using Game.AI;
 using Game.GameData;
 using Host;
+using Onyx;
+using Tests.AI;
 using UnityEngine;
 using Xunit;
 using static Tests.StatusEffects.EffectsData;
@@ -118,11 +121,10 @@ namespace Tests.StatusEffects
 			StatusEffectInstance poisoned = player.AddNewEffect(Effect(Poisoned), scene.HostileAttack).StatusEffect;
 			StatusEffectInstance might = player.AddNewEffect(Effect(Might), scene.PlayerAttack).StatusEffect;
 
+			StatusEffectInstance boon = player.AddNewEffect(Effect(LingeringBoon), scene.PlayerAttack).StatusEffect;
 			player.AddNewEffect(Effect(StretchMight), scene.PlayerAttack);
 			Assert.True(might.IsDurationOverridden);
-			Assert.Equal(15f, might.TotalDuration);
-			StatusEffectInstance boon = player.AddNewEffect(Effect(LingeringBoon), scene.PlayerAttack).StatusEffect;
-			Assert.Equal((20f, 10f), (might.DurationLeft, poisoned.DurationLeft));
+			Assert.Equal((22.5f, 10f), (might.TotalDuration, poisoned.DurationLeft));
 			player.ClearStatusEffect(boon);
 
 			StatusEffectInstance stasis = player.AddNewEffect(Effect(Stasis), scene.PlayerAttack).StatusEffect;
@@ -185,6 +187,34 @@ namespace Tests.StatusEffects
 		}
 
 		[Fact]
+		public void ShieldFoodAndProficiencyEffectsTakeAwayOnlyWhatTheyName()
+		{
+			MainScene scene = MainScene.Build();
+			scene.Run(1);
+			StatusEffectManager player = scene.PlayerStatusEffects;
+			CharacterStats stats = scene.PlayerCharacter.GetComponent<CharacterStats>();
+			Equipment equipment = scene.PlayerCharacter.GetComponent<Equipment>();
+
+			equipment.Equip(ItemManager.Allocate(Get<EquippableGameData>(Buckler)) as Equippable);
+			player.AddNewEffect(Effect(ShieldBreaker), scene.HostileAttack);
+			Assert.Null(equipment.CurrentItems.SecondaryWeapon);
+			Assert.Single(scene.PartyInventory.ItemList);
+
+			GenericAbilityGameData unarmed = GlobalReferencesGameData.Instance.UnarmedProficiencyAbility;
+			StatusEffectInstance training = player.AddNewEffect(Effect(UnarmedTraining), scene.PlayerAttack).StatusEffect;
+			Assert.True(stats.HasAbility(unarmed));
+			player.ClearStatusEffect(training);
+			Assert.False(stats.HasAbility(unarmed));
+
+			var meal = new Consumable { ItemData = Get<ItemGameData>(FieldRation), ConsumableType = ConsumableType.Food };
+			StatusEffectInstance fed = player.AddNewEffect(Effect(Might), meal).StatusEffect;
+			StatusEffectInstance might = player.AddNewEffect(Effect(Might), scene.PlayerAttack).StatusEffect;
+			player.AddNewEffect(Effect(Nausea), scene.HostileAttack);
+			Assert.True(fed.Destroyed);
+			Assert.False(might.Destroyed);
+		}
+
+		[Fact]
 		public void ControlAndMovementEffectsAreUndoneWhenTheyClear()
 		{
 			MainScene scene = MainScene.Build();
@@ -219,21 +249,75 @@ namespace Tests.StatusEffects
 		}
 
 		[Fact]
-		public void ResourceEffectsWoundAndEmpower()
+		public void EngagementPushAndSpellcastingEffectsActWhenTheyStart()
+		{
+			MainScene scene = MainScene.Build();
+			GameObject player = scene.PlayerCharacter;
+			AIController ai = player.GetComponent<AIController>();
+			AIController wolf = scene.Hostile.GetComponent<AIController>();
+			scene.Hostile.transform.position = new Vector3(1f, 0f, 0f);
+			AITest.Equip(player, AITest.SwordID);
+			scene.Run(1);
+			scene.PlayerStatusEffects.AddNewEffect(Effect(Shove), scene.HostileAttack);
+			scene.Run(30);
+			Assert.Equal(-2f, player.transform.position.x, 3);
+
+			ai.BehaviorStack.PushBehavior(AIBehaviorManager.AllocatePreparingToActBehaviorWithPreferredTarget(scene.Hostile.GetComponent<Faction>(), false));
+			Assert.True(AITest.RunUntil(scene, () => wolf.EngagedBy.Count > 0));
+			scene.PlayerStatusEffects.AddNewEffect(Effect(Scatter), scene.HostileAttack);
+			Assert.Empty(wolf.EngagedBy);
+			Assert.Empty(wolf.ThreatenedBy);
+
+			ActionParams castParams = AITest.Params<ActionParams>();
+			CastAction cast = AITest.NewAction<CastAction>();
+			cast.Init(scene.Hostile, player);
+			cast.SetAbility(AITest.AddAbility(scene.Hostile, Firebolt));
+			castParams.CurrentAction = cast;
+			AITest.Push(scene.Hostile, AIBehaviorType.Cast, castParams);
+			scene.Run(2);
+			Assert.True(wolf.InCastIntro);
+			scene.HostileStatusEffects.AddNewEffect(Effect(Silence), scene.PlayerAttack);
+			Assert.False(wolf.InCastIntro);
+		}
+
+		[Fact]
+		public void ResourceEffectsFillTheTraitsAndPoolsOfTheCharacter()
 		{
 			MainScene scene = MainScene.Build();
 			scene.Run(1);
+			StatusEffectManager player = scene.PlayerStatusEffects;
 			CharacterStats stats = scene.PlayerCharacter.GetComponent<CharacterStats>();
 			Health health = scene.PlayerCharacter.GetComponent<Health>();
-			stats.AddAbility(Get<GenericAbilityGameData>(Wounds), AbilitySource.Ability);
+			var wounds = (WoundsTrait)stats.AddAbility(Get<GenericAbilityGameData>(Wounds), AbilitySource.Ability);
+			var focus = (FocusTrait)stats.AddAbility(Get<GenericAbilityGameData>(Focus), AbilitySource.Ability);
+			var chant = (ChanterTrait)stats.AddAbility(Get<GenericAbilityGameData>(Chanting), AbilitySource.Ability);
 			float max = health.MaxHealth;
 
-			scene.PlayerStatusEffects.AddNewEffect(Effect(Bloodletting), scene.PlayerAttack);
+			player.AddNewEffect(Effect(Bloodletting), scene.PlayerAttack);
 			Assert.Equal(max * 0.8f, health.CurrentHealth, 3);
+			Assert.Equal(2, wounds.WoundCount);
+			player.AddNewEffect(Effect(Wound), scene.PlayerAttack);
+			player.AddNewEffectWithValueOverride(Effect(Wound), scene.PlayerAttack, -2.7f);
+			Assert.Equal(2, wounds.WoundCount);
 
-			scene.PlayerStatusEffects.AddNewEffect(Effect(DeepReserves), scene.PlayerAttack);
+			StatusEffectInstance widen = player.AddNewEffectWithValueOverride(Effect(NarrowMind), scene.PlayerAttack, 50f).StatusEffect;
+			player.AddNewEffect(Effect(Insight), scene.PlayerAttack);
+			Assert.Equal(150f, focus.Focus);
+			player.AddNewEffect(Effect(NarrowMind), scene.HostileAttack);
+			Assert.Equal(70f, focus.Focus);
+			player.ClearStatusEffect(widen);
+			Assert.Equal(20f, focus.Focus);
+
+			player.AddNewEffect(Effect(Verse), scene.PlayerAttack);
+			Assert.Equal(2, chant.PhraseCount);
+			CharacterClassGameData fighter = stats.ProgressionTable.DefaultClass;
+			stats.ConsumeClassAbilityPoolPoints(fighter, 2);
+			player.AddNewEffect(Effect(SecondBreath), scene.PlayerAttack);
+			Assert.Equal((OnyxInt)1, stats.GetClassPowerPoolPointsAvailable(fighter));
+
+			player.AddNewEffect(Effect(DeepReserves), scene.PlayerAttack);
 			stats.EmpowerPoints = 0;
-			scene.PlayerStatusEffects.AddNewEffect(Effect(Empower), scene.PlayerAttack);
+			player.AddNewEffect(Effect(Empower), scene.PlayerAttack);
 			Assert.Equal(2, (int)stats.EmpowerPoints);
 		}
 
@@ -311,6 +395,24 @@ namespace Tests.StatusEffects
 			Assert.Equal(2f, scene.Hostile.transform.localScale.x);
 			scene.HostileStatusEffects.ClearStatusEffect(grow);
 			Assert.Equal(1f, scene.Hostile.transform.localScale.x);
+		}
+
+		[Fact]
+		public void ScriptedEffectsSignalTheTargetAndFeedTheSoulbindOfTheirItem()
+		{
+			MainScene scene = MainScene.Build();
+			scene.Run(1);
+			int signalled = GlobalVariables.Instance.GetVariable(MainScene.WolfSignalledVariable);
+			scene.HostileStatusEffects.AddNewEffect(Effect(Signal), scene.PlayerAttack);
+			Assert.Equal(signalled + 1, GlobalVariables.Instance.GetVariable(MainScene.WolfSignalledVariable));
+			scene.HostileStatusEffects.AddNewEffect(Effect(Awaken), scene.PlayerAttack);
+			Assert.True(scene.Hostile.GetComponentInChildren<Animator>().GetBool(Animator.StringToHash("Awake")));
+
+			Equippable blade = ItemManager.Allocate(Get<WeaponGameData>(SpiritBlade)) as Equippable;
+			blade.Soulbind = new Soulbind { Equippable = blade };
+			scene.PlayerCharacter.GetComponent<Equipment>().Equip(blade);
+			scene.PlayerStatusEffects.AddNewEffect(Effect(Attune), blade);
+			Assert.Equal((0f, 3f), (blade.Soulbind.GetUnlockProgress(0), blade.Soulbind.GetUnlockProgress(1)));
 		}
 	}
 }

@@ -88,6 +88,24 @@ namespace Tests.StatusEffects
 		public static readonly Guid DeepReserves = new Guid("83f452af-81e9-47b7-8b46-6b4f461b3432");
 		public static readonly Guid BrokenArm = new Guid("f0d84786-c682-4526-a12e-79cde723f798");
 		public static readonly Guid ExtraHands = new Guid("fcb7b9a4-ff73-41a4-9dc1-7202f45cf69a");
+		public static readonly Guid Buckler = new Guid("ec1adc64-d4ba-43b9-afb0-e311ba041e49");
+		public static readonly Guid ShieldBreaker = new Guid("55a3503a-40d6-4ceb-b3c1-ae49d6b10373");
+		public static readonly Guid UnarmedTraining = new Guid("566466ac-11b9-49fe-ab4b-6ff724412c94");
+		public static readonly Guid Nausea = new Guid("9eaa303e-9f52-426d-bb1a-994bf3f6a8da");
+		public static readonly Guid Scatter = new Guid("016653b2-ee0a-4e91-8c0c-722256aa40bd");
+		public static readonly Guid Shove = new Guid("047b0922-15e4-43ed-a23a-4e34b37957bb");
+		public static readonly Guid Silence = new Guid("ab14afea-3ab1-4873-91f4-ad71164cc246");
+		public static readonly Guid Firebolt = new Guid("0ff2d8ca-9714-4588-8645-c3f05df14b29");
+		public static readonly Guid Signal = new Guid("f15b0575-8424-418e-8735-e17d40d63d82");
+		public static readonly Guid Awaken = new Guid("64322469-843b-419e-bdc7-dfd084950af9");
+		public static readonly Guid Attune = new Guid("a60fa10e-091f-422b-9170-495e46c048a8");
+		public static readonly Guid Wound = new Guid("ed27d0dc-0889-4efd-9969-e71c56791ac0");
+		public static readonly Guid Focus = new Guid("bee83505-72f6-434b-9512-61f6f7d83338");
+		public static readonly Guid Chanting = new Guid("3d7c3a62-a833-40f6-9c44-56bdf2d56ad2");
+		public static readonly Guid Insight = new Guid("29da1d4c-97e4-4cbd-8d55-ac3b3b7cfc89");
+		public static readonly Guid NarrowMind = new Guid("22953566-e782-4d41-bdeb-14b8fb91420c");
+		public static readonly Guid Verse = new Guid("15dc292c-9704-4ad7-ba6e-fd027665e66d");
+		public static readonly Guid SecondBreath = new Guid("e753a253-342d-4df6-ad53-94dbedc43755");
 
 		public static StatusEffectGameData Effect(Guid id)
 		{
