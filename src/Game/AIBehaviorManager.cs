@@ -225,16 +225,7 @@ namespace Game
 			}
 
 			action.Reset();
-			Stack<AI.Action> pool;
-			if (!Instance.m_actionPools.TryGetValue(action.GetType(), out pool))
-			{
-				pool = new Stack<AI.Action>();
-				Instance.m_actionPools[action.GetType()] = pool;
-			}
-			if (!pool.Contains(action))
-			{
-				pool.Push(action);
-			}
+			ReturnToPool(Instance.m_actionPools, action);
 		}
 
 		/// <summary>
@@ -249,7 +240,7 @@ namespace Game
 
 			for (int i = 0; i < behavior.States.Count; ++i)
 			{
-				FreeState(behavior.States[i]);
+				ReturnToPool(m_statePools, behavior.States[i]);
 			}
 
 			Onyx.AIParams aiParams = behavior.AIParams;
@@ -277,7 +268,7 @@ namespace Game
 					fleeParams.FreeActions();
 				}
 
-				FreeParams(aiParams);
+				ReturnToPool(m_paramsPools, aiParams);
 			}
 
 			behavior.Reset();
@@ -376,13 +367,8 @@ namespace Game
 
 		private AI.AIState AllocateState(Type stateType)
 		{
-			Stack<AI.AIState> pool;
 			AI.AIState state;
-			if (m_statePools.TryGetValue(stateType, out pool) && pool.Count > 0)
-			{
-				state = pool.Pop();
-			}
-			else
+			if (!TakeFromPool(m_statePools, stateType, out state))
 			{
 				state = (AI.AIState)Activator.CreateInstance(stateType);
 			}
@@ -390,64 +376,46 @@ namespace Game
 			return state;
 		}
 
-		private void FreeState(AI.AIState state)
-		{
-			Stack<AI.AIState> pool;
-			if (!m_statePools.TryGetValue(state.GetType(), out pool))
-			{
-				pool = new Stack<AI.AIState>();
-				m_statePools[state.GetType()] = pool;
-			}
-			if (!pool.Contains(state))
-			{
-				pool.Push(state);
-			}
-		}
-
 		public T AllocateParams<T>() where T : Onyx.AIParams, new()
 		{
-			Stack<Onyx.AIParams> pool;
-			T aiParams;
-			if (m_paramsPools.TryGetValue(typeof(T), out pool) && pool.Count > 0)
-			{
-				aiParams = (T)pool.Pop();
-			}
-			else
-			{
-				aiParams = new T();
-			}
+			Onyx.AIParams pooled;
+			T aiParams = TakeFromPool(m_paramsPools, typeof(T), out pooled) ? (T)pooled : new T();
 			aiParams.Reset();
 			return aiParams;
 		}
 
-		private void FreeParams(Onyx.AIParams aiParams)
-		{
-			Stack<Onyx.AIParams> pool;
-			if (!m_paramsPools.TryGetValue(aiParams.GetType(), out pool))
-			{
-				pool = new Stack<Onyx.AIParams>();
-				m_paramsPools[aiParams.GetType()] = pool;
-			}
-			if (!pool.Contains(aiParams))
-			{
-				pool.Push(aiParams);
-			}
-		}
-
 		public T AllocateAction<T>() where T : AI.Action, new()
 		{
-			Stack<AI.Action> pool;
-			T action;
-			if (m_actionPools.TryGetValue(typeof(T), out pool) && pool.Count > 0)
-			{
-				action = (T)pool.Pop();
-			}
-			else
-			{
-				action = new T();
-			}
+			AI.Action pooled;
+			T action = TakeFromPool(m_actionPools, typeof(T), out pooled) ? (T)pooled : new T();
 			action.Reset();
 			return action;
+		}
+
+		private static bool TakeFromPool<T>(Dictionary<Type, Stack<T>> pools, Type type, out T item)
+		{
+			Stack<T> pool;
+			if (pools.TryGetValue(type, out pool) && pool.Count > 0)
+			{
+				item = pool.Pop();
+				return true;
+			}
+			item = default(T);
+			return false;
+		}
+
+		private static void ReturnToPool<T>(Dictionary<Type, Stack<T>> pools, T item)
+		{
+			Stack<T> pool;
+			if (!pools.TryGetValue(item.GetType(), out pool))
+			{
+				pool = new Stack<T>();
+				pools[item.GetType()] = pool;
+			}
+			if (!pool.Contains(item))
+			{
+				pool.Push(item);
+			}
 		}
 	}
 }

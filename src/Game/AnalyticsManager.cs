@@ -12,12 +12,6 @@ namespace Game
 	{
 		private readonly Dictionary<string, int> m_counts = new Dictionary<string, int>();
 
-		public int GetCount(string eventName)
-		{
-			int count;
-			return m_counts.TryGetValue(eventName, out count) ? count : 0;
-		}
-
 		public void CombatAbilityUsed(GameObject user, bool isPartyMember, GenericAbility ability, GameObject target, Vector3 position)
 		{
 			Count(isPartyMember ? "PartyAbilityUsed" : "EnemyAbilityUsed");

@@ -11,11 +11,6 @@ namespace Game
 	{
 		public static new readonly Guid TypeID = new Guid("c41e8b7a-95d2-4f36-b0a8-7e3d62f1c594");
 
-		public Game.GameData.AttackAuraGameData AttackAuraData
-		{
-			get { return AttackData as Game.GameData.AttackAuraGameData; }
-		}
-
 		public override string GetAnalyticName()
 		{
 			return "attack_aura";

@@ -11,11 +11,6 @@ namespace Game
 	{
 		public static new readonly Guid TypeID = new Guid("5e93a0d6-1f7b-4c28-a4e5-d08b6c2973af");
 
-		public Game.GameData.AttackRandomAOEGameData AttackRandomAOEData
-		{
-			get { return AttackData as Game.GameData.AttackRandomAOEGameData; }
-		}
-
 		public override string GetAnalyticName()
 		{
 			return "attack_randomAOE";

@@ -10,11 +10,6 @@ namespace Game
 	{
 		public static new readonly Guid TypeID = new Guid("e7a16c03-b84f-4d95-92c1-3f50d8e6a72b");
 
-		public Game.GameData.AttackRangedHorizontalGameData AttackRangedHorizontalData
-		{
-			get { return AttackData as Game.GameData.AttackRangedHorizontalGameData; }
-		}
-
 		public override string GetAnalyticName()
 		{
 			return "attack_rangedHorizontal";

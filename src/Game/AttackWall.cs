@@ -10,11 +10,6 @@ namespace Game
 	{
 		public static readonly Guid TypeID = new Guid("91e6d3b7-2a58-4c0f-b4e9-06f7a2c8d315");
 
-		public Game.GameData.AttackWallGameData AttackWallData
-		{
-			get { return AttackData as Game.GameData.AttackWallGameData; }
-		}
-
 		public override string GetAnalyticName()
 		{
 			return "attack_wall";

@@ -10,11 +10,6 @@ namespace Game
 	{
 		public static readonly Guid TypeID = new Guid("d09b6a38-4e2c-4f71-a5d3-8b7e1c60f2a9");
 
-		public Game.GameData.BeamTeleportAttackGameData BeamTeleportAttackData
-		{
-			get { return AttackData as Game.GameData.BeamTeleportAttackGameData; }
-		}
-
 		public override string GetAnalyticName()
 		{
 			return "attack_beamTeleport";

@@ -28,23 +28,6 @@ namespace Game
 		}
 
 		/// <summary>
-		/// Switches a scaling set on or off, with what it adds.
-		/// </summary>
-		public void SetScaler(DifficultyScaler scaler, bool active, ScaleData data)
-		{
-			if (active)
-			{
-				m_activeScalers |= scaler;
-				m_scaleData[scaler] = data ?? new ScaleData();
-			}
-			else
-			{
-				m_activeScalers &= ~scaler;
-				m_scaleData.Remove(scaler);
-			}
-		}
-
-		/// <summary>
 		/// The sum of the value over the active sets the content takes part in.
 		/// </summary>
 		public int GetScaleAdditive(DifficultyScaler contentScalers, Func<ScaleData, int> value, StatBreakdown breakdown)

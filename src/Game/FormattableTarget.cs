@@ -30,11 +30,6 @@ namespace Game
 			m_stringID = stringID;
 		}
 
-		public FormattableTarget(string text)
-		{
-			m_text = text;
-		}
-
 		public FormattableTarget(string text, string hostileText)
 		{
 			m_text = text;

@@ -10,11 +10,6 @@ namespace Game
 	{
 		public static readonly Guid TypeID = new Guid("f35c0a19-8d64-4e27-a1b6-7e92d4c3508b");
 
-		public Game.GameData.HazardAttackGameData HazardAttackData
-		{
-			get { return AttackData as Game.GameData.HazardAttackGameData; }
-		}
-
 		public override string GetAnalyticName()
 		{
 			return "attack_hazard";

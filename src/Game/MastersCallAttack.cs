@@ -10,11 +10,6 @@ namespace Game
 	{
 		public static readonly Guid TypeID = new Guid("4a81c5e2-7f39-4b06-9d2e-c35a80f16b74");
 
-		public Game.GameData.MastersCallAttackGameData MastersCallAttackData
-		{
-			get { return AttackData as Game.GameData.MastersCallAttackGameData; }
-		}
-
 		public override string GetAnalyticName()
 		{
 			return "attack_mastersCall";

@@ -109,33 +109,7 @@ namespace Game
 		/// </summary>
 		public static bool EvaluateExpression(PrerequisiteData expression, GameObject owner = null)
 		{
-			if (expression == null || expression.Conditions.Count == 0)
-			{
-				return true;
-			}
-			bool result = true;
-			for (int i = 0; i < expression.Conditions.Count; i++)
-			{
-				ConditionalScript condition = expression.Conditions[i];
-				bool passes = EvaluateConditional(condition, null, owner);
-				if (condition.Not)
-				{
-					passes = !passes;
-				}
-				if (i == 0)
-				{
-					result = passes;
-				}
-				else if (condition.Op == OEIFormats.FlowCharts.LogicalOperator.Or)
-				{
-					result = result || passes;
-				}
-				else
-				{
-					result = result && passes;
-				}
-			}
-			return result;
+			return Prerequisites.PassesPrerequisites(null, null, owner, expression);
 		}
 
 		/// <summary>

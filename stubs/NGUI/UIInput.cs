@@ -32,15 +32,4 @@ public class UIInput : MonoBehaviour
 			}
 		}
 	}
-
-	/// <summary>
-	/// Enters the text, as the return key does.
-	/// </summary>
-	public void Submit()
-	{
-		if (onSubmit != null)
-		{
-			onSubmit(m_text);
-		}
-	}
 }

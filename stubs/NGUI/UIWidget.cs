@@ -25,16 +25,6 @@ public class UIWidget : MonoBehaviour, IUIWidget
 		set { m_color.a = value; }
 	}
 
-	public Transform cachedTransform
-	{
-		get { return transform; }
-	}
-
-	public Vector2 localSize
-	{
-		get { return new Vector2(width, height); }
-	}
-
 	public virtual void MakePixelPerfect()
 	{
 	}

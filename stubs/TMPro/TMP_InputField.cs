@@ -70,23 +70,6 @@ namespace TMPro
 			isFocused = true;
 		}
 
-		public void DeactivateInputField()
-		{
-			if (isFocused)
-			{
-				isFocused = false;
-				m_onDeselect.Invoke(m_text);
-			}
-		}
-
-		/// <summary>
-		/// Enters the text, as the return key does.
-		/// </summary>
-		public void Submit()
-		{
-			m_onSubmit.Invoke(m_text);
-		}
-
 		public void ForceLabelUpdate()
 		{
 			if (textComponent != null)

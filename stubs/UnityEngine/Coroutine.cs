@@ -37,12 +37,8 @@ namespace UnityEngine
 					return endOfFrame;
 				case WaitForSeconds _:
 					return !endOfFrame && Time.time >= m_resumeTime;
-				case WaitForSecondsRealtime _:
-					return !endOfFrame && Time.realtimeSinceStartup >= m_resumeTime;
 				case Coroutine inner:
 					return !endOfFrame && inner.m_done;
-				case CustomYieldInstruction custom:
-					return !endOfFrame && !custom.keepWaiting;
 				default:
 					return !endOfFrame && Time.frameCount > m_yieldFrame;
 			}
@@ -71,11 +67,7 @@ namespace UnityEngine
 			{
 				m_resumeTime = Time.time + seconds.m_seconds;
 			}
-			else if (m_waitingFor is WaitForSecondsRealtime realtime)
-			{
-				m_resumeTime = Time.realtimeSinceStartup + realtime.waitTime;
-			}
-			else if (m_waitingFor is IEnumerator nested && !(m_waitingFor is CustomYieldInstruction))
+			else if (m_waitingFor is IEnumerator nested)
 			{
 				m_waitingFor = EngineLoop.StartCoroutine(m_owner, nested, null);
 			}
@@ -98,71 +90,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		public WaitForSecondsRealtime(float time)
-		{
-			waitTime = time;
-		}
-
-		public float waitTime { get; set; }
-
-		public override bool keepWaiting
-		{
-			get { return false; }
-		}
-	}
-
 	public sealed class WaitForEndOfFrame : YieldInstruction
 	{
-	}
-
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-
-		public object Current
-		{
-			get { return null; }
-		}
-
-		public bool MoveNext()
-		{
-			return keepWaiting;
-		}
-
-		public virtual void Reset()
-		{
-		}
-	}
-
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		private readonly Func<bool> m_predicate;
-
-		public WaitUntil(Func<bool> predicate)
-		{
-			m_predicate = predicate;
-		}
-
-		public override bool keepWaiting
-		{
-			get { return !m_predicate(); }
-		}
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		private readonly Func<bool> m_predicate;
-
-		public WaitWhile(Func<bool> predicate)
-		{
-			m_predicate = predicate;
-		}
-
-		public override bool keepWaiting
-		{
-			get { return m_predicate(); }
-		}
 	}
 }

@@ -39,11 +39,6 @@ namespace UnityEngine
 
 	public class GUIContent
 	{
-		public GUIContent()
-		{
-			text = string.Empty;
-		}
-
 		public GUIContent(string text)
 		{
 			this.text = text;

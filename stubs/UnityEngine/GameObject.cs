@@ -28,14 +28,6 @@ namespace UnityEngine
 			s_all.Add(this);
 		}
 
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type type in components)
-			{
-				AddComponent(type);
-			}
-		}
-
 		public Transform transform
 		{
 			get { return m_transform; }
@@ -421,21 +413,6 @@ namespace UnityEngine
 				path = "/" + t.name + path;
 			}
 			return path;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectsWithTag(tag).FirstOrDefault();
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			return FindWithTag(tag);
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return s_all.Where(go => go && go.activeInHierarchy && go.tag == tag).ToArray();
 		}
 
 		internal override void DestroyNow()

@@ -19,11 +19,6 @@ namespace UnityEngine
 
 		public HideFlags hideFlags { get; set; }
 
-		public int GetInstanceID()
-		{
-			return m_instanceID;
-		}
-
 		public override bool Equals(object other)
 		{
 			return this == (other as Object);

@@ -37,11 +37,6 @@ namespace UnityEngine
 			return s_values.TryGetValue(key, out object value) && value is string s ? s : defaultValue;
 		}
 
-		public static bool HasKey(string key)
-		{
-			return s_values.ContainsKey(key);
-		}
-
 		public static void DeleteKey(string key)
 		{
 			s_values.Remove(key);

@@ -9,11 +9,6 @@ namespace UnityEngine
 
 		public static bool fullScreen { get; set; }
 
-		public static float dpi
-		{
-			get { return 96f; }
-		}
-
 		public static void SetResolution(int width, int height, bool fullscreen)
 		{
 			Screen.width = width;

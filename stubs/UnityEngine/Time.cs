@@ -19,14 +19,7 @@ namespace UnityEngine
 
 		public static int frameCount { get; private set; }
 
-		public static float fixedDeltaTime { get; set; } = 0.02f;
-
 		public static float maximumDeltaTime { get; set; } = 0.3333333f;
-
-		public static float smoothDeltaTime
-		{
-			get { return deltaTime; }
-		}
 
 		public static float timeScale
 		{

@@ -25,7 +25,6 @@ namespace Game.GameData
 			get { return m_afflictionType ?? AfflictionTypeGameData.Empty; }
 			private set { m_afflictionType = value; }
 		}
-		public Guid AfflictionTypeID { get { return AfflictionType.ID; } }
 		public int DisplayName { get; private set; } = -1;
 		public string Icon { get; private set; } = string.Empty;
 

@@ -29,11 +29,6 @@ namespace Game.GameData
 			return value.HasValue ? value.Value : defaultValue;
 		}
 
-		public static string ReadString(JsonTextReader jsonReader)
-		{
-			return jsonReader.ReadAsString() ?? string.Empty;
-		}
-
 		/// <summary>
 		/// Accepts the member's name or its number.
 		/// </summary>

@@ -30,11 +30,6 @@ namespace Game.UI
 		private UIAudioEventType m_lastPlayed;
 		private string m_lastPlayedEvent = string.Empty;
 
-		public string LastPlayedEvent
-		{
-			get { return m_lastPlayedEvent; }
-		}
-
 		public void Play(UIAudioEventType eventType)
 		{
 			m_lastPlayed = eventType;

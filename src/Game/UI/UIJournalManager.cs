@@ -9,11 +9,6 @@ namespace Game.UI
 	{
 		private readonly OnyxEvent m_onItemsRefreshed = new OnyxEvent();
 
-		public OnyxEvent OnItemsRefreshed
-		{
-			get { return m_onItemsRefreshed; }
-		}
-
 		public void RefreshItems()
 		{
 			m_onItemsRefreshed.Trigger();

@@ -37,11 +37,6 @@ namespace Game.UI
 			get { return m_onToggleStateChanged; }
 		}
 
-		public bool IsEnabled
-		{
-			get { return m_enabled; }
-		}
-
 		public bool ToggleState
 		{
 			get { return m_toggleState; }

@@ -6,11 +6,5 @@ namespace UnityEngine.AI
 		public Vector3[] corners { get; internal set; } = new Vector3[0];
 
 		public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
-
-		public void ClearCorners()
-		{
-			corners = new Vector3[0];
-			status = NavMeshPathStatus.PathInvalid;
-		}
 	}
 }

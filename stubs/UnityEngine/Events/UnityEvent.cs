@@ -18,11 +18,6 @@ namespace UnityEngine.Events
 			m_listeners.Remove(call);
 		}
 
-		public void RemoveAllListeners()
-		{
-			m_listeners.Clear();
-		}
-
 		public void Invoke(T0 arg0)
 		{
 			foreach (Action<T0> listener in m_listeners.ToArray())

@@ -5,11 +5,6 @@ namespace UnityEngine.SceneManagement
 	{
 		public string name { get; internal set; }
 
-		public bool isLoaded
-		{
-			get { return name != null; }
-		}
-
 		public bool IsValid()
 		{
 			return name != null;
