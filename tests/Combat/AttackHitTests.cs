@@ -35,8 +35,8 @@ namespace Tests.Combat
 		{
 			MainScene scene = Fight.Scene();
 			scene.Hostile.transform.position = new Vector3(1f, 0f, 0f);
-			Fight.AddEffect(scene.PlayerCharacter, "Gaps Unsteady Aim");
-			Fight.AddEffect(scene.Hostile, "Gaps Thick Hide");
+			Fight.AddEffect(scene.PlayerCharacter, "Unsteady Aim");
+			Fight.AddEffect(scene.Hostile, "Thick Hide");
 			CharacterStats wolf = scene.Hostile.GetComponent<CharacterStats>();
 			AttackBase bite = Fight.Attack<AttackBase>(scene, "Unarmed");
 			bite.Enter(scene.Hostile);
