@@ -29,7 +29,7 @@ namespace Game
 		/// </summary>
 		public bool HasClass()
 		{
-			return ClassLevel > 0 && !DataObject.IsNullOrEmpty(CharacterClass);
+			return ClassLevel > 0;
 		}
 
 		/// <summary>

@@ -37,7 +37,7 @@ namespace Game
 			int count = 0;
 			foreach (KeyValuePair<CharacterClassGameData, CharacterClassLevelData> entry in owner.GetAllClassLevelData())
 			{
-				if (!DataObject.IsNullOrEmpty(entry.Key) && entry.Value.HasClass())
+				if (entry.Value.HasClass())
 				{
 					count++;
 				}

@@ -46,6 +46,7 @@ namespace Tests.GameData
 			stats.SetClassLevel(Get<CharacterClassGameData>(Guardian), 1);
 			Assert.Equal(27, data.CalculateBaseStatsBaseDefense(DefenseType.Deflect, stats));
 			stats.SetClassLevel(stats.ProgressionTable.DefaultClass, 0);
+			stats.SetClassLevel(CharacterClassGameData.Empty, 1);
 			Assert.Equal(30, data.CalculateBaseStatsBaseDefense(DefenseType.Deflect, stats));
 		}
 
