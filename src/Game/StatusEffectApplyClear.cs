@@ -201,6 +201,7 @@ namespace Game
             Health health = target.GetComponent<Health>();
             if (health && !health.IsUnconscious)
             {
+                health.ResetCachedStats();
                 GameObject owner = instance.Origin == null ? null : instance.Origin.GetStatusEffectOriginGameObjectOwner();
                 health.AddHealth(value, owner, null, instance, Health.HealBehavior.DoNotRevive, Health.ReportingBehavior.PopoffOnly);
             }

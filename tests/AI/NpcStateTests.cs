@@ -185,6 +185,22 @@ namespace Tests.AI
 		}
 
 		[Fact]
+		public void SummonThatRestartsFollowingAfterItsSummonerStoppedGoesToTheSummoner()
+		{
+			MainScene scene = MainScene.Build();
+			GameObject player = scene.PlayerCharacter;
+			GameObject summon = scene.Hostile;
+			scene.Run(1);
+			summon.GetComponent<AIController>().Summoner = player;
+			Mover playerMover = player.GetComponent<Mover>();
+			playerMover.PathTo(new Vector3(15f, 0f, 10f), 0.1f, MovementType.Walk);
+			Assert.True(AITest.RunUntil(scene, () => playerMover.Goal == Vector3.zero, 300));
+			AITest.Push(summon, AIBehaviorType.Follow, AITest.Params<Onyx.AIParams>());
+			scene.Run(240);
+			Assert.True(Onyx.Math.Distance2D(player.transform.position, summon.transform.position) <= 1.5f + 0.1f);
+		}
+
+		[Fact]
 		public void PetFollowsIdlesFidgetsAndInvestigatesNearItsSummoner()
 		{
 			MainScene scene = MainScene.Build();

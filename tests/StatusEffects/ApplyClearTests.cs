@@ -18,6 +18,7 @@ namespace Tests.StatusEffects
 			MainScene scene = MainScene.Build();
 			scene.Run(1);
 			Health health = scene.PlayerCharacter.GetComponent<Health>();
+			float max = health.MaxHealth;
 			health.SetCurrentHealth(20f);
 			scene.PlayerStatusEffects.AddNewEffect(Effect(ToughnessSurge), scene.PlayerAttack);
 			Assert.Equal(30f, health.CurrentHealth);
@@ -25,6 +26,9 @@ namespace Tests.StatusEffects
 			EventTests.Hit(scene.PlayerCharacter, scene.PlayerCharacter, 1f);
 
 			Assert.Equal(34f, health.CurrentHealth);
+			Assert.Equal(max + 15f, health.MaxHealth);
+			health.AddHealth((AdjustedValue)100f);
+			Assert.Equal(max + 15f, health.CurrentHealth);
 			Assert.True(StatusEffectApplyClear.ShouldReApplyOnTriggers(StatusEffectType.MaxHealth));
 			Assert.False(StatusEffectApplyClear.ShouldReApplyOnTriggers(StatusEffectType.Invisible));
 			Assert.True(StatusEffectApplyClear.ShouldReApplyOnLoad(StatusEffectType.Invisible));
