@@ -92,6 +92,7 @@ namespace Host
 			AddGlobal<TimeController>();
 			AddGlobal<WorldTime>();
 			AddGlobal<PartyManager>();
+			AddGlobal<TutorialManager>();
 			TeamManager teams = AddGlobal<TeamManager>();
 			TeamGameData partyTeam = ResourceManager.GetGameDataObject<TeamGameData>(PartyTeamID);
 			TeamGameData hostileTeam = ResourceManager.GetGameDataObject<TeamGameData>(HostileTeamID);
@@ -143,6 +144,7 @@ namespace Host
 			character.AddComponent<AIController>();
 			character.AddComponent<Equipment>();
 			character.AddComponent<AbilityList>();
+			character.AddComponent<SelectionCircle>();
 			Faction faction = character.AddComponent<Faction>();
 			faction.RealTeam = ResourceManager.GetGameDataObject<TeamGameData>(teamID);
 			if (partyMember)

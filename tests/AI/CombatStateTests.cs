@@ -42,6 +42,24 @@ namespace Tests.AI
 		}
 
 		[Fact]
+		public void TheWolfsAIClosesInAndBitesThePlayer()
+		{
+			MainScene scene = MainScene.Build();
+			scene.Run(1);
+			GameObject wolf = scene.Hostile;
+			Health health = scene.PlayerCharacter.GetComponent<Health>();
+			AITest.Stack(wolf).PushBehavior(AIBehaviorManager.AllocatePreparingToActBehaviorWithPreferredTarget(scene.PlayerCharacter.GetComponent<Faction>(), true));
+			Assert.True(AITest.RunUntil(scene, () =>
+			{
+				if (AITest.State(wolf) is AttackIntroState intro && intro.AnimationTimer > 0f)
+				{
+					AITest.Raise(wolf, "AnimEventHit");
+				}
+				return health.CurrentHealth < health.MaxHealth;
+			}));
+		}
+
+		[Fact]
 		public void AttackIntroTurnsToItsTargetFirstAndStopsWhenItsAttackIsTaken()
 		{
 			MainScene scene = BuildFacingEachOther(out AttackBase sword);

@@ -51,6 +51,25 @@ namespace Tests.CharacterStatsJobs
 		}
 
 		[Fact]
+		public void TwoWolvesClosingInFromEastAndWestThreatenAndFlankThePlayer()
+		{
+			using (var s = new StatsScene())
+			using (var log = new ErrorLog())
+			{
+				GameObject packmate = s.Scene.BuildCharacter("Packmate", MainScene.HostileStatsID, MainScene.HostileTeamID, new Vector3(-10f, 0f, 0f), false);
+				Faction party = s.Scene.PlayerCharacter.GetComponent<Faction>();
+				foreach (GameObject wolf in new[] { s.Scene.Hostile, packmate })
+				{
+					wolf.GetComponent<AIController>().BehaviorStack.PushBehavior(AIBehaviorManager.AllocatePreparingToActBehaviorWithPreferredTarget(party, true));
+				}
+				AIController player = s.Scene.PlayerCharacter.GetComponent<AIController>();
+				Assert.True(Tests.AI.AITest.RunUntil(s.Scene, () => player.ThreatenedBy.Count == 2));
+				Assert.True(s.Player.IsFlanked);
+				Assert.Empty(log.Errors);
+			}
+		}
+
+		[Fact]
 		public void EngagingReportsThisCharacterAsTheAttacker()
 		{
 			using (var s = new StatsScene())

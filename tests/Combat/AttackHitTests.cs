@@ -169,6 +169,17 @@ namespace Tests.Combat
 		}
 
 		[Fact]
+		public void TheWolfsBiteReachesThePlayerFromWhereItsAIStops()
+		{
+			MainScene scene = Fight.Scene();
+			scene.Hostile.transform.position = new Vector3(1.4f, 0f, 0f);
+			Assert.Equal(1.5f, AIBehaviorManager.AllocateAttackAction(scene.Hostile, scene.PlayerCharacter).GetArrivalDistance(), 4);
+			AttackBase bite = scene.Hostile.GetComponent<CharacterStats>().PrimaryAttack;
+			bite.Enter(scene.PlayerCharacter);
+			Assert.False(bite.CalculateDamage(scene.PlayerCharacter).IsForcedMiss);
+		}
+
+		[Fact]
 		public void ALocationTargetedBlastLandsOnTheCreaturesAroundTheSpot()
 		{
 			MainScene scene = Fight.Scene();

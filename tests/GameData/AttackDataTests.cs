@@ -22,8 +22,6 @@ namespace Tests.GameData
 		{
 			MainScene scene = MainScene.Build();
 			GameObject player = scene.PlayerCharacter, wolf = scene.Hostile;
-			player.AddComponent<SelectionCircle>();
-			wolf.AddComponent<SelectionCircle>();
 			AttackBaseGameData shortReach = Attack(ShortReach);
 			wolf.transform.position = new Vector3(0f, 3f, 2f);
 			Assert.True(shortReach.IsInRange(player, wolf, null));
