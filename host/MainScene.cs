@@ -151,6 +151,8 @@ namespace Host
 			{
 				character.AddComponent<PartyMember>();
 				character.AddComponent<Player>();
+				character.AddComponent<QuickbarInventory>();
+				character.AddComponent<CombatPetManager>();
 			}
 			character.SetActive(true);
 			m_started.Add("character '" + name + "' (" + (partyMember ? "party member" : "hostile") + ")");

@@ -55,11 +55,11 @@ namespace Tests.Combat
 		}
 
 		[Fact]
-		public void ACombatPetFollowsItsOwnersLevelAndComesBackWhileItsAbilityIsOn()
+		public void ACombatPetFollowsItsOwnersLevelAndSneakAndComesBackWhileItsAbilityIsOn()
 		{
 			MainScene scene = Fight.Scene();
 			scene.PlayerCharacter.GetComponent<CharacterStats>().LevelUpToLevel(4);
-			CombatPetManager pets = scene.PlayerCharacter.AddComponent<CombatPetManager>();
+			CombatPetManager pets = scene.PlayerCharacter.GetComponent<CombatPetManager>();
 			GenericAbility call = scene.PlayerCharacter.GetComponent<AbilityList>().AddAbility(Fight.Data<GenericAbilityGameData>("Combat Call Pet"), AbilitySource.Ability);
 			Assert.True(call.Activate(scene.PlayerCharacter));
 			call.Attack.ResolveImmediately(scene.PlayerCharacter);
@@ -69,13 +69,16 @@ namespace Tests.Combat
 			scene.Run(2);
 			Assert.NotNull(pets.Pet);
 			Assert.NotSame(pet, pets.Pet);
+			Stealth.SetInStealthMode(scene.PlayerCharacter, true, false);
+			scene.Run(1);
+			Assert.True(Stealth.IsInStealthMode(pets.Pet, false));
 
 			pets.PreSave();
 			var stream = new MemoryStream();
 			pets.Save(new BinaryWriter(stream));
 			var reader = new BinaryReader(new MemoryStream(stream.ToArray()));
 			Assert.Equal(call.GetUniqueID(), PersistentUtils.ReadGuid(reader));
-			Assert.False(PersistentUtils.ReadBool(reader));
+			Assert.True(PersistentUtils.ReadBool(reader));
 		}
 
 		[Fact]

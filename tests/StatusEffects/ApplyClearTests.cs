@@ -145,7 +145,7 @@ namespace Tests.StatusEffects
 			scene.Run(1);
 			StatusEffectManager player = scene.PlayerStatusEffects;
 			Equipment equipment = scene.PlayerCharacter.GetComponent<Equipment>();
-			QuickbarInventory quickbar = scene.PlayerCharacter.AddComponent<QuickbarInventory>();
+			QuickbarInventory quickbar = scene.PlayerCharacter.GetComponent<QuickbarInventory>();
 
 			StatusEffectInstance blade = player.AddNewEffect(Effect(SummonBlade), scene.PlayerAttack).StatusEffect;
 			StatusEffectInstance second = player.AddNewEffect(Effect(SummonBlade), scene.PlayerAttack).StatusEffect;

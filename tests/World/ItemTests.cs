@@ -208,7 +208,7 @@ namespace Tests.World
 		{
 			MainScene scene = MainScene.Build();
 			scene.Run(1);
-			QuickbarInventory quickbar = scene.PlayerCharacter.AddComponent<QuickbarInventory>();
+			QuickbarInventory quickbar = scene.PlayerCharacter.GetComponent<QuickbarInventory>();
 			Assert.Equal(3, quickbar.AddItems(Data(MainScene.PearlID), 3));
 			quickbar.DestroyItem(quickbar.ItemList[1]);
 			quickbar.AddItem(New(MainScene.PearlID, 1));
