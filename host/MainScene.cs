@@ -145,6 +145,11 @@ namespace Host
 			character.AddComponent<Equipment>();
 			character.AddComponent<AbilityList>();
 			character.AddComponent<SelectionCircle>();
+			NPCAppearance appearance = character.AddComponent<NPCAppearance>();
+			if (stats.CharacterRace != Race.None)
+			{
+				appearance.RacialBodyType = stats.CharacterRace;
+			}
 			Faction faction = character.AddComponent<Faction>();
 			faction.RealTeam = ResourceManager.GetGameDataObject<TeamGameData>(teamID);
 			if (partyMember)

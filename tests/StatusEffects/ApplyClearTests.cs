@@ -390,7 +390,6 @@ namespace Tests.StatusEffects
 			scene.PlayerStatusEffects.ClearStatusEffect(steal);
 			Assert.Equal(known, wolf.AbilityList.Abilities.Count);
 
-			scene.Hostile.AddComponent<GenericAppearance>();
 			StatusEffectInstance grow = scene.HostileStatusEffects.AddNewEffect(Effect(Grow), scene.PlayerAttack).StatusEffect;
 			Assert.Equal(2f, scene.Hostile.transform.localScale.x);
 			scene.HostileStatusEffects.ClearStatusEffect(grow);

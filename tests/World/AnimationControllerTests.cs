@@ -69,7 +69,7 @@ namespace Tests.World
 			MainScene scene = MainScene.Build();
 			AnimationController anim = Player(scene, out Animator animator);
 			animator.avatar = new Avatar { isHuman = true };
-			scene.PlayerCharacter.AddComponent<NPCAppearance>().RacialBodyType = Race.Elf;
+			scene.PlayerCharacter.GetComponent<NPCAppearance>().RacialBodyType = Race.Elf;
 			anim.GenderOverride = Gender.Female;
 			scene.Run(1);
 			Assert.Equal((int)Race.Elf, animator.GetInteger(Hash("Race")));
