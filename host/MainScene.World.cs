@@ -98,13 +98,15 @@ namespace Host
 			var cameraObject = new GameObject("Main Camera");
 			cameraObject.tag = "MainCamera";
 			cameraObject.SetActive(false);
+			cameraObject.transform.position = new Vector3(0f, 10f, -10f);
+			cameraObject.transform.rotation = Quaternion.Euler(new Vector3(45f, 0f, 0f));
 			cameraObject.AddComponent<Camera>();
 			cameraObject.AddComponent<CameraControl>();
 			SmartCamera = cameraObject.AddComponent<SmartCamera>();
 			SmartCamera.ApplyPartyWalkLookAhead = true;
 			SmartCamera.ApplyEnemyFocus = true;
 			cameraObject.SetActive(true);
-			m_started.Add("SmartCamera and CameraControl on 'Main Camera'");
+			m_started.Add("SmartCamera and CameraControl on 'Main Camera', above and behind the party looking down at it");
 		}
 
 		/// <summary>

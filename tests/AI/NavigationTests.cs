@@ -68,14 +68,15 @@ namespace Tests.AI
 			MainScene scene = MainScene.Build();
 			Mover player = scene.PlayerCharacter.GetComponent<Mover>();
 			Mover wolf = scene.Hostile.GetComponent<Mover>();
-			wolf.transform.position = new Vector3(2f, 0f, 0f);
-			player.PathTo(new Vector3(10f, 0f, 0f), 0.1f, Game.GameData.MovementType.Walk);
-			wolf.PathTo(new Vector3(-10f, 0f, 0f), 0.1f, Game.GameData.MovementType.Walk);
+			player.transform.position = new Vector3(0f, 0f, -3f);
+			wolf.transform.position = new Vector3(2f, 0f, -3f);
+			player.PathTo(new Vector3(10f, 0f, -3f), 0.1f, Game.GameData.MovementType.Walk);
+			wolf.PathTo(new Vector3(-10f, 0f, -3f), 0.1f, Game.GameData.MovementType.Walk);
 			scene.Run(1);
 			Assert.Same(wolf, player.SoftSteering.SoftObstacle);
 			Assert.Null(wolf.SoftSteering.SoftObstacle);
-			Assert.True(Mathf.Abs(player.transform.position.z) > 0.01f);
-			Assert.Equal(0f, wolf.transform.position.z, 4);
+			Assert.True(Mathf.Abs(player.transform.position.z + 3f) > 0.01f);
+			Assert.Equal(-3f, wolf.transform.position.z, 4);
 		}
 	}
 }

@@ -76,9 +76,10 @@ namespace Tests.World
 			Assert.False(camera.ShouldUseSmartCameraFocusLocation());
 			scene.Run(4);
 			Assert.True(camera.ShouldUseSmartCameraFocusLocation());
-			// The mouse is at the origin, 12 from the party: the focus leads 5 toward it. A camera
-			// already at the focus stays there.
-			Assert.Equal(new Vector3(0f, 0f, -7f), camera.GetCameraFocusLocation(new Vector3(0f, 0f, -7f)));
+			// The mouse is at the origin, 12 from the party: the focus leads 5 toward it, to (0, 0, -7),
+			// which the camera, looking 45 degrees down, sees from 6.5 above and behind. A camera
+			// already there stays there.
+			AssertNear(new Vector3(0f, 6.5f, -13.5f), camera.GetCameraFocusLocation(new Vector3(0f, 6.5f, -13.5f)));
 			Assert.Equal(new[] { true, false, true }, changes);
 
 			camera.CancelFollow();
@@ -122,11 +123,12 @@ namespace Tests.World
 			SmartCamera camera = scene.SmartCamera;
 			scene.Run(100);
 			EngineLoop.Step(0.5f);
-			// Tune 5, damp 4: k = 6.25, from (2,0,0) toward the party at the origin, dt capped at 0.1.
-			AssertNear(new Vector3(1.875f, 0f, 0f), camera.GetCameraFocusLocation(new Vector3(2f, 0f, 0f)));
+			// Tune 5, damp 4: k = 6.25, from 2 beside where the camera looks at the party at the
+			// origin, (0, 10, -10), back toward it, dt capped at 0.1.
+			AssertNear(new Vector3(1.875f, 10f, -10f), camera.GetCameraFocusLocation(new Vector3(2f, 10f, -10f)));
 			camera.StartFollow();
 			// Tune 10: k = 25, with the velocity of -1.25 carried over.
-			AssertNear(new Vector3(1.5f, 0f, 0f), camera.GetCameraFocusLocation(new Vector3(2f, 0f, 0f)));
+			AssertNear(new Vector3(1.5f, 10f, -10f), camera.GetCameraFocusLocation(new Vector3(2f, 10f, -10f)));
 		}
 
 		[Fact]
