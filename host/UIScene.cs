@@ -43,6 +43,8 @@ namespace Host
 			new Guid("69337d14-f0d4-445f-b083-13bbc5154dd6")
 		};
 
+		private static readonly Guid SliderSoundsID = new Guid("ffcdca0c-4d59-5ea8-b46d-39d018d13261");
+
 		private readonly List<string> m_started = new List<string>();
 
 		public Transform Root { get; private set; }
@@ -878,6 +880,7 @@ namespace Host
 			slider.PuckMax = 100f;
 			slider.Range = range;
 			slider.AudioEventList = new SliderAudioEventListGameDataReference();
+			slider.AudioEventList.Assign(ResourceManager.GetGameDataObject<SliderAudioEventListGameData>(SliderSoundsID));
 			slider.SpotTooltipStrings = new GUIDatabaseString[0];
 			return slider;
 		}

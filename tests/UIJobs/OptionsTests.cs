@@ -61,6 +61,13 @@ namespace Tests.UIJobs
 		}
 
 		[Fact]
+		public void OptionSlidersSoundTheirStepsFromTheSliderSoundsRecord()
+		{
+			SliderAudioEventListGameData sounds = CombatSpeed(out _, 1f).AudioEventList.Data;
+			Assert.Equal(("ui_slider_up", "ui_slider_drag_down"), (sounds.GetAudioEvent(SliderEventType.Increment), sounds.GetAudioEvent(SliderEventType.DecrementDrag)));
+		}
+
+		[Fact]
 		public void HoveringTheTrackLeftOfTheFirstNotchShowsNoSpotTooltip()
 		{
 			using (var log = new ErrorLog())
