@@ -92,6 +92,7 @@ namespace Host
 			AddGlobal<TimeController>();
 			AddGlobal<WorldTime>();
 			AddGlobal<PartyManager>();
+			AddGlobal<TutorialManager>();
 			TeamManager teams = AddGlobal<TeamManager>();
 			TeamGameData partyTeam = ResourceManager.GetGameDataObject<TeamGameData>(PartyTeamID);
 			TeamGameData hostileTeam = ResourceManager.GetGameDataObject<TeamGameData>(HostileTeamID);
@@ -143,12 +144,20 @@ namespace Host
 			character.AddComponent<AIController>();
 			character.AddComponent<Equipment>();
 			character.AddComponent<AbilityList>();
+			character.AddComponent<SelectionCircle>();
+			NPCAppearance appearance = character.AddComponent<NPCAppearance>();
+			if (stats.CharacterRace != Race.None)
+			{
+				appearance.RacialBodyType = stats.CharacterRace;
+			}
 			Faction faction = character.AddComponent<Faction>();
 			faction.RealTeam = ResourceManager.GetGameDataObject<TeamGameData>(teamID);
 			if (partyMember)
 			{
 				character.AddComponent<PartyMember>();
 				character.AddComponent<Player>();
+				character.AddComponent<QuickbarInventory>();
+				character.AddComponent<CombatPetManager>();
 			}
 			character.SetActive(true);
 			m_started.Add("character '" + name + "' (" + (partyMember ? "party member" : "hostile") + ")");

@@ -149,7 +149,7 @@ namespace Tests.StatusEffects
 			scene.Run(1);
 			StatusEffectManager player = scene.PlayerStatusEffects;
 			Equipment equipment = scene.PlayerCharacter.GetComponent<Equipment>();
-			QuickbarInventory quickbar = scene.PlayerCharacter.AddComponent<QuickbarInventory>();
+			QuickbarInventory quickbar = scene.PlayerCharacter.GetComponent<QuickbarInventory>();
 
 			StatusEffectInstance blade = player.AddNewEffect(Effect(SummonBlade), scene.PlayerAttack).StatusEffect;
 			StatusEffectInstance second = player.AddNewEffect(Effect(SummonBlade), scene.PlayerAttack).StatusEffect;
@@ -394,7 +394,6 @@ namespace Tests.StatusEffects
 			scene.PlayerStatusEffects.ClearStatusEffect(steal);
 			Assert.Equal(known, wolf.AbilityList.Abilities.Count);
 
-			scene.Hostile.AddComponent<GenericAppearance>();
 			StatusEffectInstance grow = scene.HostileStatusEffects.AddNewEffect(Effect(Grow), scene.PlayerAttack).StatusEffect;
 			Assert.Equal(2f, scene.Hostile.transform.localScale.x);
 			scene.HostileStatusEffects.ClearStatusEffect(grow);
