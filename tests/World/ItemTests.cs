@@ -148,6 +148,17 @@ namespace Tests.World
 		}
 
 		[Fact]
+		public void ThePartysSleightOfHandLetsItTakeThePearlsButNotTheScarf()
+		{
+			MainScene scene = MainScene.Build();
+			scene.Run(1);
+			Assert.True(Goods(scene, MainScene.PearlID).IsPickpocketAllowed());
+			Item scarf = Goods(scene, MainScene.SilkScarfID);
+			Assert.False(scarf.IsPickpocketAllowed());
+			Assert.Contains("Pickpocket difficulty 4 (Sleight of Hand)", scarf.GetTooltipContent(scene.PlayerCharacter, false));
+		}
+
+		[Fact]
 		public void CloneCopiesTheDataAndFlagsAndReallocateSwapsTheCloneIn()
 		{
 			MainScene scene = MainScene.Build();
