@@ -1,3 +1,4 @@
+using System.Linq;
 using Game;
 using Game.GameData;
 using Host;
@@ -34,6 +35,20 @@ namespace Tests.StatusEffects
 			Assert.Equal(3, manager.StatusEffectBundles.Count);
 			manager.ClearStatusEffectsByOrigin(scene.HostileAttack);
 			Assert.Equal(2, manager.StatusEffectBundles.Count);
+		}
+
+		[Fact]
+		public void ABundleFromAnItemIsNamedAfterTheItem()
+		{
+			MainScene scene = MainScene.Build();
+			StatusEffectManager manager = scene.PlayerStatusEffects;
+			System.Guid[] items = { SpiritBlade, ParryingDagger, FieldRation, new System.Guid(Tests.CharacterStatsJobs.StatsScene.DrillBlade), Buckler };
+			foreach (System.Guid item in items)
+			{
+				manager.AddNewEffect(Effect(Concentration), ItemManager.Allocate(Get<ItemGameData>(item)));
+			}
+			string[] names = { "Spirit Blade", "Parrying Dagger", "Field Ration", "Drill Blade", "Buckler" };
+			Assert.Equal(names.Select(name => name + " (Concentrating)"), manager.StatusEffectBundles.Select(bundle => bundle.GetName(Gender.Neuter, false)));
 		}
 
 		[Fact]
