@@ -42,6 +42,22 @@ namespace Tests.AI
 		}
 
 		[Fact]
+		public void ASwordHitFromTheAttackStateWoundsTheWolf()
+		{
+			MainScene scene = BuildFacingEachOther(out _);
+			GameObject player = scene.PlayerCharacter;
+			Health wolf = scene.Hostile.GetComponent<Health>();
+			scene.Hostile.transform.position = new Vector3(0.5f, 0f, 0f);
+			Tests.Combat.Fight.SureAim(scene);
+			AIBehavior attack = AIBehaviorManager.AllocateAttackBehavior(player, scene.Hostile);
+			AITest.Stack(player).PushBehavior(attack);
+			var intro = (AttackIntroState)attack.CurrentState;
+			Assert.True(AITest.RunUntil(scene, () => intro.AnimationTimer >= 1f));
+			AITest.Raise(player, "AnimEventHit");
+			Assert.True(wolf.CurrentHealth < wolf.MaxHealth);
+		}
+
+		[Fact]
 		public void AttackIntroTurnsToItsTargetFirstAndStopsWhenItsAttackIsTaken()
 		{
 			MainScene scene = BuildFacingEachOther(out AttackBase sword);

@@ -1,6 +1,7 @@
 namespace Tests.Combat
 {
 	using System.Collections.Generic;
+	using System.Linq;
 	using Game;
 	using Game.GameData;
 	using Host;
@@ -46,6 +47,27 @@ namespace Tests.Combat
 			Assert.True(roll.IsGraze);
 			wolf.AttackerToHitRollOverride = 61;
 			Assert.True(bite.CalculateDamage(scene.Hostile).IsPlainHit);
+		}
+
+		[Fact]
+		public void AMeleeHitAppliesItsEffectLongerOnACritAndShorterOnAGraze()
+		{
+			MainScene scene = Fight.Scene();
+			scene.Hostile.transform.position = new Vector3(1f, 0f, 0f);
+			CharacterStats wolf = scene.Hostile.GetComponent<CharacterStats>();
+			StatusEffectGameData hobbled = Fight.Data<StatusEffectGameData>("Combat Hobbled");
+			var durations = new List<float>();
+			foreach (int roll in new[] { 60, 100, 20 })
+			{
+				wolf.AttackerToHitRollOverride = roll;
+				Fight.Strike(Fight.Attack<AttackBase>(scene, "Combat Hobbling Strike"), scene.Hostile);
+				StatusEffectInstance effect = scene.HostileStatusEffects.StatusEffects.First(e => e.GameData == hobbled);
+				durations.Add(effect.TotalDuration);
+				scene.HostileStatusEffects.ClearStatusEffect(effect);
+			}
+			Assert.True(durations[0] > 0f);
+			Assert.Equal(durations[0] * GlobalGameSettingsGameData.Instance.CritEffectDurationMult, durations[1], 3);
+			Assert.Equal(durations[0] * GlobalGameSettingsGameData.Instance.GrazeEffectDurationMult, durations[2], 3);
 		}
 
 		[Fact]
