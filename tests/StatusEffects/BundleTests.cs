@@ -52,6 +52,17 @@ namespace Tests.StatusEffects
 		}
 
 		[Fact]
+		public void ABundlesListNamesTheStatsAndEventsOfItsEffects()
+		{
+			MainScene scene = MainScene.Build();
+			StatusEffectManager manager = scene.PlayerStatusEffects;
+			manager.AddNewEffect(Effect(Might), scene.PlayerAttack);
+			manager.AddNewEffect(Effect(LuckyCharm), scene.PlayerAttack);
+			string list = Assert.Single(manager.StatusEffectBundles).GetTooltipContent(scene.PlayerCharacter, false);
+			Assert.Equal("+2 Might (10 sec), 25% chance: When damaged: +2 Might for 10 sec (60 sec)", list);
+		}
+
+		[Fact]
 		public void ABundleNamesItsStackAndConcentrationAndTimesOnlySupplementalMembers()
 		{
 			MainScene scene = MainScene.Build();

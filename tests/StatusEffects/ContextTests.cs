@@ -60,7 +60,7 @@ namespace Tests.StatusEffects
 			Assert.Equal(StatusEffectStatModOperatorType.Multiply, StatusEffectManager.GetTypeData(StatusEffectType.MaxHealthMultiplier).OperatorType);
 			string text;
 			Assert.False(StatusEffectManager.TryGetStatusEffectWildcardDisplayString(StatusEffectType.Might, out text));
-			Assert.Equal("Might", text);
+			Assert.Equal("{0} Might", text);
 		}
 	}
 }
