@@ -62,6 +62,7 @@ namespace Host
 			scene.BuildCombatParts();
 			scene.BuildAIParts();
 			scene.BuildWorldParts();
+			scene.BuildRecordParts();
 			scene.BuildUIParts();
 			return scene;
 		}

@@ -75,6 +75,18 @@ namespace Game
 		}
 
 		/// <summary>
+		/// An item whose record links a soulbind record gets its bond with that record.
+		/// </summary>
+		public override void Initialize()
+		{
+			base.Initialize();
+			if (!DataObject.IsNullOrEmpty(EquippableGameData.Soulbind))
+			{
+				Soulbind = new Soulbind { GameData = EquippableGameData.Soulbind, Equippable = this };
+			}
+		}
+
+		/// <summary>
 		/// Puts the item in an owner's equipment (null takes it out), making its attack for the owner.
 		/// </summary>
 		public virtual void SetOwner(Equipment equipment, EquipmentSlot slot)

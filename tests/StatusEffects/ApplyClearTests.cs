@@ -168,7 +168,7 @@ namespace Tests.StatusEffects
 			}
 			player.ClearStatusEffect(pockets);
 			Assert.Equal(4, quickbar.ItemList.Count);
-			Assert.Equal(2, scene.PartyInventory.ItemList.Count);
+			Assert.Equal(3, scene.PartyInventory.ItemList.Count);
 
 			StatusEffectInstance hands = player.AddNewEffect(Effect(ExtraHands), scene.PlayerAttack).StatusEffect;
 			equipment.CurrentItems.SelectedWeaponSet = 3;
@@ -176,14 +176,14 @@ namespace Tests.StatusEffects
 			equipment.CurrentItems.SelectedWeaponSet = 0;
 			player.ClearStatusEffect(hands);
 			Assert.Null(equipment.CurrentItems.GetItemInSlot(EquipmentSlot.PrimaryWeapon, 3));
-			Assert.Equal(3, scene.PartyInventory.ItemList.Count);
+			Assert.Equal(4, scene.PartyInventory.ItemList.Count);
 
 			equipment.Equip(ItemManager.Allocate(Get<WeaponGameData>(SpiritBlade)) as Equippable);
 			equipment.Equip(ItemManager.Allocate(Get<WeaponGameData>(ParryingDagger)) as Equippable);
 			player.AddNewEffect(Effect(Clumsy), scene.HostileAttack);
 			Assert.Null(equipment.CurrentItems.SecondaryWeapon);
 			Assert.NotNull(equipment.CurrentItems.PrimaryWeapon);
-			Assert.Equal(4, scene.PartyInventory.ItemList.Count);
+			Assert.Equal(5, scene.PartyInventory.ItemList.Count);
 		}
 
 		[Fact]
@@ -198,7 +198,7 @@ namespace Tests.StatusEffects
 			equipment.Equip(ItemManager.Allocate(Get<EquippableGameData>(Buckler)) as Equippable);
 			player.AddNewEffect(Effect(ShieldBreaker), scene.HostileAttack);
 			Assert.Null(equipment.CurrentItems.SecondaryWeapon);
-			Assert.Single(scene.PartyInventory.ItemList);
+			Assert.Equal(2, scene.PartyInventory.ItemList.Count);
 
 			GenericAbilityGameData unarmed = GlobalReferencesGameData.Instance.UnarmedProficiencyAbility;
 			StatusEffectInstance training = player.AddNewEffect(Effect(UnarmedTraining), scene.PlayerAttack).StatusEffect;
@@ -362,6 +362,18 @@ namespace Tests.StatusEffects
 		}
 
 		[Fact]
+		public void BearFormSwitchesFromThePlayersLooksToTheBearModelLoadedWithTheLevel()
+		{
+			MainScene scene = MainScene.Build();
+			scene.OpenCharacterCreation();
+			scene.Run(1);
+			StatusEffectInstance bear = scene.PlayerStatusEffects.AddNewEffect(Effect(BearForm), scene.PlayerAttack).StatusEffect;
+			var form = (ChangeFormData)bear.CustomData;
+			Assert.Equal(MainScene.BearFormModelAsset, form.ModelVisualData.ModelPath);
+			Assert.Same(scene.PlayerCharacter.GetComponent<NPCAppearance>(), form.OldAppearance);
+		}
+
+		[Fact]
 		public void AFormChangeSpellTheftAndGrowthEndWithTheirEffect()
 		{
 			MainScene scene = MainScene.Build();
@@ -408,8 +420,7 @@ namespace Tests.StatusEffects
 			scene.HostileStatusEffects.AddNewEffect(Effect(Awaken), scene.PlayerAttack);
 			Assert.True(scene.Hostile.GetComponentInChildren<Animator>().GetBool(Animator.StringToHash("Awake")));
 
-			Equippable blade = ItemManager.Allocate(Get<WeaponGameData>(SpiritBlade)) as Equippable;
-			blade.Soulbind = new Soulbind { Equippable = blade };
+			Equippable blade = scene.SoulboundBlade;
 			scene.PlayerCharacter.GetComponent<Equipment>().Equip(blade);
 			scene.PlayerStatusEffects.AddNewEffect(Effect(Attune), blade);
 			Assert.Equal((0f, 3f), (blade.Soulbind.GetUnlockProgress(0), blade.Soulbind.GetUnlockProgress(1)));

@@ -189,6 +189,24 @@ namespace Tests.StatusEffects
 		}
 
 		[Fact]
+		public void TheWolfsCombatOnlyStrikeWaitsForCombatAndItsEffectEndsWithIt()
+		{
+			MainScene scene = MainScene.Build();
+			scene.Run(1);
+			GenericAbility taunt = scene.TauntingStrike;
+			Assert.False(taunt.Ready);
+			scene.Hostile.transform.position = new Vector3(0.4f, 0f, 0f);
+			GameState.InCombat = true;
+			Assert.True(taunt.Ready);
+			taunt.Attack.Enter(scene.PlayerCharacter);
+			taunt.Attack.HitFrame();
+			StatusEffectInstance taunted = Assert.Single(scene.PlayerStatusEffects.StatusEffects);
+			Assert.Same(taunt, taunted.Origin.GetOriginOfType<GenericAbility>());
+			GameState.InCombat = false;
+			Assert.Empty(scene.PlayerStatusEffects.StatusEffects);
+		}
+
+		[Fact]
 		public void DestroyingTheManagerStopsTheRelay()
 		{
 			MainScene scene = MainScene.Build();

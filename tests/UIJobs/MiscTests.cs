@@ -25,8 +25,8 @@ namespace Tests.UIJobs
 		{
 			MainScene scene = MainScene.Build();
 			scene.Run(1);
-			var blade = (Equippable)ItemManager.Allocate(ResourceManager.GetGameDataObject<ItemGameData>(new Guid("87a3f2b5-2490-49cf-a214-d7f9ec05a5e0")));
-			blade.Soulbind = new Soulbind { GameData = ResourceManager.GetGameDataObject<SoulbindGameData>(new Guid("12d2a07d-8f2f-431f-acac-dd711e8fbed0")), Equippable = blade };
+			Equippable blade = scene.SoulboundBlade;
+			Assert.Contains(blade, scene.PartyInventory.ItemList);
 
 			UISoulbindMessages.TryBind(blade, scene.Hostile);
 			Assert.Equal("Only these classes can bind to it: Fighter, Rogue.", LastMessage().Message);

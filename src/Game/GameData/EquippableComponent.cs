@@ -33,9 +33,15 @@ namespace Game.GameData
 			private set { m_proficientAbility = value; }
 		}
 		public Guid ProficientAbilityID { get { return ProficientAbility.ID; } }
+		public SoulbindGameData Soulbind
+		{
+			get { return m_soulbind ?? SoulbindGameData.Empty; }
+			private set { m_soulbind = value; }
+		}
 
 		private AttackBaseGameData m_attack;
 		private GenericAbilityGameData m_proficientAbility;
+		private SoulbindGameData m_soulbind;
 
 		private static EquippableComponent s_empty = null;
 	}

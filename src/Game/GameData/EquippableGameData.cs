@@ -37,6 +37,7 @@ namespace Game.GameData
 		public Guid AttackID { get { return EquippableComponent.AttackID; } }
 		public GenericAbilityGameData ProficientAbility { get { return EquippableComponent.ProficientAbility; } }
 		public Guid ProficientAbilityID { get { return EquippableComponent.ProficientAbilityID; } }
+		public SoulbindGameData Soulbind { get { return EquippableComponent.Soulbind; } }
 
 		public override void AssignComponentLinks()
 		{
