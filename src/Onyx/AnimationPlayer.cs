@@ -44,6 +44,7 @@ namespace Onyx
     private Animator m_avatar;
     private RuntimeAnimatorController m_defaultController;
     private float m_timeScale = 1.0f;
+    private float m_desiredTimeScale = 1.0f;
     private bool m_pending;
 
     private int m_stateTagHash = s_idleTagHash;
@@ -108,14 +109,14 @@ namespace Onyx
 
     /// <summary>
     /// Asks for an animation: its type parameter (named after the animation) is set to the
-    /// variation, and the animator enters the state on the next Update.
+    /// variation, and the animator enters the state at the time scale asked for on the next Update.
     /// </summary>
     public void PlayAnimation(int animationType, string animationName, int variation, float timeScale)
     {
       DesiredAnimationType = animationType;
       DesiredAnimationName = animationName ?? string.Empty;
       DesiredVariation = variation;
-      TimeScale = timeScale;
+      TimeScale = m_desiredTimeScale = timeScale;
       m_pending = true;
 
       if (m_avatar != null && animationType != 0)
@@ -198,6 +199,7 @@ namespace Onyx
           CurrentAnimationType = DesiredAnimationType;
           CurrentAnimationName = DesiredAnimationName;
           CurrentVariation = DesiredVariation;
+          TimeScale = m_desiredTimeScale;
           EnterState(CurrentAnimationName.ToLowerInvariant(), CurrentVariation);
 
           if (OnAnimationSet != null)

@@ -96,6 +96,21 @@ namespace Tests.World
 		}
 
 		[Fact]
+		public void AnAttackPlaysAtItsOwnSpeedOnceItStarts()
+		{
+			MainScene scene = MainScene.Build();
+			AnimationController anim = Player(scene, out Animator animator);
+			scene.Run(1);
+			anim.PlayAnimation(AnimationType.Attack, 3, 0.75f, true);
+			scene.Run(1);
+			Assert.Equal((3, 0.75f), (anim.CurrentVariation, animator.speed));
+			anim.ClearCurrentAnimation();
+			anim.PlayAnimation(AnimationType.Attack, 2, 1.6f);
+			scene.Run(1);
+			Assert.Equal((2, 1.6f), (anim.CurrentVariation, animator.speed));
+		}
+
+		[Fact]
 		public void DeathDuringAKnockdownPlaysDeadProneAndLastsWhileItsStatePlays()
 		{
 			MainScene scene = MainScene.Build();
