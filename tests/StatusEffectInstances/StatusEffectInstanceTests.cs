@@ -46,6 +46,15 @@ namespace Tests.StatusEffectInstances
 		}
 
 		[Fact]
+		public void AnEffectWithoutAnIntervalRecordNeverTicks()
+		{
+			StatusEffectInstance might = Add(MightSurge);
+			StatusEffectInstance regeneration = Add(Regeneration);
+			m_scene.Run(66);
+			Assert.Equal((0, 2), (might.IntervalTicks, regeneration.IntervalTicks));
+		}
+
+		[Fact]
 		public void DurationAddsTriggersAndBonusAndAChildIsCappedByItsParent()
 		{
 			StatusEffectInstance surge = Add(MightSurge);

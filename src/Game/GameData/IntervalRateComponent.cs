@@ -19,7 +19,7 @@ namespace Game.GameData
 			}
 		}
 
-		public float Interval { get; private set; } = 1f;
+		public float Interval { get; private set; }
 		public bool OnlyWhileMoving { get; private set; }
 
 
