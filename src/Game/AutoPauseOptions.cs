@@ -27,5 +27,10 @@ namespace Game
 		{
 			return m_events[(int)pauseEvent];
 		}
+
+		public void SetEvent(PauseEvent pauseEvent, bool value)
+		{
+			m_events[(int)pauseEvent] = value;
+		}
 	}
 }

@@ -58,6 +58,25 @@ namespace Tests.Combat
 		}
 
 		[Fact]
+		public void AHitOnThePlayerPausesTheGameOnlyWhenThePlayerChoseIt()
+		{
+			MainScene scene = Fight.Scene();
+			Health player = scene.PlayerCharacter.GetComponent<Health>();
+			try
+			{
+				player.AddHealth((AdjustedValue)(-5f), scene.Hostile);
+				Assert.False(TimeController.Instance.IsPlayerPaused);
+				GameState.Option.AutoPause.SetEvent(AutoPauseOptions.PauseEvent.CharacterDamaged, true);
+				player.AddHealth((AdjustedValue)(-5f), scene.Hostile);
+				Assert.True(TimeController.Instance.IsPlayerPaused);
+			}
+			finally
+			{
+				GameState.Option = new GameMode();
+			}
+		}
+
+		[Fact]
 		public void HealthComesBackOutOfCombatAfterTheRechargeDelay()
 		{
 			MainScene scene = Fight.Scene();
