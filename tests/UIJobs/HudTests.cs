@@ -4,6 +4,8 @@ using Game;
 using Game.GameData;
 using Game.UI;
 using Host;
+using TMPro;
+using Tests.StatusEffectInstances;
 using UnityEngine;
 using Xunit;
 
@@ -159,6 +161,21 @@ namespace Tests.UIJobs
 			scene.Run(2);
 			GameState.InCombat = false;
 			Assert.Equal((0f, false, false, 1f), (hud.Find("SolidBackground").GetComponent<UISprite>().alpha, hud.Find("SolidFrame/Frame").gameObject.activeSelf, hud.Find("ShipButton/Button").gameObject.activeSelf, hud.Find("PartyBar").GetComponent<UISprite>().alpha));
+		}
+
+		[Fact]
+		public void AHitAndAnEffectPopTheirTextOverTheWolfUntilItsTimeIsUp()
+		{
+			MainScene scene = MainScene.Build();
+			scene.Run(1);
+			scene.Hostile.GetComponent<Health>().AddHealth((AdjustedValue)(-12f), scene.PlayerCharacter, new DamageInfo(scene.Hostile, 12f));
+			StatusEffectManager effects = scene.Hostile.GetComponent<StatusEffectManager>();
+			effects.ClearStatusEffect(effects.AddNewEffect(InstanceData.Effect(InstanceData.Concentration)).StatusEffect, false, true);
+			TextMeshPro[] popups = scene.Hostile.GetComponentsInChildren<TextMeshPro>();
+			Assert.Equal(new[] { "12", "Concentrating", "Concentrating" }, popups.Select(p => p.text));
+			Assert.True(popups[0].transform.position.y > scene.Hostile.transform.position.y);
+			scene.Run(61);
+			Assert.Empty(scene.Hostile.GetComponentsInChildren<TextMeshPro>());
 		}
 	}
 }
