@@ -97,11 +97,14 @@ namespace Host
 		{
 			var cameraObject = new GameObject("Main Camera");
 			cameraObject.tag = "MainCamera";
+			cameraObject.transform.position = new Vector3(0f, 10f, -10f);
+			cameraObject.transform.eulerAngles = new Vector3(45f, 0f, 0f);
 			cameraObject.SetActive(false);
 			cameraObject.AddComponent<Camera>();
 			cameraObject.AddComponent<CameraControl>();
 			SmartCamera = cameraObject.AddComponent<SmartCamera>();
 			SmartCamera.ApplyPartyWalkLookAhead = true;
+			SmartCamera.ApplyMouseLookAhead = true;
 			SmartCamera.ApplyEnemyFocus = true;
 			cameraObject.SetActive(true);
 			m_started.Add("SmartCamera and CameraControl on 'Main Camera'");

@@ -3,8 +3,8 @@ using UnityEngine;
 namespace Game
 {
 	/// <summary>
-	/// The mouse cursor in the world: what it points at, and the cursor the game wants shown. This
-	/// build has no mouse, so the cursor points at nothing, at the world origin.
+	/// The mouse cursor in the world: what it points at, and the cursor the game wants shown. No
+	/// character is picked under the cursor here; the point it picks is the ground under the mouse.
 	/// </summary>
 	public static class GameCursor
 	{
@@ -36,7 +36,7 @@ namespace Game
 
 		public static Vector3 WorldPickPosition
 		{
-			get { return Vector3.zero; }
+			get { return GameInput.WorldMousePosition; }
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Onyx;
 using UnityEngine;
 
@@ -6,12 +7,21 @@ namespace Game
 {
 	/// <summary>
 	/// The player's input as the game reads it: which mapped controls are held, and where the mouse
-	/// points. This build has no input device, so no control is held, the pointer stays where the
-	/// engine last put it, and the world point under it is the world origin. The scene's instance
-	/// asks its listeners to handle input once a frame.
+	/// points. Each control is read from the key it is mapped to, and the world point under the mouse
+	/// is where the pointer, cast through the main camera, meets the ground. The scene's instance asks
+	/// its listeners to handle input once a frame.
 	/// </summary>
 	public class GameInput : SingletonBehavior<GameInput>
 	{
+		private static readonly Dictionary<MappedControl, KeyCode> s_keys = new Dictionary<MappedControl, KeyCode>
+		{
+			{ MappedControl.MOUSE_CAMERA_LOOKAHEAD, KeyCode.Mouse2 },
+			{ MappedControl.COMBAT_SPEED_UP, KeyCode.KeypadPlus },
+			{ MappedControl.COMBAT_SPEED_DOWN, KeyCode.KeypadMinus }
+		};
+
+		private static readonly HashSet<MappedControl> s_handledControls = new HashSet<MappedControl>();
+
 		public event Action OnHandleInput;
 
 		/// <summary>
@@ -24,12 +34,20 @@ namespace Game
 
 		public static Vector3 WorldMousePosition
 		{
-			get { return Vector3.zero; }
+			get
+			{
+				Camera camera = Camera.main;
+				Vector3 origin = camera.ScreenToWorldPoint(new Vector3(MousePosition.x, MousePosition.y, 0f));
+				var ray = new Ray(origin, camera.ScreenToWorldPoint(new Vector3(MousePosition.x, MousePosition.y, 1f)) - origin);
+				float enter;
+				new Plane(Vector3.up, Vector3.zero).Raycast(ray, out enter);
+				return ray.origin + ray.direction * enter;
+			}
 		}
 
 		public static bool GetControl(MappedControl control)
 		{
-			return false;
+			return Input.GetKey(s_keys[control]);
 		}
 
 		/// <summary>
@@ -37,12 +55,21 @@ namespace Game
 		/// </summary>
 		public static bool GetControlUp(MappedControl control, bool handle)
 		{
-			return false;
+			if (!Input.GetKeyUp(s_keys[control]) || s_handledControls.Contains(control))
+			{
+				return false;
+			}
+			if (handle)
+			{
+				s_handledControls.Add(control);
+			}
+			return true;
 		}
 
 		protected override void OnyxUpdate()
 		{
 			base.OnyxUpdate();
+			s_handledControls.Clear();
 			if (OnHandleInput != null)
 			{
 				OnHandleInput();

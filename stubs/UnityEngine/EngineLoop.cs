@@ -75,6 +75,7 @@ namespace UnityEngine
 			s_invokes.Clear();
 			s_destroyQueue.Clear();
 			Time.Reset();
+			Input.Reset();
 			IsPlaying = true;
 		}
 

@@ -49,6 +49,7 @@ namespace Tests.GameData
 				camera.tag = "MainCamera";
 				camera.fieldOfView = 90f;
 				camera.transform.position = new Vector3(0f, -2.1f, -5.4f);
+				camera.transform.rotation = Quaternion.identity;
 				var owner = new GameObject("Two Records").AddComponent<TwoRecordOwner>();
 				owner.transform.position = new Vector3(-4f, 0f, 0f);
 				scene.GameDataHudCommand("All");

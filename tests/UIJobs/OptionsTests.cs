@@ -61,6 +61,18 @@ namespace Tests.UIJobs
 		}
 
 		[Fact]
+		public void TheSpeedUpKeyRaisesTheCombatSpeedOneStepOnItsRelease()
+		{
+			UILinearPuckSlider slider = CombatSpeed(out MainScene scene, 1f);
+			Input.SetKey(KeyCode.KeypadPlus, true);
+			scene.Run(1);
+			Assert.Equal(1f, GameState.Option.CombatSpeed);
+			Input.SetKey(KeyCode.KeypadPlus, false);
+			scene.Run(2);
+			Assert.Equal((1, 1.5f), (slider.Setting, GameState.Option.CombatSpeed));
+		}
+
+		[Fact]
 		public void HoveringTheTrackLeftOfTheFirstNotchShowsNoSpotTooltip()
 		{
 			using (var log = new ErrorLog())

@@ -71,18 +71,44 @@ namespace Tests.World
 			Assert.False(camera.IsFollowActive || camera.ShouldUseSmartCameraFocusLocation());
 
 			scene.PlayerCharacter.transform.position = new Vector3(0f, 0f, -12f);
+			Input.mousePosition = Camera.main.WorldToScreenPoint(Vector3.zero);
 			camera.OnPartyMoveCommand();
 			Assert.True(camera.IsFollowActive);
 			Assert.False(camera.ShouldUseSmartCameraFocusLocation());
 			scene.Run(4);
 			Assert.True(camera.ShouldUseSmartCameraFocusLocation());
-			// The mouse is at the origin, 12 from the party: the focus leads 5 toward it. A camera
-			// already at the focus stays there.
-			Assert.Equal(new Vector3(0f, 0f, -7f), camera.GetCameraFocusLocation(new Vector3(0f, 0f, -7f)));
+			// The mouse is over the origin, 12 from the party: the focus leads 5 toward it, to (0, 0, -7),
+			// which the camera, looking down at 45 degrees, centres from (0, 6.5, -13.5). A camera
+			// already there stays there.
+			AssertNear(new Vector3(0f, 6.5f, -13.5f), camera.GetCameraFocusLocation(new Vector3(0f, 6.5f, -13.5f)));
 			Assert.Equal(new[] { true, false, true }, changes);
 
 			camera.CancelFollow();
 			Assert.Equal(new[] { true, false, true, false }, changes);
+		}
+
+		[Fact]
+		public void TheFocusLeadsTowardTheGroundUnderThePointer()
+		{
+			MainScene scene = MainScene.Build();
+			SmartCamera camera = scene.SmartCamera;
+			Camera view = Camera.main;
+			scene.Run(1);
+			foreach (Vector3 ground in new[] { new Vector3(-12f, 0f, 0f), new Vector3(12f, 0f, 0f) })
+			{
+				Input.mousePosition = view.WorldToScreenPoint(ground);
+				AssertNear(ground, GameInput.WorldMousePosition);
+				camera.OnPartyMoveCommand();
+				scene.Run(1);
+				// The camera centres the party at the origin from (0, 10, -10); the move command leads 5.
+				Vector3 lead = view.transform.position + ground.normalized * 5f;
+				AssertNear(lead, camera.GetCameraFocusLocation(lead));
+			}
+
+			Input.SetKey(KeyCode.Mouse2, true);
+			scene.Run(1);
+			Vector3 hedged = view.transform.position + new Vector3(12f * 0.65f / 1.65f, 0f, 0f);
+			AssertNear(hedged, camera.GetCameraFocusLocation(hedged));
 		}
 
 		[Fact]
@@ -122,11 +148,12 @@ namespace Tests.World
 			SmartCamera camera = scene.SmartCamera;
 			scene.Run(100);
 			EngineLoop.Step(0.5f);
-			// Tune 5, damp 4: k = 6.25, from (2,0,0) toward the party at the origin, dt capped at 0.1.
-			AssertNear(new Vector3(1.875f, 0f, 0f), camera.GetCameraFocusLocation(new Vector3(2f, 0f, 0f)));
+			// Tune 5, damp 4: k = 6.25, from 2 right of (0, 10, -10), where the camera centres the
+			// party at the origin, dt capped at 0.1.
+			AssertNear(new Vector3(1.875f, 10f, -10f), camera.GetCameraFocusLocation(new Vector3(2f, 10f, -10f)));
 			camera.StartFollow();
 			// Tune 10: k = 25, with the velocity of -1.25 carried over.
-			AssertNear(new Vector3(1.5f, 0f, 0f), camera.GetCameraFocusLocation(new Vector3(2f, 0f, 0f)));
+			AssertNear(new Vector3(1.5f, 10f, -10f), camera.GetCameraFocusLocation(new Vector3(2f, 10f, -10f)));
 		}
 
 		[Fact]
