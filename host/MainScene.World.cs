@@ -104,6 +104,7 @@ namespace Host
 			cameraObject.AddComponent<CameraControl>();
 			SmartCamera = cameraObject.AddComponent<SmartCamera>();
 			SmartCamera.ApplyPartyWalkLookAhead = true;
+			SmartCamera.ApplyMouseLookAhead = true;
 			SmartCamera.ApplyEnemyFocus = true;
 			cameraObject.SetActive(true);
 			m_started.Add("SmartCamera and CameraControl on 'Main Camera', above and behind the party looking down at it");

@@ -71,6 +71,7 @@ namespace Tests.World
 			Assert.False(camera.IsFollowActive || camera.ShouldUseSmartCameraFocusLocation());
 
 			scene.PlayerCharacter.transform.position = new Vector3(0f, 0f, -12f);
+			Input.mousePosition = Camera.main.WorldToScreenPoint(Vector3.zero);
 			camera.OnPartyMoveCommand();
 			Assert.True(camera.IsFollowActive);
 			Assert.False(camera.ShouldUseSmartCameraFocusLocation());
@@ -84,6 +85,30 @@ namespace Tests.World
 
 			camera.CancelFollow();
 			Assert.Equal(new[] { true, false, true, false }, changes);
+		}
+
+		[Fact]
+		public void TheFocusLeadsTowardTheGroundUnderThePointer()
+		{
+			MainScene scene = MainScene.Build();
+			SmartCamera camera = scene.SmartCamera;
+			Camera view = Camera.main;
+			scene.Run(1);
+			foreach (Vector3 ground in new[] { new Vector3(-12f, 0f, 0f), new Vector3(12f, 0f, 0f) })
+			{
+				Input.mousePosition = view.WorldToScreenPoint(ground);
+				AssertNear(ground, GameInput.WorldMousePosition);
+				camera.OnPartyMoveCommand();
+				scene.Run(1);
+				// The camera centres the party at the origin from (0, 10, -10); the move command leads 5.
+				Vector3 lead = view.transform.position + ground.normalized * 5f;
+				AssertNear(lead, camera.GetCameraFocusLocation(lead));
+			}
+
+			Input.SetKey(KeyCode.Mouse2, true);
+			scene.Run(1);
+			Vector3 hedged = view.transform.position + new Vector3(12f * 0.65f / 1.65f, 0f, 0f);
+			AssertNear(hedged, camera.GetCameraFocusLocation(hedged));
 		}
 
 		[Fact]
