@@ -80,6 +80,16 @@ namespace Tests.CharacterCreationJobs
 		}
 
 		[Fact]
+		public void PreviewCharacterFollowsARaceClick()
+		{
+			CreationWindow cc = CreationWindow.Open();
+			CharacterStats preview = cc.Window.TargetCharacter.GetComponent<CharacterStats>();
+			Assert.NotEqual(Race.Dwarf, preview.CharacterRace);
+			cc.Click("Dwarf");
+			Assert.Equal(Race.Dwarf, preview.CharacterRace);
+		}
+
+		[Fact]
 		public void SubraceTakesItsConfiguredLooksOrRandomColours()
 		{
 			CreationWindow cc = CreationWindow.Open();

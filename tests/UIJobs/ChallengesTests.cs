@@ -76,6 +76,16 @@ namespace Tests.UIJobs
 		}
 
 		[Fact]
+		public void EnabledDefaultChallengeShowsOnAndAClickTurnsItOff()
+		{
+			UIChallengesManager window = Open();
+			GameObject toggle = Toggle(window, SteadyStartID);
+			Assert.True(toggle.GetComponent<UIMultiSpriteImageButton>().ToggleState);
+			UICamera.Notify(toggle, "OnClick", null);
+			Assert.Empty(GameState.Option.EnabledGodChallenges);
+		}
+
+		[Fact]
 		public void ChallengesOfTypeNoneAreListedAndClosingWithoutAcceptDropsTheChoice()
 		{
 			UIChallengesManager window = Open();

@@ -298,10 +298,11 @@ namespace Game.UI
 		}
 
 		/// <summary>
-		/// Tells every step that a value of the character changed.
+		/// Shows the change on the paperdoll and tells every step that a value of the character changed.
 		/// </summary>
 		public void SignalValueChanged(UICharacterCreationElement.ValueType type)
 		{
+			RefreshPaperdoll(type);
 			for (int i = 0; i < m_controllers.Length; i++)
 			{
 				m_controllers[i].NotifyElements(type);

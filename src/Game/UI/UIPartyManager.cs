@@ -60,6 +60,7 @@ namespace Game.UI
 			base.Show();
 			m_pendingToBench.Clear();
 			m_pendingToParty.Clear();
+			Window.SetActive(true);
 			Reload();
 		}
 

@@ -51,6 +51,7 @@ namespace Game.UI
 				return;
 			}
 			m_windowActive = true;
+			Show();
 			if (Window)
 			{
 				Window.SetActive(true);
@@ -59,7 +60,6 @@ namespace Game.UI
 			{
 				UIWindowManager.Instance.WindowShown(this, PausesGame);
 			}
-			Show();
 		}
 
 		/// <summary>
@@ -89,7 +89,7 @@ namespace Game.UI
 		}
 
 		/// <summary>
-		/// Called after the window is shown.
+		/// Called as the window is shown, before its panel shows.
 		/// </summary>
 		protected virtual void Show()
 		{
