@@ -176,6 +176,15 @@ namespace Tests.CharacterCreationJobs
 		}
 
 		[Fact]
+		public void ClassLabelsFollowAClick()
+		{
+			CreationWindow cc = CreationWindow.Open();
+			cc.NextTo(ControllerType.Cre_BaseClass1);
+			cc.Click("Rogue");
+			Assert.Equal("Rogue", cc.Text("PendingClass"));
+		}
+
+		[Fact]
 		public void AttributeRowsShowTheScoreAndTheClassStars()
 		{
 			CreationWindow cc = CreationWindow.Open();

@@ -148,11 +148,12 @@ namespace Game.UI
 		}
 
 		/// <summary>
-		/// Tells the elements this step shows, whether or not it is open, that a value of the
-		/// character changed.
+		/// Tells the elements this step shows, whether or not it is open, and the step's listeners
+		/// that a value of the character changed.
 		/// </summary>
 		public void NotifyElements(UICharacterCreationElement.ValueType type)
 		{
+			m_onSelectedObjectChanged.Trigger();
 			foreach (UICharacterCreationElement element in GetElements())
 			{
 				element.SignalValueChanged(type);
