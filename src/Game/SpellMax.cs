@@ -6,7 +6,7 @@ namespace Game
 	/// <summary>
 	/// How many spells of a level a caster can cast between rests. A spell level opens at class
 	/// level 2 × level − 1 with one cast, and gains a cast every CastsEveryLevels levels after,
-	/// up to MaxCasts.
+	/// up to MaxCasts, and the caster's bonus casts of the level on top.
 	/// </summary>
 	public static class SpellMax
 	{
@@ -25,7 +25,7 @@ namespace Game
 			{
 				return 0;
 			}
-			return System.Math.Min(MaxCasts, 1 + (classLevel - openingLevel) / CastsEveryLevels);
+			return System.Math.Min(MaxCasts, 1 + (classLevel - openingLevel) / CastsEveryLevels) + stats.GetBonusSpellCasts(spellClass, spellLevel);
 		}
 	}
 }

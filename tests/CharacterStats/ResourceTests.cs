@@ -49,6 +49,18 @@ namespace Tests.CharacterStatsJobs
 		}
 
 		[Fact]
+		public void SpellCastBonusRaisesTheMaximumOfItsLevelOnly()
+		{
+			using (var s = new StatsScene())
+			{
+				s.Player.SetClassLevel(s.Fighter, 5);
+				StatsScene.AddEffect(s.Player, StatsScene.SpellMastery);
+				Assert.Equal((OnyxInt)3, s.Player.GetSpellCastsRemaining(s.Fighter, 1));
+				Assert.Equal((OnyxInt)1, s.Player.GetSpellCastsRemaining(s.Fighter, 2));
+			}
+		}
+
+		[Fact]
 		public void CastCountsMadeForFewerSpellLevelsGrowAndKeepTheNewLevels()
 		{
 			using (var s = new StatsScene())

@@ -20,6 +20,7 @@ namespace Tests.CharacterStatsJobs
 		public const string Tinkerer = "50875eb0-6c35-4bcd-bf8e-d7c6319af16a";
 		public const string LightStep = "1de4f56d-1023-4bbd-a849-a96e3280656b";
 		public const string DeepReserves = "3b1fcece-906d-4090-a29e-146724af1047";
+		public const string SpellMastery = "f3226644-b3a2-45cf-b90c-fc81017ec610";
 		public const string Concentration = "bcbdd775-c163-42bf-bb73-3376ad6da72b";
 		public const string SharpMind = "41acd5c7-c353-4e1b-a25b-dcd6ffb863de";
 		public const string WideReach = "cb26fa64-942b-4088-8ce7-bf0b69df2ced";
