@@ -921,6 +921,8 @@ namespace Host
 				resourceSlider.Resource = ResourceManager.GetGameDataObject<ItemGameData>(ResupplyItemIDs[i]);
 				resourceSlider.UnitCost = resourceSlider.Resource.Value;
 				resourceSlider.QuantityLabel = Label(go.transform, "Quantity");
+				resourceSlider.DownArrow = Child(go.transform, "Down").AddComponent<BoxCollider>();
+				resourceSlider.UpArrow = Child(go.transform, "Up").AddComponent<BoxCollider>();
 				MainScene.SetField(resupplyPanel, slider, resourceSlider);
 			}
 			MainScene.SetField(resupplyPanel, "ExitButton", ImageButton(resupplyPanel.Root.transform, "Exit"));

@@ -30,7 +30,12 @@ namespace Tests.UIJobs
 
 			Transform resupply = store.Window.transform.Find("Resupply");
 			Assert.True(resupply.Find("Panel").gameObject.activeSelf);
-			Slider(resupply, "MedicineSlider").Quantity = 2;
+			foreach (string arrow in new[] { "Up", "Up", "Up", "Down" })
+			{
+				UICamera.Notify(resupply.Find("Panel/MedicineSlider/" + arrow).gameObject, "OnClick", null);
+			}
+			Assert.Equal(2, Slider(resupply, "MedicineSlider").Quantity);
+			Assert.Equal(GuiStringTable.FormatMoneyColored(20), resupply.Find("Panel/Gold").GetComponent<TextMeshPro>().text);
 			Slider(resupply, "AmmoSlider").Quantity = 5;
 			Slider(resupply, "RepairSlider").Quantity = 1;
 			Assert.Equal(GuiStringTable.FormatMoneyColored(45), resupply.Find("Panel/Gold").GetComponent<TextMeshPro>().text);

@@ -5,8 +5,8 @@ using UnityEngine;
 namespace Game.UI
 {
 	/// <summary>
-	/// Picks how many of one supply to buy in the store's resupply panel; the cost follows the
-	/// quantity.
+	/// Picks how many of one supply to buy in the store's resupply panel with clicks on its down
+	/// and up arrows; the cost follows the quantity.
 	/// </summary>
 	public class UIResourceSlider : MonoBehaviour
 	{
@@ -19,6 +19,10 @@ namespace Game.UI
 		public int MaxQuantity = 10;
 
 		public TextMeshPro QuantityLabel;
+
+		public Collider DownArrow;
+
+		public Collider UpArrow;
 
 		public OnValueChanged OnChanged;
 
@@ -48,6 +52,12 @@ namespace Game.UI
 		public int TotalCost
 		{
 			get { return m_quantity * UnitCost; }
+		}
+
+		private void Awake()
+		{
+			UIEventListener.Get(DownArrow).onClick += sender => Quantity--;
+			UIEventListener.Get(UpArrow).onClick += sender => Quantity++;
 		}
 
 		/// <summary>
