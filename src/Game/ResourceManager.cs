@@ -261,11 +261,11 @@ namespace Game
 		}
 
 		/// <summary>
-		/// There are no asset bundles to read in the background, so no request is ever started.
+		/// A background load, done with what LoadAsset gives for the path.
 		/// </summary>
 		public static ResourceRequest LoadAssetAsync(string path, AssetBundleHint hint)
 		{
-			return null;
+			return new ResourceRequest { asset = LoadAsset(path, hint) };
 		}
 
 		/// <summary>

@@ -61,6 +61,20 @@ namespace Tests.Combat
 		}
 
 		[Fact]
+		public void ASummonOfACreatureNotLoadedWaitsForItsBackgroundLoad()
+		{
+			MainScene scene = Fight.Scene();
+			AttackBase pet = Fight.Attack<AttackBase>(scene, "Combat Summon Pet");
+			Object.DestroyImmediate(ResourceManager.LoadAsset(MainScene.WolfPupAsset, AssetBundleHint.Characters));
+			int completed = 0;
+			pet.OnComplete += (attack, args) => completed++;
+			pet.ResolveImmediately(new Vector3(2f, 0f, 2f));
+			Assert.Equal(0, completed);
+			scene.Run(1);
+			Assert.Equal(1, completed);
+		}
+
+		[Fact]
 		public void ABlinkMovesItsOwnerNextToTheTargetAndHidesItOnTheWay()
 		{
 			MainScene scene = Fight.Scene();
