@@ -225,6 +225,7 @@ namespace Tests.CharacterCreationJobs
 			click("Survival", "Plus");
 			Assert.Equal(new[] { "Athletics", "Survival" }, new[] { cc.Character.ActiveSkillSelection.DebugName, cc.Character.PassiveSkillSelection.DebugName });
 			Assert.Equal(new[] { "0", "0" }, new[] { cc.Text("ActivePointsLeft"), cc.Text("PassivePointsLeft") });
+			Assert.Equal("4", cc.Text("Value", cc.Find("Athletics").transform));
 
 			click("Athletics", "Minus");
 			Assert.True(cc.Character.ActiveSkillSelection.IsEmpty());

@@ -381,6 +381,7 @@ namespace Game.UI
 			GameObject target = TargetCharacter;
 			if (target && ActiveCharacter != null)
 			{
+				target.GetComponent<CharacterStatsMutable>().ResetAllSkills();
 				ActiveCharacter.ApplyTo(CreationType, target, false, false, false, type);
 			}
 		}
