@@ -80,6 +80,16 @@ namespace Tests.CharacterCreationJobs
 		}
 
 		[Fact]
+		public void PreviewCharacterFollowsARaceClick()
+		{
+			CreationWindow cc = CreationWindow.Open();
+			CharacterStats preview = cc.Window.TargetCharacter.GetComponent<CharacterStats>();
+			Assert.NotEqual(Race.Dwarf, preview.CharacterRace);
+			cc.Click("Dwarf");
+			Assert.Equal(Race.Dwarf, preview.CharacterRace);
+		}
+
+		[Fact]
 		public void SubraceTakesItsConfiguredLooksOrRandomColours()
 		{
 			CreationWindow cc = CreationWindow.Open();
@@ -166,6 +176,15 @@ namespace Tests.CharacterCreationJobs
 		}
 
 		[Fact]
+		public void ClassLabelsFollowAClick()
+		{
+			CreationWindow cc = CreationWindow.Open();
+			cc.NextTo(ControllerType.Cre_BaseClass1);
+			cc.Click("Rogue");
+			Assert.Equal("Rogue", cc.Text("PendingClass"));
+		}
+
+		[Fact]
 		public void AttributeRowsShowTheScoreAndTheClassStars()
 		{
 			CreationWindow cc = CreationWindow.Open();
@@ -206,6 +225,7 @@ namespace Tests.CharacterCreationJobs
 			click("Survival", "Plus");
 			Assert.Equal(new[] { "Athletics", "Survival" }, new[] { cc.Character.ActiveSkillSelection.DebugName, cc.Character.PassiveSkillSelection.DebugName });
 			Assert.Equal(new[] { "0", "0" }, new[] { cc.Text("ActivePointsLeft"), cc.Text("PassivePointsLeft") });
+			Assert.Equal("4", cc.Text("Value", cc.Find("Athletics").transform));
 
 			click("Athletics", "Minus");
 			Assert.True(cc.Character.ActiveSkillSelection.IsEmpty());

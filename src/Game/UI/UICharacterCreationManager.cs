@@ -298,10 +298,11 @@ namespace Game.UI
 		}
 
 		/// <summary>
-		/// Tells every step that a value of the character changed.
+		/// Shows the change on the paperdoll and tells every step that a value of the character changed.
 		/// </summary>
 		public void SignalValueChanged(UICharacterCreationElement.ValueType type)
 		{
+			RefreshPaperdoll(type);
 			for (int i = 0; i < m_controllers.Length; i++)
 			{
 				m_controllers[i].NotifyElements(type);
@@ -380,6 +381,7 @@ namespace Game.UI
 			GameObject target = TargetCharacter;
 			if (target && ActiveCharacter != null)
 			{
+				target.GetComponent<CharacterStatsMutable>().ResetAllSkills();
 				ActiveCharacter.ApplyTo(CreationType, target, false, false, false, type);
 			}
 		}
