@@ -6,27 +6,20 @@ using UnityEngine;
 namespace Host
 {
 	/// <summary>
-	/// What the scene takes from records of data/ beside its characters' own: the player's
-	/// combat-only ability, the soulbound blade in the party's inventory, and the bear form's model,
-	/// loaded with the level.
+	/// What the scene takes from records of data/ beside its characters' own: the soulbound blade in
+	/// the party's inventory, and the bear form's model, loaded with the level.
 	/// </summary>
 	public partial class MainScene
 	{
-		public static readonly Guid TauntingStrikeID = new Guid("07778e6b-2081-4f4f-a62d-c0257593e50d");
 		public static readonly Guid SoulboundBladeID = new Guid("b1e59bc6-e24a-4823-8866-84f811a9c00f");
 
 		public const string BearFormVisualsAsset = "Art/Characters/Bear/Bear_Visuals";
 		public const string BearFormModelAsset = "Art/Characters/Bear/Bear_Model";
 
-		public GenericAbility TauntingStrike { get; private set; }
-
 		public Equippable SoulboundBlade { get; private set; }
 
 		private void BuildRecordParts()
 		{
-			TauntingStrike = Hostile.GetComponent<CharacterStats>().AddAbility(ResourceManager.GetGameDataObject<GenericAbilityGameData>(TauntingStrikeID), AbilitySource.Ability);
-			m_started.Add("combat-only ability '" + TauntingStrike.GenericAbilityData.DebugName + "' of '" + Hostile.name + "'");
-
 			SoulboundBlade = (Equippable)ItemManager.Allocate(ResourceManager.GetGameDataObject<ItemGameData>(SoulboundBladeID));
 			PartyInventory.AddItem(SoulboundBlade);
 			m_started.Add("'" + SoulboundBlade.ItemData.DebugName + "' in the party's inventory");

@@ -72,7 +72,7 @@ namespace Tests.GameData
 
 				Assert.Equal("None", wolf.GetStatByIndex(IndexableStat.PrimaryDamage));
 				Assert.StartsWith("<link=\"neutralvalue://3, +0% Bounce\">3</link>-", (string)wolf.GetStatByIndex(IndexableStat.SecondaryDamage));
-				Assert.Equal("None", wolf.GetStatByIndex(IndexableStat.Abilities));
+				Assert.Equal("<link=\"gamedata://07778e6b-2081-4f4f-a62d-c0257593e50d\">Taunting Strike</link>", wolf.GetStatByIndex(IndexableStat.Abilities));
 				Assert.Equal(new[] { ExtraRicochets }, boar.GetEntryAbilities(false, IndexableStat.Abilities).Select(a => a.ID));
 				Assert.Equal(10, wolf.TotalExperienceGained);
 

@@ -369,12 +369,16 @@ namespace Tests.StatusEffects
 		public void BearFormSwitchesFromThePlayersLooksToTheBearModelLoadedWithTheLevel()
 		{
 			MainScene scene = MainScene.Build();
-			scene.OpenCharacterCreation();
 			scene.Run(1);
 			StatusEffectInstance bear = scene.PlayerStatusEffects.AddNewEffect(Effect(BearForm), scene.PlayerAttack).StatusEffect;
 			var form = (ChangeFormData)bear.CustomData;
-			Assert.Equal(MainScene.BearFormModelAsset, form.ModelVisualData.ModelPath);
 			Assert.Same(scene.PlayerCharacter.GetComponent<NPCAppearance>(), form.OldAppearance);
+			Assert.False(form.OldSkeleton.activeSelf);
+			Assert.Equal(("Bear_Model(Clone)", "ModelVisuals"), (form.Model.name, form.Model.transform.parent.name));
+			Assert.Same(scene.PlayerCharacter.transform, form.Model.transform.parent.parent);
+			scene.PlayerStatusEffects.ClearStatusEffect(bear);
+			Assert.True(form.OldSkeleton.activeSelf);
+			Assert.Null(form.Model);
 		}
 
 		[Fact]

@@ -106,6 +106,7 @@ namespace Tests.StatusEffects
 		public static readonly Guid NarrowMind = new Guid("22953566-e782-4d41-bdeb-14b8fb91420c");
 		public static readonly Guid Verse = new Guid("15dc292c-9704-4ad7-ba6e-fd027665e66d");
 		public static readonly Guid SecondBreath = new Guid("e753a253-342d-4df6-ad53-94dbedc43755");
+		public static readonly Guid TauntingStrike = new Guid("07778e6b-2081-4f4f-a62d-c0257593e50d");
 
 		public static StatusEffectGameData Effect(Guid id)
 		{

@@ -193,7 +193,7 @@ namespace Tests.StatusEffects
 		{
 			MainScene scene = MainScene.Build();
 			scene.Run(1);
-			GenericAbility taunt = scene.TauntingStrike;
+			GenericAbility taunt = scene.Hostile.GetComponent<CharacterStats>().FindAbilityInstance(Get<GenericAbilityGameData>(TauntingStrike));
 			Assert.False(taunt.Ready);
 			scene.Hostile.transform.position = new Vector3(0.4f, 0f, 0f);
 			GameState.InCombat = true;
