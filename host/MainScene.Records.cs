@@ -7,7 +7,7 @@ namespace Host
 {
 	/// <summary>
 	/// What the scene takes from records of data/ beside its characters' own: the soulbound blade in
-	/// the party's inventory, and the bear form's model, loaded with the level.
+	/// the party's inventory, and the bear form's visual data, loaded with the level.
 	/// </summary>
 	public partial class MainScene
 	{
@@ -24,13 +24,10 @@ namespace Host
 			PartyInventory.AddItem(SoulboundBlade);
 			m_started.Add("'" + SoulboundBlade.ItemData.DebugName + "' in the party's inventory");
 
-			var models = new GameObject("Form Model Prefabs");
-			models.SetActive(false);
-			ResourceManager.AddLoadedAsset(BearFormModelAsset, AddChild(models.transform, "Bear_Model").gameObject);
 			CharacterModelVisualData bear = ScriptableObject.CreateInstance<CharacterModelVisualData>();
 			bear.ModelPath = BearFormModelAsset;
 			ResourceManager.AddLoadedAsset(BearFormVisualsAsset, bear);
-			m_started.Add("bear form's model loaded with the level");
+			m_started.Add("bear form's visual data loaded with the level");
 		}
 	}
 }

@@ -374,7 +374,7 @@ namespace Tests.StatusEffects
 			var form = (ChangeFormData)bear.CustomData;
 			Assert.Same(scene.PlayerCharacter.GetComponent<NPCAppearance>(), form.OldAppearance);
 			Assert.False(form.OldSkeleton.activeSelf);
-			Assert.Equal(("Bear_Model(Clone)", "ModelVisuals"), (form.Model.name, form.Model.transform.parent.name));
+			Assert.Equal(("Bear_Model", "ModelVisuals"), (form.Model.name, form.Model.transform.parent.name));
 			Assert.Same(scene.PlayerCharacter.transform, form.Model.transform.parent.parent);
 			scene.PlayerStatusEffects.ClearStatusEffect(bear);
 			Assert.True(form.OldSkeleton.activeSelf);
