@@ -1005,29 +1005,11 @@ namespace Game
 			}
 
 			PreparingToActParams preparingParams = behavior.AIParams as PreparingToActParams;
-			if (preparingParams.ForcedHostileTarget != null && IsValidEnemy(preparingParams.ForcedHostileTarget.gameObject))
-			{
-				CurrentTarget = preparingParams.ForcedHostileTarget.gameObject;
-			}
-			if (!IsValidEnemy(CurrentTarget))
-			{
-				CurrentTarget = FindNearestEnemy();
-			}
-
-			if (CurrentTarget == null)
+			if (!PrepareCombatAction(preparingParams))
 			{
 				m_behaviorStack.PopCurrentBehavior();
 				UpdateAttackingSameTargetAsAlly();
 				return;
-			}
-
-			if (preparingParams.CurrentAction == null || preparingParams.CurrentAction.GetTarget() != CurrentTarget)
-			{
-				if (preparingParams.CurrentAction != null && preparingParams.CurrentAction != preparingParams.ForcedAction)
-				{
-					AIBehaviorManager.FreeAction(preparingParams.CurrentAction);
-				}
-				preparingParams.CurrentAction = AIBehaviorManager.AllocateAttackAction(gameObject, CurrentTarget);
 			}
 
 			UpdateAttackingSameTargetAsAlly();
@@ -1079,6 +1061,37 @@ namespace Game
 				}
 			}
 			return nearest;
+		}
+
+		/// <summary>
+		/// Keeps a valid enemy as the target and the action to take against it, so the move toward
+		/// it stops within that action's reach; false when no enemy is left.
+		/// </summary>
+		public bool PrepareCombatAction(PreparingToActParams preparingParams)
+		{
+			if (preparingParams.ForcedHostileTarget != null && IsValidEnemy(preparingParams.ForcedHostileTarget.gameObject))
+			{
+				CurrentTarget = preparingParams.ForcedHostileTarget.gameObject;
+			}
+			if (!IsValidEnemy(CurrentTarget))
+			{
+				CurrentTarget = FindNearestEnemy();
+			}
+
+			if (CurrentTarget == null)
+			{
+				return false;
+			}
+
+			if (preparingParams.CurrentAction == null || preparingParams.CurrentAction.GetTarget() != CurrentTarget)
+			{
+				if (preparingParams.CurrentAction != null && preparingParams.CurrentAction != preparingParams.ForcedAction)
+				{
+					AIBehaviorManager.FreeAction(preparingParams.CurrentAction);
+				}
+				preparingParams.CurrentAction = AIBehaviorManager.AllocateAttackAction(gameObject, CurrentTarget);
+			}
+			return true;
 		}
 
 		private void UpdateAttackingSameTargetAsAlly()

@@ -48,11 +48,16 @@ namespace Tests.AI
 			scene.Run(1);
 			GameObject wolf = scene.Hostile;
 			Health health = scene.PlayerCharacter.GetComponent<Health>();
+			// Still recovering when it arrives, it waits where it stopped.
+			wolf.GetComponent<CharacterStats>().RecoveryTimer = 3f;
 			AITest.Stack(wolf).PushBehavior(AIBehaviorManager.AllocatePreparingToActBehaviorWithPreferredTarget(scene.PlayerCharacter.GetComponent<Faction>(), true));
 			Assert.True(AITest.RunUntil(scene, () =>
 			{
 				if (AITest.State(wolf) is AttackIntroState intro && intro.AnimationTimer > 0f)
 				{
+					// It stops within its bite's reach, short of the player's body.
+					float distance = Vector3.Distance(wolf.transform.position, scene.PlayerCharacter.transform.position);
+					Assert.InRange(distance, 1f, 1.5f);
 					AITest.Raise(wolf, "AnimEventHit");
 				}
 				return health.CurrentHealth < health.MaxHealth;

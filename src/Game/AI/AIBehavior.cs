@@ -139,6 +139,10 @@ namespace Game.AI
 			}
 
 			m_isActive = true;
+			if (m_params is PreparingToActParams preparing)
+			{
+				m_owner.GetComponent<AIController>()?.PrepareCombatAction(preparing);
+			}
 			EnterCurrentState();
 		}
 
