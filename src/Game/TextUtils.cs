@@ -132,20 +132,6 @@ namespace Game
 			return (ratio * 100f).ToString("#0.#", CultureInfo.CurrentCulture) + "%";
 		}
 
-		/// <summary>
-		/// Removes trailing whitespace (including line breaks) from the builder.
-		/// </summary>
-		public static StringBuilder TrimEnd(this StringBuilder builder)
-		{
-			int length = builder.Length;
-			while (length > 0 && char.IsWhiteSpace(builder[length - 1]))
-			{
-				--length;
-			}
-			builder.Length = length;
-			return builder;
-		}
-
 		public static string FormatDistance(float meters)
 		{
 			return GuiStringTable.Format(StringTableId.UnitNameMeters, meters.ToString("#0.#", CultureInfo.CurrentCulture));
