@@ -141,7 +141,11 @@ namespace Game.AI
 			m_isActive = true;
 			if (m_params is PreparingToActParams preparing)
 			{
-				m_owner.GetComponent<AIController>()?.PrepareCombatAction(preparing);
+				AIController ai = m_owner.GetComponent<AIController>();
+				if (ai != null)
+				{
+					ai.PrepareCombatAction(preparing);
+				}
 			}
 			EnterCurrentState();
 		}
