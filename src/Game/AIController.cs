@@ -401,10 +401,13 @@ namespace Game
 				}
 
 				UpdateModalStack();
-				UpdateCombat();
 			}
 
 			m_behaviorStack.Update(isPaused);
+			if (!isPaused)
+			{
+				UpdateCombat();
+			}
 		}
 
 		public AIBehaviorType GetCurrentBehaviorType()

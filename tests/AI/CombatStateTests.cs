@@ -65,6 +65,22 @@ namespace Tests.AI
 		}
 
 		[Fact]
+		public void TheWolfChasesAPlayerWhoRunsAwayAtItsFullPace()
+		{
+			MainScene scene = MainScene.Build();
+			GameObject wolf = scene.Hostile;
+			scene.Run(1);
+			wolf.transform.position = scene.PlayerCharacter.transform.position + new Vector3(3f, 0f, 0f);
+			scene.PlayerCharacter.GetComponent<Mover>().PathTo(new Vector3(-100f, 0f, 0f), 0.1f, MovementType.Run);
+			AITest.Stack(wolf).PushBehavior(AIBehaviorManager.AllocatePreparingToActBehaviorWithPreferredTarget(scene.PlayerCharacter.GetComponent<Faction>(), true));
+			scene.Run(1);
+			Vector3 start = wolf.transform.position;
+			scene.Run(90);
+			float runSpeed = wolf.GetComponent<Mover>().RunSpeed;
+			Assert.Equal(runSpeed * 3f, Vector3.Distance(start, wolf.transform.position), runSpeed / 30f);
+		}
+
+		[Fact]
 		public void ASwordHitFromTheAttackStateWoundsTheWolf()
 		{
 			MainScene scene = BuildFacingEachOther(out _);
@@ -277,18 +293,22 @@ namespace Tests.AI
 
 			AITest.Stack(player).ClearAllBehaviors();
 			Assert.Equal(5f, player.GetComponent<Mover>().DesiredSpeed);
+			// The wolf, 4 units from the player, retreats 6 units further away.
+			wolf.GetComponent<Mover>().Stop();
+			Vector3 start = player.transform.position + new Vector3(4f, 0f, 0f);
+			wolf.transform.position = start;
 			PreparingToActParams retreatParams = AITest.Params<PreparingToActParams>();
 			Game.AI.Action retreatTo = AITest.NewAction<Game.AI.Action>();
-			retreatTo.Init(player, player.transform.position + new Vector3(1f, 0f, 0f));
+			retreatTo.Init(wolf, start + new Vector3(6f, 0f, 0f));
 			retreatParams.CurrentAction = retreatTo;
-			AIBehavior retreat = AITest.Push(player, AIBehaviorType.Retreat, retreatParams);
-			Assert.True(retreat.CurrentState.IsFinished);
+			AIBehavior retreat = AITest.Push(wolf, AIBehaviorType.Retreat, retreatParams);
+			Assert.True(AITest.RunUntil(scene, () => retreat.CurrentState is CombatWaitState));
+			// It ends within its move's arrival distance of the retreat point.
+			Assert.InRange(Vector3.Distance(start, wolf.transform.position), 5.9f, 6f);
+			scene.Run(60);
+			Assert.Same(retreat, AITest.Stack(wolf).CurrentBehavior);
 			scene.Run(2);
-			Assert.IsType<CombatWaitState>(retreat.CurrentState);
-			scene.Run(59);
-			Assert.Same(retreat, AITest.Stack(player).CurrentBehavior);
-			scene.Run(2);
-			Assert.NotSame(retreat, AITest.Stack(player).CurrentBehavior);
+			Assert.NotSame(retreat, AITest.Stack(wolf).CurrentBehavior);
 		}
 	}
 }

@@ -139,7 +139,7 @@ namespace Game.AI
 			}
 
 			m_isActive = true;
-			if (m_params is PreparingToActParams preparing)
+			if (m_behaviorType == AIBehaviorType.PreparingToAct && m_params is PreparingToActParams preparing)
 			{
 				AIController ai = m_owner.GetComponent<AIController>();
 				if (ai != null)

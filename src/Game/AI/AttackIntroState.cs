@@ -20,6 +20,7 @@ namespace Game.AI
 		public override void Reset()
 		{
 			base.Reset();
+			AnimationTimer = 0;
 			m_hasAttackAnimStarted = false;
 			m_hasFiredAutopause = false;
 			m_reachedHitFrame = false;

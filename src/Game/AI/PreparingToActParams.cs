@@ -61,9 +61,13 @@ namespace Game.AI
 			ResetTimers();
 		}
 
+		/// <summary>
+		/// A retreat, the one move that counts its retreat time, re-thinks once it has lasted its
+		/// longest time; other moves every ActionReevaluationInterval.
+		/// </summary>
 		public bool IsTimeToReevaluateAction
 		{
-			get { return m_reevaluationTimer.IsTime(); }
+			get { return m_retreatTimer.Timer > 0.0f ? m_retreatTimer.IsTime() : m_reevaluationTimer.IsTime(); }
 		}
 
 		public bool IsTimeToShoutToAllies
@@ -120,8 +124,15 @@ namespace Game.AI
 			return RequestHelpOrigin;
 		}
 
+		/// <summary>
+		/// An expired timer starts over, so the next move runs a whole interval before its re-think.
+		/// </summary>
 		public void UpdateActionReevaluationTimer()
 		{
+			if (m_reevaluationTimer.IsTime())
+			{
+				m_reevaluationTimer.ResetTimer();
+			}
 			m_reevaluationTimer.UpdateTimer();
 		}
 
