@@ -714,7 +714,17 @@ namespace Game
 			CurrentTarget = source;
 			Faction sourceFaction = ComponentUtils.GetComponent<Faction>(source);
 			bool isAttackingParty = sourceFaction != null && sourceFaction.IsInPlayerFaction;
-			m_behaviorStack.PushBehavior(AIBehaviorManager.AllocatePreparingToActBehaviorWithPreferredTarget(sourceFaction, isAttackingParty), true);
+			AIBehavior fight = AIBehaviorManager.AllocatePreparingToActBehaviorWithPreferredTarget(sourceFaction, isAttackingParty);
+			AIBehavior current = m_behaviorStack.CurrentBehavior;
+			// A reaction that outranks the fight, such as the hit that came with this damage, plays out first.
+			if (current != null && current != m_behaviorStack.DefaultBehavior && current.Priority > fight.Priority)
+			{
+				m_behaviorStack.QueueBehavior(fight);
+			}
+			else
+			{
+				m_behaviorStack.PushBehavior(fight, true);
+			}
 			ShoutToAllies(source, ShoutRange, false, false, source.transform.position);
 		}
 

@@ -584,6 +584,8 @@ namespace Game
 				mover.transform.rotation = Quaternion.LookRotation(direction);
 			}
 
+			// A mover switched off where its character stopped is switched on to carry the push.
+			mover.enabled = true;
 			mover.m_pushDirection = direction;
 			mover.m_pushDistanceRemaining = distance;
 			mover.m_pushSpeed = speed > float.Epsilon ? speed : distance;
@@ -594,9 +596,11 @@ namespace Game
 			base.OnyxUpdate();
 			float deltaTime = Time.deltaTime;
 
+			// A push carries the character on its own; a path is followed once it is over.
 			if (m_pushDistanceRemaining > 0.0f)
 			{
 				UpdatePush(deltaTime);
+				return;
 			}
 
 			if (!m_hasPath || Frozen || IsJumping)

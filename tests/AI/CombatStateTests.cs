@@ -65,6 +65,32 @@ namespace Tests.AI
 		}
 
 		[Fact]
+		public void AShoveMovesTheWolfStandingInMeleeByItsGrazeOrCritDistance()
+		{
+			MainScene scene = MainScene.Build();
+			scene.Run(1);
+			GameObject wolf = scene.Hostile;
+			CharacterStats stats = wolf.GetComponent<CharacterStats>();
+			stats.RecoveryTimer = 30f;
+			wolf.transform.position = scene.PlayerCharacter.transform.position + new Vector3(1.2f, 0f, 0f);
+			AITest.Stack(wolf).PushBehavior(AIBehaviorManager.AllocatePreparingToActBehaviorWithPreferredTarget(scene.PlayerCharacter.GetComponent<Faction>(), true));
+			foreach ((int roll, float distance) in new[] { (20, 1f), (100, 2f * CharacterStats.CritMultiplier) })
+			{
+				Assert.True(AITest.RunUntil(scene, () => AITest.State(wolf) is CombatWaitState));
+				Vector3 before = wolf.transform.position;
+				stats.AttackerToHitRollOverride = roll;
+				Tests.Combat.Fight.Strike(Tests.Combat.Fight.Attack<AttackBase>(scene, "Combat Shove"), wolf);
+				float farthest = 0f;
+				for (int frame = 0; frame < 10; frame++)
+				{
+					scene.Run(1);
+					farthest = Mathf.Max(farthest, Vector3.Distance(before, wolf.transform.position));
+				}
+				Assert.Equal(distance, farthest, 3);
+			}
+		}
+
+		[Fact]
 		public void TheWolfChasesAPlayerWhoRunsAwayAtItsFullPace()
 		{
 			MainScene scene = MainScene.Build();

@@ -96,6 +96,23 @@ namespace Tests.AI
 		}
 
 		[Fact]
+		public void AWolfHitByAnInterruptingBeamGoesForThePlayerOnceItsHitReactionEnds()
+		{
+			MainScene scene = MainScene.Build();
+			scene.Run(1);
+			GameObject wolf = scene.Hostile;
+			AIController ai = wolf.GetComponent<AIController>();
+			wolf.transform.position = new Vector3(4f, 0f, 3f);
+			wolf.GetComponent<CharacterStats>().AttackerToHitRollOverride = 70;
+			Tests.Combat.Fight.Strike(Tests.Combat.Fight.Attack<AttackBase>(scene, "Combat Beam"), wolf);
+			Assert.Equal(AIBehaviorType.HitReact, ai.GetCurrentBehaviorType());
+			Assert.True(AITest.RunUntil(scene, () => ai.GetCurrentBehaviorType() != AIBehaviorType.HitReact));
+			Assert.Equal(AIBehaviorType.PreparingToAct, ai.GetCurrentBehaviorType());
+			scene.Run(10);
+			Assert.True(Vector3.Distance(wolf.transform.position, scene.PlayerCharacter.transform.position) < 4.5f);
+		}
+
+		[Fact]
 		public void KnockedOutCharacterRevivesOnlyWithNoEnemyNearUnlessCleared()
 		{
 			MainScene scene = MainScene.Build();

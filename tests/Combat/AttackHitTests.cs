@@ -78,7 +78,7 @@ namespace Tests.Combat
 			Fight.SureAim(scene);
 			Health wolf = scene.Hostile.GetComponent<Health>();
 			Fight.Strike(Fight.Attack<AttackBase>(scene, "Combat Shove"), scene.Hostile);
-			scene.Run(15);
+			scene.Run(5);
 			Assert.True(wolf.CurrentHealth < wolf.MaxHealth);
 			Assert.Equal(1f + 2f * CharacterStats.CritMultiplier, scene.Hostile.transform.position.x, 3);
 

@@ -113,11 +113,7 @@ namespace Game.AI
 
 			if (current != null && current.CurrentState != null && current.CurrentState.SubBehavior != null && current.CurrentState.SubBehavior.BehaviorType == AIBehaviorType.Jump)
 			{
-				if (m_queuedBehavior != null)
-				{
-					FreeBehavior(m_queuedBehavior);
-				}
-				m_queuedBehavior = behavior;
+				QueueBehavior(behavior);
 				return true;
 			}
 
@@ -136,6 +132,18 @@ namespace Game.AI
 			m_behaviors.Add(behavior);
 			behavior.OnEnter();
 			return true;
+		}
+
+		/// <summary>
+		/// Keeps a behavior to push once the current one is popped, in place of one kept before.
+		/// </summary>
+		public void QueueBehavior(AIBehavior behavior)
+		{
+			if (m_queuedBehavior != null)
+			{
+				FreeBehavior(m_queuedBehavior);
+			}
+			m_queuedBehavior = behavior;
 		}
 
 		/// <summary>
