@@ -103,6 +103,7 @@ namespace Host
 			cameraObject.AddComponent<Camera>();
 			cameraObject.AddComponent<CameraControl>();
 			SmartCamera = cameraObject.AddComponent<SmartCamera>();
+			SmartCamera.CancelFollow();
 			SmartCamera.ApplyPartyWalkLookAhead = true;
 			SmartCamera.ApplyMouseLookAhead = true;
 			SmartCamera.ApplyEnemyFocus = true;

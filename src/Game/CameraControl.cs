@@ -5,7 +5,7 @@ using UnityEngine;
 namespace Game
 {
 	/// <summary>
-	/// The game camera's controller: its zoom settings and the screen shake. The scene's controller
+	/// The game camera's controller: its zoom settings, the smart camera's follow and the screen shake. The scene's controller
 	/// is found, or made, the first time it is asked for.
 	/// </summary>
 	public class CameraControl : OnyxBehavior
@@ -25,6 +25,7 @@ namespace Game
 		private readonly CameraSyncSettings m_syncSettings = new CameraSyncSettings();
 		private float m_shakeTimeRemaining;
 		private float m_shakeStrength;
+		private Vector3 m_shakeOffset;
 
 		public static CameraControl Instance
 		{
@@ -87,6 +88,14 @@ namespace Game
 					m_shakeStrength = 0f;
 				}
 			}
+
+			Vector3 position = transform.position - m_shakeOffset;
+			if (SmartCamera.Instance != null && SmartCamera.Instance.ShouldUseSmartCameraFocusLocation())
+			{
+				position = SmartCamera.Instance.GetCameraFocusLocation(position);
+			}
+			m_shakeOffset = m_shakeStrength > 0f ? transform.rotation * (Vector3)(Random.insideUnitCircle * m_shakeStrength) : Vector3.zero;
+			transform.position = position + m_shakeOffset;
 		}
 
 		protected override void OnyxDestroy()

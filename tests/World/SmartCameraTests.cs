@@ -59,6 +59,7 @@ namespace Tests.World
 		{
 			MainScene scene = MainScene.Build();
 			SmartCamera camera = scene.SmartCamera;
+			CameraControl.Instance.enabled = false;
 			scene.Run(1);
 			camera.CancelFollow();
 			var changes = new List<bool>();
@@ -88,11 +89,36 @@ namespace Tests.World
 		}
 
 		[Fact]
+		public void TheCameraFollowsTheWalkingPlayerAndAShakeMovesItWithinItsStrength()
+		{
+			MainScene scene = MainScene.Build();
+			Transform camera = Camera.main.transform;
+			scene.Run(1);
+			scene.SmartCamera.StartFollow();
+			scene.PlayerCharacter.GetComponent<Mover>().PathTo(new Vector3(-10f, 0f, 0f), 0.1f, Game.GameData.MovementType.Walk);
+			scene.Run(300);
+			Vector3 followed = scene.PlayerCharacter.transform.position + new Vector3(0f, 10f, -10f);
+			Assert.True(followed.x < -9.9f);
+			AssertNear(followed, camera.position);
+
+			scene.PlayerCharacter.GetComponent<AnimationController>().AnimEventScreenShake(new AnimationEvent { intParameter = 6, floatParameter = 0.5f });
+			float farthest = 0f;
+			while (CameraControl.Instance.ShakeTimeRemaining > 0f)
+			{
+				scene.Run(1);
+				farthest = Mathf.Max(farthest, (camera.position - followed).magnitude);
+			}
+			Assert.InRange(farthest, 0.25f, 0.5f);
+			AssertNear(followed, camera.position);
+		}
+
+		[Fact]
 		public void TheFocusLeadsTowardTheGroundUnderThePointer()
 		{
 			MainScene scene = MainScene.Build();
 			SmartCamera camera = scene.SmartCamera;
 			Camera view = Camera.main;
+			CameraControl.Instance.enabled = false;
 			scene.Run(1);
 			foreach (Vector3 ground in new[] { new Vector3(-12f, 0f, 0f), new Vector3(12f, 0f, 0f) })
 			{
