@@ -9,8 +9,9 @@ using UnityEngine;
 namespace Host
 {
 	/// <summary>
-	/// What a level holds besides its characters: the camera, the glossary, an inn with its keeper's
-	/// goods, a flail, a timer, the arena audio, a door, a statue and the achievement record.
+	/// What a level holds besides its characters: the camera, the player's flanking ability, the
+	/// glossary, an inn with its keeper's goods, a flail, a timer, the arena audio, a door, a statue
+	/// and the achievement record.
 	/// </summary>
 	public partial class MainScene
 	{
@@ -20,6 +21,7 @@ namespace Host
 		public static readonly Guid InnRatesID = new Guid("47f2d194-df78-47a1-bf60-289180179071");
 		public static readonly Guid CommonRoomID = new Guid("8d7118bf-e408-4b08-abd6-0fcdda9abb30");
 		public static readonly Guid WarRoomID = new Guid("e32d440b-69b1-40c0-a436-634313daa2f8");
+		public static readonly Guid FlankingStrikeID = new Guid("fa323d6d-101e-41ac-bc73-cc700a6813ca");
 
 		public const int PartyStartingMoney = 100;
 
@@ -53,6 +55,8 @@ namespace Host
 		{
 			BuildWorldGlobals();
 			BuildCamera();
+			PlayerCharacter.GetComponent<AbilityList>().AddAbility(ResourceManager.GetGameDataObject<GenericAbilityGameData>(FlankingStrikeID), AbilitySource.Ability);
+			m_started.Add("'Flanking Strike' among the player's abilities");
 			Glossary = new GameObject("Glossary").AddComponent<Glossary>();
 			m_started.Add("Glossary on 'Glossary' (" + Glossary.GlossaryEntries.Count + " entries)");
 			BuildInn();

@@ -266,6 +266,10 @@ namespace Game
 			{
 				return new ChanterTrait();
 			}
+			if (abilityData is FlankingAbilityGameData)
+			{
+				return new FlankingAbility();
+			}
 			return new GenericAbility();
 		}
 	}

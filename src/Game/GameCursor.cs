@@ -3,8 +3,9 @@ using UnityEngine;
 namespace Game
 {
 	/// <summary>
-	/// The mouse cursor in the world: what it points at, and the cursor the game wants shown. No
-	/// character is picked under the cursor here; the point it picks is the ground under the mouse.
+	/// The mouse cursor in the world: what it points at, and the cursor the game wants shown. The
+	/// point it picks is the ground under the mouse; the character under it is the one whose
+	/// selection circle holds that point.
 	/// </summary>
 	public static class GameCursor
 	{
@@ -31,7 +32,19 @@ namespace Game
 
 		public static GameObject CharacterUnderCursor
 		{
-			get { return null; }
+			get
+			{
+				Vector3 pick = WorldPickPosition;
+				foreach (Faction faction in Faction.ActiveFactions)
+				{
+					SelectionCircle circle = faction.SelectionCircle;
+					if (circle != null && Onyx.Math.Distance2D(circle.transform.position, pick) <= circle.Radius)
+					{
+						return faction.gameObject;
+					}
+				}
+				return null;
+			}
 		}
 
 		public static Vector3 WorldPickPosition

@@ -10,8 +10,9 @@ using UnityEngine;
 namespace Tests.CharacterStatsJobs
 {
 	/// <summary>
-	/// The start scene after its first frame, with the stats of its two characters. Game settings
-	/// and the difficulty changed through it are put back when it is disposed.
+	/// The start scene after its first frame, with the stats of its two characters, the player's
+	/// abilities cleared. Game settings and the difficulty changed through it are put back when it
+	/// is disposed.
 	/// </summary>
 	internal sealed class StatsScene : IDisposable
 	{
@@ -49,6 +50,7 @@ namespace Tests.CharacterStatsJobs
 			Scene.Run(1);
 			Player = Scene.PlayerCharacter.GetComponent<CharacterStats>();
 			Wolf = Scene.Hostile.GetComponent<CharacterStats>();
+			Player.AbilityList.Clear();
 			GameDifficulty difficulty = GameState.Option.Difficulty;
 			m_restore.Add(() => GameState.Option.Difficulty = difficulty);
 		}

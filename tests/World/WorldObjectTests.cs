@@ -214,6 +214,23 @@ namespace Tests.World
 		}
 
 		[Fact]
+		public void ThePointerPicksTheWolfAndTheFlankingPlayerWantsTheAdvantageCursorOnIt()
+		{
+			MainScene scene = MainScene.Build();
+			scene.Run(1);
+			Input.mousePosition = Camera.main.WorldToScreenPoint(scene.Hostile.transform.position + new Vector3(2f, 0f, 0f));
+			Assert.Null(GameCursor.CharacterUnderCursor);
+			Input.mousePosition = Camera.main.WorldToScreenPoint(scene.Hostile.transform.position + new Vector3(0.3f, 0f, 0.3f));
+			Assert.Same(scene.Hostile, GameCursor.CharacterUnderCursor);
+
+			scene.Hostile.GetComponent<StatusEffectManager>().AddNewEffect(GlobalReferencesGameData.Instance.FlankedAffliction);
+			GameCursor.DesiredCursor = GameCursor.CursorType.Attack;
+			scene.Run(1);
+			Assert.Equal(GameCursor.CursorType.AttackAdvantage, GameCursor.DesiredCursor);
+			Assert.True(GameState.PlayerCharacter.WantsAttackAdvantageCursor);
+		}
+
+		[Fact]
 		public void ArenaAudioSetsRemainingShareOnStartAndDeathsAndPollsTheParty()
 		{
 			MainScene scene = MainScene.Build();
