@@ -56,9 +56,8 @@ namespace Host
 			foreach (GameObject character in new[] { PlayerCharacter, Hostile })
 			{
 				character.GetComponent<Animator>().runtimeAnimatorController = controller;
-				AddChild(character.transform, "ModelVisuals");
 			}
-			m_started.Add("character animations with a " + AttackClipLength + " s attack clip, and character models");
+			m_started.Add("character animations with a " + AttackClipLength + " s attack clip");
 
 			Waypoint end = AddWaypoint("Patrol End", new Vector3(5f, 0f, 20f), 0f, null);
 			PatrolStart = AddWaypoint("Patrol Start", new Vector3(0f, 0f, 20f), 1f, end);

@@ -151,7 +151,6 @@ namespace Host
 			{
 				appearance.RacialBodyType = stats.CharacterRace;
 			}
-			AddChild(character.transform, "skel");
 			Faction faction = character.AddComponent<Faction>();
 			faction.RealTeam = ResourceManager.GetGameDataObject<TeamGameData>(teamID);
 			if (partyMember)

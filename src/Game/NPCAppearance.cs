@@ -48,6 +48,33 @@ namespace Game
 		/// </summary>
 		public bool MoveEars;
 
+		[SerializeField]
+		private Transform m_modelVisuals;
+
+		protected override void OnyxEnable()
+		{
+			base.OnyxEnable();
+			Generate();
+		}
+
+		/// <summary>
+		/// Builds the skeleton and the "ModelVisuals" parent where a new race or a form change has
+		/// removed them. The renderer draws nothing, so they stay empty.
+		/// </summary>
+		protected override void Generate()
+		{
+			base.Generate();
+			if (GameUtilities.FindSkeleton(gameObject) == null)
+			{
+				new GameObject("skel").transform.SetParent(transform, false);
+			}
+			if (m_modelVisuals == null)
+			{
+				m_modelVisuals = new GameObject("ModelVisuals").transform;
+				m_modelVisuals.SetParent(transform, false);
+			}
+		}
+
 		public static string GetRaceSubfolder(Race race)
 		{
 			return race == Race.None ? Race.Human.ToString() : race.ToString();

@@ -5,6 +5,7 @@ using Game.GameData;
 using Host;
 using UnityEngine;
 using Xunit;
+using static Tests.StatusEffects.EffectsData;
 
 namespace Tests.AI
 {
@@ -251,6 +252,23 @@ namespace Tests.AI
 			Assert.IsType<GrappleMissState>(miss.CurrentState);
 			Assert.Equal(AIBehaviorType.Idle, wolf.GetComponent<AIController>().GetCurrentBehaviorType());
 			Assert.True(AITest.RunUntil(scene, () => AITest.Stack(player).CurrentBehavior != miss, 60));
+		}
+
+		[Fact]
+		public void AWolfBackFromBearFormHasItsModelAgainForAGrappleToHold()
+		{
+			MainScene scene = BuildFacingEachOther(out _);
+			GameObject wolf = scene.Hostile;
+			StatusEffectInstance bear = scene.HostileStatusEffects.AddNewEffect(Effect(BearForm), scene.PlayerAttack).StatusEffect;
+			scene.Run(1);
+			scene.HostileStatusEffects.ClearStatusEffect(bear);
+			wolf.transform.position = new Vector3(0.45f, 0f, 0f);
+			AITest.Push(scene.PlayerCharacter, AIBehaviorType.Grapple, GrappleParams(scene));
+			scene.Run(2);
+			AITest.Raise(scene.PlayerCharacter, "AnimEventAttachTarget");
+			scene.Run(2);
+			Assert.True(GameUtilities.FindSkeleton(wolf).activeSelf);
+			Assert.Equal(scene.PlayerCharacter.transform.position, wolf.transform.Find("ModelVisuals").position);
 		}
 
 		[Fact]

@@ -87,6 +87,7 @@ namespace Tests.CharacterCreationJobs
 			Assert.NotEqual(Race.Dwarf, preview.CharacterRace);
 			cc.Click("Dwarf");
 			Assert.Equal(Race.Dwarf, preview.CharacterRace);
+			Assert.NotNull(GameUtilities.FindSkeleton(preview.gameObject));
 		}
 
 		[Fact]
