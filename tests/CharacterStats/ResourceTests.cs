@@ -57,6 +57,7 @@ namespace Tests.CharacterStatsJobs
 				StatsScene.AddEffect(s.Player, StatsScene.SpellMastery);
 				Assert.Equal((OnyxInt)3, s.Player.GetSpellCastsRemaining(s.Fighter, 1));
 				Assert.Equal((OnyxInt)1, s.Player.GetSpellCastsRemaining(s.Fighter, 2));
+				Assert.Equal("+1 level 1 spell casts", StatusEffectTextUtility.GetDisplayString(StatusEffectFormatProvider.Default, StatsScene.Data<Game.GameData.StatusEffectGameData>(StatsScene.SpellMastery)));
 			}
 		}
 

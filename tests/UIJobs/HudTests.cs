@@ -164,6 +164,19 @@ namespace Tests.UIJobs
 		}
 
 		[Fact]
+		public void InjuriesAddedByScriptShowTheirNamesOverThePlayer()
+		{
+			MainScene scene = MainScene.Build();
+			scene.Run(1);
+			Health health = scene.PlayerCharacter.GetComponent<Health>();
+			foreach (string injury in new[] { "f0d84786-c682-4526-a12e-79cde723f798", "df6144df-dece-47b7-a4b6-a71cc3b97dfd" })
+			{
+				Assert.True(health.AddInjuryByScript(scene.Hostile, ResourceManager.GetGameDataObject<AfflictionGameData>(new Guid(injury)), false));
+			}
+			Assert.Equal(new[] { "Broken Arm", "Tired" }, scene.PlayerCharacter.GetComponentsInChildren<TextMeshPro>().Where(p => p.color == Color.white).Select(p => p.text));
+		}
+
+		[Fact]
 		public void AHitAndAnEffectPopTheirTextOverTheWolfUntilItsTimeIsUp()
 		{
 			MainScene scene = MainScene.Build();
