@@ -107,7 +107,6 @@ namespace Host
 			cameraObject.AddComponent<Camera>();
 			cameraObject.AddComponent<CameraControl>();
 			SmartCamera = cameraObject.AddComponent<SmartCamera>();
-			SmartCamera.CancelFollow();
 			SmartCamera.ApplyPartyWalkLookAhead = true;
 			SmartCamera.ApplyMouseLookAhead = true;
 			SmartCamera.ApplyEnemyFocus = true;

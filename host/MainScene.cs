@@ -64,6 +64,8 @@ namespace Host
 			scene.BuildWorldParts();
 			scene.BuildRecordParts();
 			scene.BuildUIParts();
+			GameState.OnLevelLoaded.Trigger("MainScene");
+			scene.m_started.Add("the level loaded");
 			return scene;
 		}
 

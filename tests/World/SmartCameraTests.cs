@@ -94,7 +94,6 @@ namespace Tests.World
 			MainScene scene = MainScene.Build();
 			Transform camera = Camera.main.transform;
 			scene.Run(1);
-			scene.SmartCamera.StartFollow();
 			scene.PlayerCharacter.GetComponent<Mover>().PathTo(new Vector3(-10f, 0f, 0f), 0.1f, Game.GameData.MovementType.Walk);
 			scene.Run(300);
 			Vector3 followed = scene.PlayerCharacter.transform.position + new Vector3(0f, 10f, -10f);
