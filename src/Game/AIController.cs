@@ -715,9 +715,8 @@ namespace Game
 			Faction sourceFaction = ComponentUtils.GetComponent<Faction>(source);
 			bool isAttackingParty = sourceFaction != null && sourceFaction.IsInPlayerFaction;
 			AIBehavior fight = AIBehaviorManager.AllocatePreparingToActBehaviorWithPreferredTarget(sourceFaction, isAttackingParty);
-			AIBehavior current = m_behaviorStack.CurrentBehavior;
 			// A reaction that outranks the fight, such as the hit that came with this damage, plays out first.
-			if (current != null && current != m_behaviorStack.DefaultBehavior && current.Priority > fight.Priority)
+			if (m_behaviorStack.IsOutranked(fight))
 			{
 				m_behaviorStack.QueueBehavior(fight);
 			}

@@ -5,8 +5,8 @@ using UnityEngine;
 namespace Game
 {
 	/// <summary>
-	/// The game camera's controller: its zoom settings, the smart camera's follow and the screen shake. The scene's controller
-	/// is found, or made, the first time it is asked for.
+	/// The game camera's controller: its zoom settings, the smart camera's follow and the screen
+	/// shake. The scene's controller is found, or made, the first time it is asked for.
 	/// </summary>
 	public class CameraControl : OnyxBehavior
 	{

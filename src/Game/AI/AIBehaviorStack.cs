@@ -104,13 +104,13 @@ namespace Game.AI
 				return false;
 			}
 
-			AIBehavior current = CurrentBehavior;
-			if (m_isDestroyed || (current != null && current != m_defaultBehavior && current.Priority > behavior.Priority))
+			if (m_isDestroyed || IsOutranked(behavior))
 			{
 				FreeBehavior(behavior);
 				return false;
 			}
 
+			AIBehavior current = CurrentBehavior;
 			if (current != null && current.CurrentState != null && current.CurrentState.SubBehavior != null && current.CurrentState.SubBehavior.BehaviorType == AIBehaviorType.Jump)
 			{
 				QueueBehavior(behavior);
@@ -132,6 +132,15 @@ namespace Game.AI
 			m_behaviors.Add(behavior);
 			behavior.OnEnter();
 			return true;
+		}
+
+		/// <summary>
+		/// Whether the current behavior, other than the default one, is of higher priority.
+		/// </summary>
+		public bool IsOutranked(AIBehavior behavior)
+		{
+			AIBehavior current = CurrentBehavior;
+			return current != null && current != m_defaultBehavior && current.Priority > behavior.Priority;
 		}
 
 		/// <summary>
