@@ -21,6 +21,14 @@ namespace Tests.AI
 			return scene;
 		}
 
+		/// <summary>
+		/// Sets the wolf's AI on the player, as a hostile that is attacked or sees the party is.
+		/// </summary>
+		private static void SetOnThePlayer(MainScene scene)
+		{
+			AITest.Stack(scene.Hostile).PushBehavior(AIBehaviorManager.AllocatePreparingToActBehaviorWithPreferredTarget(scene.PlayerCharacter.GetComponent<Faction>(), true));
+		}
+
 		[Fact]
 		public void AttackWaitsForItsHitFrameThenFollowsThroughToIdle()
 		{
@@ -51,7 +59,7 @@ namespace Tests.AI
 			Health health = scene.PlayerCharacter.GetComponent<Health>();
 			// Still recovering when it arrives, it waits where it stopped.
 			wolf.GetComponent<CharacterStats>().RecoveryTimer = 3f;
-			AITest.Stack(wolf).PushBehavior(AIBehaviorManager.AllocatePreparingToActBehaviorWithPreferredTarget(scene.PlayerCharacter.GetComponent<Faction>(), true));
+			SetOnThePlayer(scene);
 			Assert.True(AITest.RunUntil(scene, () =>
 			{
 				if (AITest.State(wolf) is AttackIntroState intro && intro.AnimationTimer > 0f)
@@ -74,7 +82,7 @@ namespace Tests.AI
 			CharacterStats stats = wolf.GetComponent<CharacterStats>();
 			stats.RecoveryTimer = 30f;
 			wolf.transform.position = scene.PlayerCharacter.transform.position + new Vector3(1.2f, 0f, 0f);
-			AITest.Stack(wolf).PushBehavior(AIBehaviorManager.AllocatePreparingToActBehaviorWithPreferredTarget(scene.PlayerCharacter.GetComponent<Faction>(), true));
+			SetOnThePlayer(scene);
 			foreach ((int roll, float distance) in new[] { (20, 1f), (100, 2f * CharacterStats.CritMultiplier) })
 			{
 				Assert.True(AITest.RunUntil(scene, () => AITest.State(wolf) is CombatWaitState));
@@ -99,7 +107,7 @@ namespace Tests.AI
 			scene.Run(1);
 			wolf.transform.position = scene.PlayerCharacter.transform.position + new Vector3(3f, 0f, 0f);
 			scene.PlayerCharacter.GetComponent<Mover>().PathTo(new Vector3(-100f, 0f, 0f), 0.1f, MovementType.Run);
-			AITest.Stack(wolf).PushBehavior(AIBehaviorManager.AllocatePreparingToActBehaviorWithPreferredTarget(scene.PlayerCharacter.GetComponent<Faction>(), true));
+			SetOnThePlayer(scene);
 			scene.Run(1);
 			Vector3 start = wolf.transform.position;
 			scene.Run(90);
