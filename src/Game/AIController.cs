@@ -406,7 +406,13 @@ namespace Game
 			m_behaviorStack.Update(isPaused);
 			if (!isPaused)
 			{
+				AIBehavior behavior = m_behaviorStack.CurrentBehavior;
 				UpdateCombat();
+				// A behavior that combat pushed is set up in the same frame, before a hit can exit it.
+				if (m_behaviorStack.CurrentBehavior != behavior)
+				{
+					m_behaviorStack.Update(false);
+				}
 			}
 		}
 

@@ -116,6 +116,29 @@ namespace Tests.AI
 		}
 
 		[Fact]
+		public void ASwordHitOnTheFrameTheWolfPushesItsBiteWoundsItAndTheSwingEnds()
+		{
+			using (var log = new ErrorLog())
+			{
+				MainScene scene = BuildFacingEachOther(out _);
+				GameObject player = scene.PlayerCharacter;
+				Health wolf = scene.Hostile.GetComponent<Health>();
+				scene.Hostile.transform.position = new Vector3(1.4f, 0f, 0f);
+				Tests.Combat.Fight.SureAim(scene);
+				SetOnThePlayer(scene);
+				AIBehavior attack = AIBehaviorManager.AllocateAttackBehavior(player, scene.Hostile);
+				AITest.Stack(player).PushBehavior(attack);
+				var intro = (AttackIntroState)attack.CurrentState;
+				Assert.True(AITest.RunUntil(scene, () => AITest.Stack(scene.Hostile).CurrentBehavior.BehaviorType == AIBehaviorType.Attack, 40));
+				AITest.Raise(player, "AnimEventHit");
+				Assert.True(wolf.CurrentHealth < wolf.MaxHealth);
+				Assert.True(intro.IsFinished);
+				Assert.True(AITest.RunUntil(scene, () => AITest.Stack(player).CurrentBehavior.BehaviorType == AIBehaviorType.Idle, 60));
+				Assert.Empty(log.Errors);
+			}
+		}
+
+		[Fact]
 		public void ASwordHitFromTheAttackStateWoundsTheWolf()
 		{
 			MainScene scene = BuildFacingEachOther(out _);

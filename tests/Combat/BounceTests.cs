@@ -2,6 +2,7 @@ namespace Tests.Combat
 {
 	using System.Collections.Generic;
 	using Game;
+	using Game.AI;
 	using Host;
 	using UnityEngine;
 	using Xunit;
@@ -36,6 +37,38 @@ namespace Tests.Combat
 			bolt.OnComplete += (a, e) => completed++;
 			Assert.Equal(new[] { (scene.Hostile, 1f), (second, 0.5f), (third, 0.25f) }, Fire(scene, bolt, scene.Hostile));
 			Assert.Equal(1, completed);
+		}
+
+		[Fact]
+		public void TheLastBounceWoundsAWolfThatPushedItsBiteTheFrameBefore()
+		{
+			using (var log = new ErrorLog())
+			{
+				MainScene scene = Fight.Scene();
+				Fight.SureAim(scene);
+				scene.Hostile.transform.position = new Vector3(3f, 0f, 0f);
+				Fight.Wolf(scene, "Beside", new Vector3(4.2f, 0f, 0f));
+				// Called over by the first hit, it steps into bite reach of the player and bites.
+				GameObject biter = Fight.Wolf(scene, "Biter", new Vector3(1.6f, 0f, 0f));
+				AIController ai = biter.GetComponent<AIController>();
+				Health health = biter.GetComponent<Health>();
+				AttackBase bolt = Fight.Attack<AttackBase>(scene, "Combat Chain Bolt");
+				var behaviorsHit = new List<Game.GameData.AIBehaviorType>();
+				bolt.OnPreImpact += (a, e) =>
+				{
+					if (a.TargetObject == biter)
+					{
+						behaviorsHit.Add(ai.GetCurrentBehaviorType());
+					}
+				};
+				Fight.Strike(bolt, scene.Hostile);
+				Assert.True(Tests.AI.AITest.RunUntil(scene, () => health.CurrentHealth < health.MaxHealth, 5));
+				Assert.Equal(new[] { Game.GameData.AIBehaviorType.Attack }, behaviorsHit);
+				Assert.Equal(Game.GameData.AIBehaviorType.HitReact, ai.GetCurrentBehaviorType());
+				scene.Run(10);
+				Assert.Equal(AttackBase.State.Idle, bolt.CurrentState);
+				Assert.Empty(log.Errors);
+			}
 		}
 
 		[Fact]
