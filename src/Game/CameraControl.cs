@@ -26,6 +26,9 @@ namespace Game
 		private float m_shakeTimeRemaining;
 		private float m_shakeStrength;
 		private Vector3 m_shakeOffset;
+		private Camera m_camera;
+		private float m_baseFieldOfView;
+		private float m_baseOrthographicSize;
 
 		public static CameraControl Instance
 		{
@@ -76,9 +79,27 @@ namespace Game
 			m_shakeStrength = m_shakeTimeRemaining > 0f ? Mathf.Max(m_shakeStrength, strength) : 0f;
 		}
 
+		protected override void OnyxStart()
+		{
+			base.OnyxStart();
+			m_camera = GetComponent<Camera>();
+			if (m_camera != null)
+			{
+				m_baseFieldOfView = m_camera.fieldOfView;
+				m_baseOrthographicSize = m_camera.orthographicSize;
+			}
+		}
+
 		protected override void OnyxUpdate()
 		{
 			base.OnyxUpdate();
+
+			if (m_camera != null)
+			{
+				float zoom = m_syncSettings.GetZoomLevel();
+				m_camera.orthographicSize = m_baseOrthographicSize * zoom;
+				m_camera.fieldOfView = (float)(System.Math.Atan(System.Math.Tan(m_baseFieldOfView * System.Math.PI / 360.0) * zoom) * 360.0 / System.Math.PI);
+			}
 
 			if (m_shakeTimeRemaining > 0f)
 			{

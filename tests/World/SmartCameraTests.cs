@@ -279,6 +279,36 @@ namespace Tests.World
 		}
 
 		[Fact]
+		public void KillCamZoomBringsTheViewCloserThenPutsItBack()
+		{
+			MainScene scene = MainScene.Build();
+			try
+			{
+				KillCamOn();
+				scene.SmartCamera.AddAdditionalGameObjectToFollow(Target.Enemy, scene.Hostile);
+				scene.Run(1);
+				// The camera looks at a focus 10 below and 10 ahead of it; this is how far from the
+				// screen's centre a point 1 beside that focus shows.
+				Func<float> spread = () =>
+				{
+					Vector3 focus = Camera.main.transform.position + new Vector3(0f, -10f, 10f);
+					Vector3 screen = Camera.main.WorldToScreenPoint(focus + Vector3.right);
+					return ((Vector2)screen - new Vector2(Screen.width * 0.5f, Screen.height * 0.5f)).magnitude;
+				};
+				float before = spread();
+				CombatEventManager.Instance.OnCharacterDeath(scene.Hostile);
+				scene.Run(1);
+				Assert.Equal(before / 0.7f, spread(), 3);
+				scene.Run(125);
+				Assert.Equal(before, spread(), 3);
+			}
+			finally
+			{
+				GameState.Option = new GameMode();
+			}
+		}
+
+		[Fact]
 		public void KillCamNeedsATrackedNearbyEnemyAndTheOption()
 		{
 			MainScene scene = MainScene.Build();
