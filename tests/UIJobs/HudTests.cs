@@ -169,11 +169,11 @@ namespace Tests.UIJobs
 			MainScene scene = MainScene.Build();
 			scene.Run(1);
 			Health health = scene.PlayerCharacter.GetComponent<Health>();
-			foreach (string injury in new[] { "f0d84786-c682-4526-a12e-79cde723f798", "df6144df-dece-47b7-a4b6-a71cc3b97dfd" })
-			{
-				Assert.True(health.AddInjuryByScript(scene.Hostile, ResourceManager.GetGameDataObject<AfflictionGameData>(new Guid(injury)), false));
-			}
-			Assert.Equal(new[] { "Broken Arm", "Tired" }, scene.PlayerCharacter.GetComponentsInChildren<TextMeshPro>().Where(p => p.color == Color.white).Select(p => p.text));
+			AfflictionGameData brokenArm = ResourceManager.GetGameDataObject<AfflictionGameData>(new Guid("f0d84786-c682-4526-a12e-79cde723f798"));
+			// The second, already held, falls back to fatigue.
+			Assert.True(health.AddInjuryByScript(scene.Hostile, brokenArm, false));
+			Assert.True(health.AddInjuryByScript(scene.Hostile, brokenArm, false));
+			Assert.Equal(new[] { "Broken Arm", "Fatigue" }, scene.PlayerCharacter.GetComponentsInChildren<TextMeshPro>().Where(p => p.color == Color.white).Select(p => p.text));
 		}
 
 		[Fact]
