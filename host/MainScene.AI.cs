@@ -56,6 +56,7 @@ namespace Host
 			foreach (GameObject character in new[] { PlayerCharacter, Hostile })
 			{
 				character.GetComponent<Animator>().runtimeAnimatorController = controller;
+				character.GetComponent<NPCAppearance>().controller = controller;
 			}
 			m_started.Add("character animations with a " + AttackClipLength + " s attack clip");
 

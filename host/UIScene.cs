@@ -226,7 +226,9 @@ namespace Host
 			character.AddComponent<StatusEffectManager>();
 			character.AddComponent<Equipment>();
 			character.AddComponent<AbilityList>();
-			character.AddComponent<NPCAppearance>();
+			character.AddComponent<Animator>().runtimeAnimatorController = player.GetComponent<Animator>().runtimeAnimatorController;
+			character.AddComponent<AnimationController>();
+			character.AddComponent<NPCAppearance>().controller = player.GetComponent<NPCAppearance>().controller;
 			character.AddComponent<Portrait>();
 			paperdoll.Character = character;
 			return paperdoll;

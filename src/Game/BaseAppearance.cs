@@ -104,11 +104,11 @@ namespace Game
 		}
 
 		/// <summary>
-		/// Rebuilds the model on the next frame.
+		/// Rebuilds the model at once.
 		/// </summary>
 		public void Regenerate()
 		{
-			m_shouldRegenerate = true;
+			Generate();
 		}
 
 		/// <summary>

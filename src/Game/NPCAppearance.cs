@@ -58,8 +58,21 @@ namespace Game
 		}
 
 		/// <summary>
-		/// Builds the skeleton and the "ModelVisuals" parent where a new race or a form change has
-		/// removed them. The renderer draws nothing, so they stay empty.
+		/// Builds the "ModelVisuals" parent again once one destroyed at the end of a frame is gone:
+		/// a form cleared in the frame it was applied re-enables the appearance before then.
+		/// </summary>
+		protected override void OnyxUpdate()
+		{
+			base.OnyxUpdate();
+			if (m_modelVisuals == null)
+			{
+				Generate();
+			}
+		}
+
+		/// <summary>
+		/// Builds the skeleton, the Animator and the "ModelVisuals" parent where a new race or a
+		/// form change has removed them. The renderer draws nothing, so they stay empty.
 		/// </summary>
 		protected override void Generate()
 		{
@@ -67,6 +80,12 @@ namespace Game
 			if (GameUtilities.FindSkeleton(gameObject) == null)
 			{
 				new GameObject("skel").transform.SetParent(transform, false);
+			}
+			if (GetComponent<Animator>() == null)
+			{
+				Animator animator = gameObject.AddComponent<Animator>();
+				animator.avatar = avatar;
+				animator.runtimeAnimatorController = controller;
 			}
 			if (m_modelVisuals == null)
 			{

@@ -2,6 +2,7 @@ using System.Linq;
 using Game;
 using Game.AI;
 using Game.GameData;
+using Game.UI;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -319,6 +320,41 @@ namespace Tests.AI
 			scene.Run(2);
 			Assert.True(GameUtilities.FindSkeleton(wolf).activeSelf);
 			Assert.Equal(scene.PlayerCharacter.transform.position, wolf.transform.Find("ModelVisuals").position);
+		}
+
+		[Fact]
+		public void AfterARaceChangeThePlayersAttackEndsInIdleAHitOnItLogsNothingAndBearFormShows()
+		{
+			using (var log = new ErrorLog())
+			{
+				MainScene scene = BuildFacingEachOther(out _);
+				GameObject player = scene.PlayerCharacter;
+				UIScene.AddCreationParts(player);
+				var dwarf = new CharacterCreationCharacter();
+				dwarf.GetFrom(player);
+				dwarf.Race = Tests.Combat.Fight.Data<RaceGameData>("UI Dwarf");
+				dwarf.ApplyTo(UICharacterCreationManager.CharacterCreationType.NewCharacter, player, false, false, false, UICharacterCreationElement.ValueType.Race);
+				for (int attacks = 0; attacks < 2; attacks++)
+				{
+					AIBehavior attack = AIBehaviorManager.AllocateAttackBehavior(player, scene.Hostile);
+					AITest.Stack(player).PushBehavior(attack);
+					Assert.True(AITest.RunUntil(scene, () => attack.CurrentState is AttackIntroState, 60));
+					scene.Run(1);
+					AITest.Raise(player, "AnimEventHit");
+					scene.Run(1);
+					Assert.IsType<AttackFollowThroughState>(attack.CurrentState);
+					if (attacks == 1)
+					{
+						player.GetComponent<CharacterStats>().AttackerToHitRollOverride = 70;
+						Tests.Combat.Fight.Strike(AttackManager.AllocateAttack(Tests.Combat.Fight.Data<AttackBaseGameData>("Combat Beam"), scene.Hostile), player);
+					}
+					Assert.True(AITest.RunUntil(scene, () => AITest.Stack(player).CurrentBehavior.BehaviorType == AIBehaviorType.Idle, 60));
+				}
+				scene.Run(5);
+				Assert.Empty(log.Errors);
+				StatusEffectInstance bear = scene.PlayerStatusEffects.AddNewEffect(Effect(BearForm), scene.PlayerAttack).StatusEffect;
+				Assert.Equal("ModelVisuals", ((ChangeFormData)bear.CustomData).Model.transform.parent.name);
+			}
 		}
 
 		[Fact]

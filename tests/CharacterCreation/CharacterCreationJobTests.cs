@@ -91,6 +91,18 @@ namespace Tests.CharacterCreationJobs
 		}
 
 		[Fact]
+		public void ARaceClickLeavesThePreviewCharacterAnAnimatorInUnscaledTimeBoundToItsController()
+		{
+			CreationWindow cc = CreationWindow.Open();
+			GameObject preview = cc.Window.TargetCharacter;
+			cc.Click("Dwarf");
+			Animator animator = preview.GetComponent<Animator>();
+			Assert.Equal(AnimatorUpdateMode.UnscaledTime, animator.updateMode);
+			Assert.Same(animator, preview.GetComponent<AnimationController>().Avatar);
+			Assert.Same(cc.Scene.PlayerCharacter.GetComponent<Animator>().runtimeAnimatorController, animator.runtimeAnimatorController);
+		}
+
+		[Fact]
 		public void SubraceTakesItsConfiguredLooksOrRandomColours()
 		{
 			CreationWindow cc = CreationWindow.Open();

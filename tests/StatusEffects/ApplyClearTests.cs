@@ -1,3 +1,4 @@
+using System.Linq;
 using Game;
 using Game.AI;
 using Game.GameData;
@@ -379,6 +380,18 @@ namespace Tests.StatusEffects
 			scene.PlayerStatusEffects.ClearStatusEffect(bear);
 			Assert.True(form.OldSkeleton.activeSelf);
 			Assert.Null(form.Model);
+		}
+
+		[Fact]
+		public void BearFormAppliedAndClearedInOneFrameLeavesTheWolfItsModelAndSkeleton()
+		{
+			MainScene scene = MainScene.Build();
+			scene.Run(1);
+			GameObject wolf = scene.Hostile;
+			scene.HostileStatusEffects.ClearStatusEffect(scene.HostileStatusEffects.AddNewEffect(Effect(BearForm), scene.PlayerAttack).StatusEffect);
+			scene.Run(30);
+			Assert.Single(wolf.transform.Cast<Transform>(), child => child.name == "ModelVisuals");
+			Assert.True(GameUtilities.FindSkeleton(wolf).activeSelf);
 		}
 
 		[Fact]
