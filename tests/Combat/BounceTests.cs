@@ -2,7 +2,7 @@ namespace Tests.Combat
 {
 	using System.Collections.Generic;
 	using Game;
-	using Game.AI;
+	using Game.GameData;
 	using Host;
 	using UnityEngine;
 	using Xunit;
@@ -53,7 +53,7 @@ namespace Tests.Combat
 				AIController ai = biter.GetComponent<AIController>();
 				Health health = biter.GetComponent<Health>();
 				AttackBase bolt = Fight.Attack<AttackBase>(scene, "Combat Chain Bolt");
-				var behaviorsHit = new List<Game.GameData.AIBehaviorType>();
+				var behaviorsHit = new List<AIBehaviorType>();
 				bolt.OnPreImpact += (a, e) =>
 				{
 					if (a.TargetObject == biter)
@@ -63,8 +63,8 @@ namespace Tests.Combat
 				};
 				Fight.Strike(bolt, scene.Hostile);
 				Assert.True(Tests.AI.AITest.RunUntil(scene, () => health.CurrentHealth < health.MaxHealth, 5));
-				Assert.Equal(new[] { Game.GameData.AIBehaviorType.Attack }, behaviorsHit);
-				Assert.Equal(Game.GameData.AIBehaviorType.HitReact, ai.GetCurrentBehaviorType());
+				Assert.Equal(new[] { AIBehaviorType.Attack }, behaviorsHit);
+				Assert.Equal(AIBehaviorType.HitReact, ai.GetCurrentBehaviorType());
 				scene.Run(10);
 				Assert.Equal(AttackBase.State.Idle, bolt.CurrentState);
 				Assert.Empty(log.Errors);
