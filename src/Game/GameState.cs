@@ -224,12 +224,13 @@ namespace Game
 		}
 
 		/// <summary>
-		/// Ends combat once no hostile character that is alive and engaged in a fight is left.
+		/// Starts combat once a hostile character that is alive is engaged in a fight, and ends it
+		/// once none is left.
 		/// </summary>
 		protected override void OnyxUpdate()
 		{
 			base.OnyxUpdate();
-			if (!InCombat || IsLoading || m_isInTrapTriggeredCombat)
+			if (IsLoading || m_isInTrapTriggeredCombat)
 			{
 				return;
 			}
@@ -242,6 +243,7 @@ namespace Game
 				Health health = faction.Health;
 				if (health != null && !health.IsDeadOrUnconscious && faction.AIController != null && faction.AIController.IsInCombat)
 				{
+					InCombat = true;
 					return;
 				}
 			}

@@ -4,6 +4,7 @@ namespace Tests.Combat
 	using System.Collections.Generic;
 	using System.IO;
 	using Game;
+	using Game.AI;
 	using Game.GameData;
 	using Host;
 	using Onyx;
@@ -30,6 +31,52 @@ namespace Tests.Combat
 			}
 			Assert.Equal((1, 1), (Fight.Count(MainScene.EncountersVariable), Fight.Count(MainScene.HostileDeathsVariable)));
 			Assert.Equal(new[] { (ScriptEvent.ScriptEvents.OnEncounterStartCombat, (GameObject)null), (ScriptEvent.ScriptEvents.OnHostileDeath, scene.Hostile), (ScriptEvent.ScriptEvents.OnEncounterEnd, null) }, events);
+		}
+
+		[Fact]
+		public void AFightStartsCombatWithoutRegenerationAndTheWolfsDeathEndsIt()
+		{
+			MainScene scene = MainScene.Build();
+			GameObject player = scene.PlayerCharacter;
+			Health playerHealth = player.GetComponent<Health>();
+			Health wolf = scene.Hostile.GetComponent<Health>();
+			Tests.AI.AITest.Equip(player, Tests.AI.AITest.SwordID);
+			scene.Hostile.transform.position = new Vector3(1.5f, 0f, 0f);
+			scene.Run(1);
+			playerHealth.AddHealth((AdjustedValue)(-10f));
+			int starts = 0, ends = 0;
+			System.Action onStart = () => starts++, onEnd = () => ends++;
+			GameState.OnCombatStart.Subscribe(onStart);
+			GameState.OnCombatEnd.Subscribe(onEnd);
+			try
+			{
+				AIBehavior attack = AIBehaviorManager.AllocateAttackBehavior(player, scene.Hostile);
+				Tests.AI.AITest.Stack(player).PushBehavior(attack);
+				Assert.True(Tests.AI.AITest.RunUntil(scene, () => ((AttackIntroState)attack.CurrentState).AnimationTimer >= 1f));
+				Tests.AI.AITest.Raise(player, "AnimEventHit");
+				Assert.True(Tests.AI.AITest.RunUntil(scene, () => GameState.InCombat, 90));
+				for (int i = 0; i < 150; i++)
+				{
+					float before = playerHealth.CurrentHealth + wolf.CurrentHealth;
+					scene.Run(1);
+					Assert.True(GameState.InCombat);
+					Assert.True(playerHealth.CurrentHealth + wolf.CurrentHealth <= before);
+				}
+				Assert.Equal(1, Fight.Count(MainScene.EncountersVariable));
+				wolf.Kill(player);
+				scene.Run(1);
+				Assert.False(GameState.InCombat);
+				float afterFight = playerHealth.CurrentHealth;
+				scene.Run(150);
+				Assert.True(playerHealth.CurrentHealth > afterFight);
+				Assert.Equal((1, 1), (starts, ends));
+			}
+			finally
+			{
+				GameState.InCombat = false;
+				GameState.OnCombatStart.Unsubscribe(onStart);
+				GameState.OnCombatEnd.Unsubscribe(onEnd);
+			}
 		}
 
 		private class TogglingListener : CombatEventListener
