@@ -57,10 +57,10 @@ namespace Tests.Combat
 				Assert.True(Tests.AI.AITest.RunUntil(scene, () => GameState.InCombat, 90));
 				for (int i = 0; i < 150; i++)
 				{
-					float before = playerHealth.CurrentHealth + wolf.CurrentHealth;
+					(float player, float wolf) before = (playerHealth.CurrentHealth, wolf.CurrentHealth);
 					scene.Run(1);
 					Assert.True(GameState.InCombat);
-					Assert.True(playerHealth.CurrentHealth + wolf.CurrentHealth <= before);
+					Assert.True(playerHealth.CurrentHealth <= before.player && wolf.CurrentHealth <= before.wolf);
 				}
 				Assert.Equal(1, Fight.Count(MainScene.EncountersVariable));
 				wolf.Kill(player);
