@@ -8,6 +8,7 @@ namespace Tests.Combat
 	using Game.GameData;
 	using Host;
 	using Onyx;
+	using Tests.AI;
 	using UnityEngine;
 	using Xunit;
 
@@ -40,7 +41,7 @@ namespace Tests.Combat
 			GameObject player = scene.PlayerCharacter;
 			Health playerHealth = player.GetComponent<Health>();
 			Health wolf = scene.Hostile.GetComponent<Health>();
-			Tests.AI.AITest.Equip(player, Tests.AI.AITest.SwordID);
+			AITest.Equip(player, AITest.SwordID);
 			scene.Hostile.transform.position = new Vector3(1.5f, 0f, 0f);
 			scene.Run(1);
 			playerHealth.AddHealth((AdjustedValue)(-10f));
@@ -51,10 +52,10 @@ namespace Tests.Combat
 			try
 			{
 				AIBehavior attack = AIBehaviorManager.AllocateAttackBehavior(player, scene.Hostile);
-				Tests.AI.AITest.Stack(player).PushBehavior(attack);
-				Assert.True(Tests.AI.AITest.RunUntil(scene, () => ((AttackIntroState)attack.CurrentState).AnimationTimer >= 1f));
-				Tests.AI.AITest.Raise(player, "AnimEventHit");
-				Assert.True(Tests.AI.AITest.RunUntil(scene, () => GameState.InCombat, 90));
+				AITest.Stack(player).PushBehavior(attack);
+				Assert.True(AITest.RunUntil(scene, () => ((AttackIntroState)attack.CurrentState).AnimationTimer >= 1f));
+				AITest.Raise(player, "AnimEventHit");
+				Assert.True(AITest.RunUntil(scene, () => GameState.InCombat, 90));
 				for (int i = 0; i < 150; i++)
 				{
 					(float player, float wolf) before = (playerHealth.CurrentHealth, wolf.CurrentHealth);
