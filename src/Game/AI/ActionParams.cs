@@ -55,11 +55,15 @@ namespace Game.AI
         }
 
         /// <summary>
-        /// Unlike the other accessors, this has no null check on CurrentAction.
+        /// Returns the action's target, or null when there is no action.
         /// </summary>
         public override GameObject GetTargetObject()
         {
-            return CurrentAction.GetTarget();
+            if (CurrentAction != null)
+            {
+                return CurrentAction.GetTarget();
+            }
+            return null;
         }
 
         public override float GetRadius()
