@@ -41,8 +41,7 @@ namespace Game.AI
         }
 
         /// <summary>
-        /// Attack is read without a null check, so this throws if the owner currently has no
-        /// desired attack.
+        /// Returns false if the owner currently has no desired attack.
         /// </summary>
         public override bool Equals(Action other)
         {
@@ -52,7 +51,8 @@ namespace Game.AI
                 return false;
             }
 
-            if (!(Attack.Equals(other.Attack)))
+            AttackBase attack = Attack;
+            if (attack == null || !(attack.Equals(other.Attack)))
             {
                 return false;
             }
