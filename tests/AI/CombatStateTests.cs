@@ -52,6 +52,24 @@ namespace Tests.AI
 		}
 
 		[Fact]
+		public void AnUnarmedAttackHasNoAnimationYetTimesItsHitOnceStarted()
+		{
+			MainScene scene = MainScene.Build();
+			GameObject player = scene.PlayerCharacter;
+			scene.Hostile.transform.position = new Vector3(1f, 0f, 0f);
+			player.GetComponent<AIController>().FaceTarget(scene.Hostile);
+			scene.Run(1);
+			AIBehavior attack = AIBehaviorManager.AllocateAttackBehavior(player, scene.Hostile);
+			AITest.Stack(player).PushBehavior(attack);
+			var intro = (AttackIntroState)attack.CurrentState;
+			Assert.True(AITest.RunUntil(scene, () => intro.AnimationTimer >= 0.2f, 30));
+			Assert.Equal(0, ((ActionParams)attack.AIParams).CurrentAttack.AttackVariation.Index);
+
+			AITest.Raise(player, "AnimEventHit");
+			Assert.True(intro.IsFinished);
+		}
+
+		[Fact]
 		public void TheWolfsAIClosesInAndBitesThePlayer()
 		{
 			MainScene scene = MainScene.Build();

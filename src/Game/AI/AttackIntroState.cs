@@ -269,8 +269,8 @@ namespace Game.AI
 			{
 				equipment.SheatheWeapons( false );
 			}
-			// An animation index of zero or below skips the animation and timer, but the attack is
-			// still entered below.
+			// An animation index of zero or below skips the animation and timer reset, but the attack
+			// is still entered below and counted as started.
 			if (attackAnim > 0)
 			{
 				float attackSpeedMultiplier = m_attack.GetAttackSpeedMultiplier();
@@ -285,10 +285,10 @@ namespace Game.AI
 					ChatterManager.Instance.StartSoundSetChatter(GameData.ChatterEventType.AttackGrunt, Owner, false);
 				}
 				
-				m_hasAttackAnimStarted = true;
 				AnimationTimer = 0;
 				m_animationController.Loop = false;
 			}
+			m_hasAttackAnimStarted = true;
 
 			GameObject target = m_actionParams.CurrentAction.GetTarget();
 			if (target != null)
