@@ -310,8 +310,8 @@ namespace Game.AI
                 else
                 {
                     // Without a waypoint the character walks to the current destination object
-                    // with a zero arrival distance.
-                    m_aiSubBehavior = AIBehaviorManager.AllocateMoveBehavior(m_currentDestinationObject, 0.0f, MovementType.Walk, false);
+                    // (or the final one when there is none) with a zero arrival distance.
+                    m_aiSubBehavior = AIBehaviorManager.AllocateMoveBehavior(m_currentDestinationObject != null ? m_currentDestinationObject : m_finalDestinationObject, 0.0f, MovementType.Walk, false);
                 }
             }
 
