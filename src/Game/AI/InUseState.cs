@@ -32,8 +32,8 @@ namespace Game.AI
 
 		protected override int GetVariation()
 		{
-			// Reached only once m_usable is set; without UseObjectParams it stays null and Update
-			// ends the state first.
+			// Reached only once m_usable is set; without UseObjectParams it stays null and
+			// OnFirstUpdate ends the state first.
 			return (int)this.m_usable.Animation;
 		}
 
@@ -44,6 +44,12 @@ namespace Game.AI
 			if (useObjectParam != null)
 			{
 				this.m_usable = useObjectParam.Usable;
+			}
+
+			if (this.m_usable == null)
+			{
+				this.m_isStateFinished = true;
+				return;
 			}
 
 			// Usable must be read before the base call, which asks GetVariation for the animation.
