@@ -124,9 +124,9 @@ namespace Game.AI
 			{
 				UnityEngine.Debug.LogWarning("No jump travel time registered for given jump animation variation");
 			}
-			// travelTime stays 0 for an unknown variation, so speed becomes infinite (or NaN for a
-			// zero-length jump). Example: 6 units over 1.5 s gives 4 units/s.
-			this.m_speed = mag / travelTime;
+			// travelTime stays 0 for an unknown variation, so the character holds still and OnExit
+			// places it at the end. Example: 6 units over 1.5 s gives 4 units/s.
+			this.m_speed = travelTime > 0f ? mag / travelTime : 0f;
 
 			this.m_moveDir = dir.normalized;
 
