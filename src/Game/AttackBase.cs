@@ -1511,15 +1511,15 @@ namespace Game
             // This relies on the order of the HitType enum: any hit type at or above the attack's
             // threshold interrupts. The status-effect interrupts are only tried when the threshold
             // is not met.
-            if (hitInfoInitial.HitType >= this.InterruptsOn)
+            if (stats != null && hitInfoInitial.HitType >= this.InterruptsOn)
             {
                 stats.Interrupt(hitInfoInitial, InterruptType);
             }
-            else if (m_ownerStats && m_ownerStats.StatusEffectManager.HasStatusEffectForAttack(StatusEffectType.AttacksInterrupt, this) && !hitInfoInitial.IsMiss)
+            else if (stats != null && m_ownerStats && m_ownerStats.StatusEffectManager.HasStatusEffectForAttack(StatusEffectType.AttacksInterrupt, this) && !hitInfoInitial.IsMiss)
             {
                 stats.Interrupt(hitInfoInitial, InterruptType, StatusEffectType.AttacksInterrupt);
             }
-            else if (m_ownerStats && m_ownerStats.StatusEffectManager.HasStatusEffectForAttack(StatusEffectType.AttacksInterruptOnCrit, this) && hitInfoInitial.IsCriticalHit)
+            else if (stats != null && m_ownerStats && m_ownerStats.StatusEffectManager.HasStatusEffectForAttack(StatusEffectType.AttacksInterruptOnCrit, this) && hitInfoInitial.IsCriticalHit)
             {
                 stats.Interrupt(hitInfoInitial, InterruptType, StatusEffectType.AttacksInterruptOnCrit);
             }
