@@ -755,7 +755,7 @@ namespace Game
 					defense += (int)statusEffects.CalculateStatValueForAttack(StatusEffectType.DisengagementDefense, attack, attackData, breakdown);
 				}
 
-				if (m_equipment != null && m_equipment.IsWieldingTwoHandedWeapon)
+				if (defenseType == DefenseType.Deflect && m_equipment != null && m_equipment.IsWieldingTwoHandedWeapon)
 				{					
 					defense += (int)statusEffects.CalculateStatValueForAttack(StatusEffectType.TwoHandedDeflectionBonus, attack, attackData, breakdown);
 				}
