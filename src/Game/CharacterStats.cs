@@ -753,7 +753,7 @@ namespace Game
             // Save.
             for (int i = 0; i < nModalTimers; i++)
             {
-                ModalCooldownTimers.Add(modalIDs[i], modalTimerValues[i]);
+                ModalCooldownTimers[modalIDs[i]] = modalTimerValues[i];
             }
 
             //talents

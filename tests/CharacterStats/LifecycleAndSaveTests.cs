@@ -73,6 +73,8 @@ namespace Tests.CharacterStatsJobs
 			{
 				var retired = new GenericTalentGameData { ID = Guid.NewGuid() };
 				s.Player.AddTalent(retired);
+				s.Player.SetModalRecovery(new ModalGroupGameData { ID = Guid.NewGuid() });
+				s.Player.SetModalRecovery(new ModalGroupGameData { ID = Guid.NewGuid() });
 				s.Player.Level = 5;
 				s.Player.AttackerToHitRollOverride = 7;
 				var stream = new MemoryStream();
@@ -89,6 +91,7 @@ namespace Tests.CharacterStatsJobs
 
 				Assert.Equal((5, 7), (s.Player.Level, s.Player.AttackerToHitRollOverride));
 				Assert.Same(GenericTalentGameData.Empty, Assert.Single(s.Player.Talents));
+				Assert.Equal(GlobalGameSettingsGameData.Instance.ModalRecoveryTime, s.Player.GetModalRecovery(ModalGroupGameData.Empty));
 				Exception e = Assert.Throws<Exception>(() => s.Player.Load(reader, 5));
 				Assert.StartsWith("Invalid version number 5", e.Message);
 			}
