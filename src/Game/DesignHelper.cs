@@ -59,7 +59,7 @@ namespace Game
     {
       TreatAsInt = true;
       InvertIncomingMultipliers = false;
-      BaseValue = baseValue;
+      m_baseValue = baseValue;
       m_addPreMultiplyBonus = 0;
       m_multiplySteps = 0;
       m_additiveBonus = 0;
@@ -71,7 +71,7 @@ namespace Game
     {
       TreatAsInt = false;
       InvertIncomingMultipliers = false;
-      BaseValue = baseValue;
+      m_baseValue = baseValue;
       m_addPreMultiplyBonus = 0;
       m_multiplySteps = 0;
       m_additiveBonus = 0;
