@@ -145,9 +145,9 @@ namespace Game.GameData
 			Minimum = damageData.Minimum;
 			Maximum = damageData.Maximum;
 			// Copies each proc into a new object so editing the copy does not change the source; a
-			// null DamageProcs on the source throws here.
-			DamageProcs = new DamageProc[damageData.DamageProcs.Length];
-			for (int i = 0; i < damageData.DamageProcs.Length; i++)
+			// source without DamageProcs gives a copy without them.
+			DamageProcs = damageData.DamageProcs == null ? null : new DamageProc[damageData.DamageProcs.Length];
+			for (int i = 0; DamageProcs != null && i < DamageProcs.Length; i++)
 			{
 				DamageProcs[i] = new DamageProc(damageData.DamageProcs[i]);
 			}
@@ -282,6 +282,7 @@ namespace Game.GameData
 
 			// Each proc adds a comma-separated suffix such as a percentage bonus of another damage
 			// type.
+			if (DamageProcs != null)
 			foreach (DamageProc proc in DamageProcs)
 			{
 				result.Append(GuiStringTable.Comma());
