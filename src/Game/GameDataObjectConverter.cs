@@ -21,7 +21,9 @@ namespace Game
     /// <inheritdoc />
     public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
     {
-      // A null token throws in the Guid constructor, so a null reference cannot round-trip.
+      // A null token reads back as a null reference.
+      if (reader.TokenType == JsonToken.Null)
+        return null;
       Guid id = new Guid((string)reader.Value);
       return ResourceManager.GetGameDataObject(id);
     }
