@@ -220,6 +220,8 @@ namespace Game
 					}
 					else if (s_entriesByString[foundKey].IsRedirect)
 					{
+						GlossaryEntryGameData redirect = s_entriesByString[foundKey];
+						s_entryData[s_entryData.FindIndex( d => d.GameData == redirect )] = thisEntryData;
 						s_entriesByString[foundKey] = entry;
 					}
 					else if (!string.IsNullOrEmpty( thisEntryData.TargetString ) && entry.AutomaticallyAddLinks)
