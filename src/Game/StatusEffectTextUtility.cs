@@ -675,9 +675,13 @@ namespace Game
 					// sub-effect list or target text.
 					eventString = StringUtility.Format(formatProvider, eventString, "{0}", statusEffect);
 
-					FormattableTarget nameTarget = new FormattableTarget(attack.GetMainTargetString(null));
+					FormattableTarget nameTarget = null;
 
-					nameTarget.AdditionalFormatCall = eventString;
+					if (DataObject.IsNullOrEmpty(attack) == false)
+					{
+						nameTarget = new FormattableTarget(attack.GetMainTargetString(null));
+						nameTarget.AdditionalFormatCall = eventString;
+					}
 
 					FormattableTarget enemyTarget = new FormattableTarget((StatusEffectUtility.IsEventEnemyTarget(statusEffect.GameData.EventValue) == false) ? 3391 : 3392);
 
