@@ -69,6 +69,8 @@ namespace Game.UI
             BackgroundGlow.spriteName = string.Empty;
             Label.text = string.Empty;
             m_lastQuantity = -1;
+            m_abilityTooltipTrigger.enabled = false;
+            m_textTooltipTrigger.enabled = true;
             m_textTooltipTrigger.SetText(tooltip);
         }
 
