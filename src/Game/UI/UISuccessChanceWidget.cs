@@ -58,7 +58,7 @@ namespace Game.UI
 		{
 			base.OnyxUpdate();
 
-			UICombatTooltip combatTooltip =
+			UICombatTooltip combatTooltip = m_defender == null ? null :
 				SingletonBehavior<UICombatTooltipManager>
 				.Instance
 				.GetCombatTooltipFor(m_defender.gameObject);
