@@ -136,10 +136,10 @@ public static class GameDataHUD
         {
             if (Onyx.DataObject.IsNullOrEmpty(s_dataObjects[i])) continue;
             
-            // When not showing all types, s_gameDataType must be non-null. Subclasses of that type
+            // When not showing all types, a null s_gameDataType matches nothing. Subclasses of that type
             // also match.
             if (!s_showAllGameDataTypes &&
-                !s_gameDataType.IsAssignableFrom(s_dataObjects[i].GetType()))
+                (s_gameDataType == null || !s_gameDataType.IsAssignableFrom(s_dataObjects[i].GetType())))
             {
                 continue;
             }
