@@ -373,8 +373,7 @@ public static class StatusEffectUtility
         // attack the outer call is testing.
         StatusEffectUtility.FilterAttack = attack;
         StatusEffectUtility.FilterAttackData = attackData;
-        // Only FilterAttack is reset in the finally block; FilterAttackData keeps the value set
-        // here until the next call overwrites it.
+        // Both fields are reset in the finally block.
         bool result;
         try
         {
@@ -383,6 +382,7 @@ public static class StatusEffectUtility
         finally
         {
             StatusEffectUtility.FilterAttack = null;
+            StatusEffectUtility.FilterAttackData = null;
         }
 
         return result;
@@ -400,6 +400,7 @@ public static class StatusEffectUtility
         finally
         {
             StatusEffectUtility.FilterAttack = null;
+            StatusEffectUtility.FilterAttackData = null;
         }
 
         return result;
