@@ -83,7 +83,7 @@ namespace Game
             }
             for (int i = 0; i < num; i++)
             {
-                ModalCooldownTimers.Add(mgList[i], timerList[i]);
+                ModalCooldownTimers[mgList[i]] = timerList[i];
             }
 
 
@@ -154,7 +154,7 @@ namespace Game
             }
             for (int i = 0; i < num; i++)
             {
-                ModalCooldownTimers.Add(mgList[i],timerList[i]);
+                ModalCooldownTimers[mgList[i]] = timerList[i];
             }
 
 
@@ -206,7 +206,7 @@ namespace Game
             }
             for (int i = 0; i < num; i++)
             {
-                ModalCooldownTimers.Add(mgList[i], timerList[i]);
+                ModalCooldownTimers[mgList[i]] = timerList[i];
             }
 
 
