@@ -62,11 +62,11 @@ namespace Game
             m_persistentCharacterStats.m_hasStartingAbilities = PersistentUtils.ReadBool(reader);
 
             ModalCooldownTimers.Clear();
-            // Modal cooldowns are stored as num group guids followed by num timers, not as pairs.
+            // Modal cooldowns are stored as all group guids followed by all timers, not as pairs.
             // Both lists must be read in full before pairing them by index.
-            var num = PersistentUtils.ReadInt(reader);
+            var modalTimerCount = PersistentUtils.ReadInt(reader);
             var mgList = new List<ModalGroupGameData>();
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < modalTimerCount; i++)
             {
                 mgList.Add(ResourceManager.GetGameDataObject(PersistentUtils.ReadGuid(reader)) as ModalGroupGameData);
                 // An unresolvable guid becomes the Empty placeholder instead of null, so the list
@@ -77,11 +77,11 @@ namespace Game
                 }
             }
             var timerList = new List<float>();
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < modalTimerCount; i++)
             {
                 timerList.Add(PersistentUtils.ReadFloat(reader));
             }
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < modalTimerCount; i++)
             {
                 ModalCooldownTimers[mgList[i]] = timerList[i];
             }
@@ -139,20 +139,20 @@ namespace Game
             m_persistentCharacterStats.RecoveryTimer = PersistentUtils.ReadFloat(reader);
             m_persistentCharacterStats.m_hasStartingAbilities = PersistentUtils.ReadBool(reader);
             ModalCooldownTimers.Clear();
-            var num = PersistentUtils.ReadInt(reader);
+            var modalTimerCount = PersistentUtils.ReadInt(reader);
             var mgList = new List<ModalGroupGameData>();
-            for (int i = 0; i < num; i++) {
+            for (int i = 0; i < modalTimerCount; i++) {
                 mgList.Add(ResourceManager .GetGameDataObject (PersistentUtils.ReadGuid (reader)) as ModalGroupGameData );
                 if (mgList[i] == null) {
                     mgList[i] = ModalGroupGameData.Empty;
                 }
             }
             var timerList = new List<float>();
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < modalTimerCount; i++)
             {
                 timerList.Add(PersistentUtils.ReadFloat(reader));
             }
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < modalTimerCount; i++)
             {
                 ModalCooldownTimers[mgList[i]] = timerList[i];
             }
@@ -189,9 +189,9 @@ namespace Game
             m_persistentCharacterStats.RecoveryTimer = PersistentUtils.ReadFloat(reader);
             m_persistentCharacterStats.m_hasStartingAbilities = PersistentUtils.ReadBool(reader);
             ModalCooldownTimers.Clear();
-            var num = PersistentUtils.ReadInt(reader);
+            var modalTimerCount = PersistentUtils.ReadInt(reader);
             var mgList = new List<ModalGroupGameData>();
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < modalTimerCount; i++)
             {
                 mgList.Add(ResourceManager.GetGameDataObject(PersistentUtils.ReadGuid(reader)) as ModalGroupGameData);
                 if (mgList[i] == null)
@@ -200,11 +200,11 @@ namespace Game
                 }
             }
             var timerList = new List<float>();
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < modalTimerCount; i++)
             {
                 timerList.Add(PersistentUtils.ReadFloat(reader));
             }
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < modalTimerCount; i++)
             {
                 ModalCooldownTimers[mgList[i]] = timerList[i];
             }

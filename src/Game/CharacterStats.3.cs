@@ -692,56 +692,56 @@ namespace Game
 		/// </summary>
 		public bool GetDisableModalAbilities()
 		{
-			int num = 0;
+			int disableModalAbilities = 0;
 			if (m_initialized)
 			{
 				if (m_cachedDisableModalAbilities < 0)
 				{
 					m_cachedDisableModalAbilities = CalculateDisableModalAbilities();
 				}
-				num = m_cachedDisableModalAbilities;
+				disableModalAbilities = m_cachedDisableModalAbilities;
 			}
 			else
 			{
-				num = CalculateDisableModalAbilities();
+				disableModalAbilities = CalculateDisableModalAbilities();
 			}
-			return ((num > 0 ? 1 : 0) != 0);
+			return disableModalAbilities > 0;
 		}
 
 		public bool GetPauseRecoveryTimer()
 		{
-			int num = 0;
+			int pauseRecovery = 0;
 			if (m_initialized)
 			{
 				if (m_cachedPauseRecovery < 0)
 				{
 					m_cachedPauseRecovery = CalculatePauseRecovery();
 				}
-				num = m_cachedPauseRecovery;
+				pauseRecovery = m_cachedPauseRecovery;
 			}
 			else
 			{
-				num = CalculatePauseRecovery();
+				pauseRecovery = CalculatePauseRecovery();
 			}
-			return ((num > 0 ? 1 : 0) != 0);
+			return pauseRecovery > 0;
 		}
 
 		public bool GetHideHealth()
 		{
-			int num = 0;
+			int hideHealth = 0;
 			if (m_initialized)
 			{
 				if (m_cachedHideHealth < 0)
 				{
 					m_cachedHideHealth = CalculateHideHealth();
 				}
-				num = m_cachedHideHealth;
+				hideHealth = m_cachedHideHealth;
 			}
 			else
 			{
-				num = CalculateHideHealth();
+				hideHealth = CalculateHideHealth();
 			}
-			return ((num > 0 ? 1 : 0) != 0);
+			return hideHealth > 0;
 		}
 
 		public float CalculateMaxHealth()
@@ -848,7 +848,7 @@ namespace Game
 		{
 			get
 			{
-				float num = 0f;
+				float injuryValue = 0f;
 				ReadOnlyCollection<StatusEffectInstance> statusEffects = StatusEffectManager.StatusEffects;
 				int count = statusEffects.Count;
 				for (var i = 0; i < count; i++)
@@ -856,11 +856,10 @@ namespace Game
 					StatusEffectInstance statusEffectInstance = statusEffects[i];
 					if (statusEffectInstance.GameData.StatusEffectType == StatusEffectType.InjuryMaxHealthMultiplier)
 					{
-						num += Onyx.Math.MultiplierToValue((float)statusEffectInstance.CalculateValue((StatBreakdown)null));
+						injuryValue += Onyx.Math.MultiplierToValue((float)statusEffectInstance.CalculateValue((StatBreakdown)null));
 					}
 				}
-				num = Onyx.Math.ValueToMultiplier(num);
-				return num;
+				return Onyx.Math.ValueToMultiplier(injuryValue);
 			}
 		}
 
@@ -955,17 +954,17 @@ namespace Game
 		{
 			get
 			{
-				var num = 1f;
-				var num2 = CharacterStatsData.StealthDetection.HearingRadius;
+				var minimumDistance = 1f;
+				var hearingRadius = CharacterStatsData.StealthDetection.HearingRadius;
 				if (m_mover != null)
 				{
-					num = m_mover.Radius;
+					minimumDistance = m_mover.Radius;
 					if (m_mover.IsMoving)
 					{
-						num2 *= SkillManager.StealthSettings.HearingMovementRatio;
+						hearingRadius *= SkillManager.StealthSettings.HearingMovementRatio;
 					}
 				}
-				return Mathf.Max(num2, num);
+				return Mathf.Max(hearingRadius, minimumDistance);
 			}
 		}
 
@@ -1122,8 +1121,8 @@ namespace Game
 		/// </summary>
 		public float GetChantRadius(StatBreakdown breakdown = null)
 		{
-			float num = StatBreakdown.SetBaseValue(breakdown, AbilitySettingsGameData.Instance.ChantRadius);
-			AdjustedValue adjustedValue = num * num;
+			float chantRadius = StatBreakdown.SetBaseValue(breakdown, AbilitySettingsGameData.Instance.ChantRadius);
+			AdjustedValue adjustedValue = chantRadius * chantRadius;
 			adjustedValue = AdjustEffectArea(adjustedValue, null, null, breakdown);
 			adjustedValue *= StatusEffectManager.CalculateValueForStat(StatusEffectType.ChanterPhraseAoEMult, breakdown);
 			return Mathf.Sqrt(adjustedValue);

@@ -605,7 +605,7 @@ namespace Game
 			{
 				return;
 			}
-			for (int num = currentLevel; num > level; num--)
+			for (int classLevel = currentLevel; classLevel > level; classLevel--)
 			{
 				DecrementClassLevel(characterClass);
 			}

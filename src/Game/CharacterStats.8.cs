@@ -30,8 +30,8 @@ namespace Game
 		public GenericAbility GetActiveModal(ModalGroupGameData group)
 		{
 			List<GenericAbility> abilities = AbilityList.Abilities;
-			int num = abilities.Count;
-			for (int i = 0; i < num; i++)
+			int abilityCount = abilities.Count;
+			for (int i = 0; i < abilityCount; i++)
 			{
 				GenericAbility ga = abilities[i];
 				if (ga != null
