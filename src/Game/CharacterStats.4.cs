@@ -49,7 +49,7 @@ namespace Game
 					}
 				}
 			}
-			if ((bool)m_equipment)
+			if (m_equipment)
 			{
 				m_equipment.OnEquipmentChanged += HandleOnEquipmentChanged;
 			}
@@ -114,7 +114,7 @@ namespace Game
 			base.CacheComponents();
 			// Unsubscribe from the previous mover before caching again, so that repeated
 			// CacheComponents calls do not add duplicate handlers.
-			if ((bool)m_mover)
+			if (m_mover)
 			{
 				m_mover.OnMovementStarted.Unsubscribe(HandleStartsMoving);
 				m_mover.OnMovementStopped.Unsubscribe(HandleStopsMoving);
@@ -126,7 +126,7 @@ namespace Game
 			m_health = GetComponent<Health>();
 			m_partyMember = GetComponent<PartyMember>();
 			IsPartyMember = m_partyMember != null;
-			if ((bool)m_mover)
+			if (m_mover)
 			{
 				m_mover.OnMovementStarted.Subscribe(HandleStartsMoving);
 				m_mover.OnMovementStopped.Subscribe(HandleStopsMoving);
@@ -286,7 +286,7 @@ namespace Game
 			}
 			// The advantage cursor is shown only for the selected party member, when any flanking
 			// ability could sneak attack the character under the cursor.
-			if (IsPartyMember && (bool)GameCursor.CharacterUnderCursor && (bool)m_equipment && SingletonBehavior<PartyManager>.Instance.IsSelectedPartyMember(m_partyMember))
+			if (IsPartyMember && GameCursor.CharacterUnderCursor && m_equipment && SingletonBehavior<PartyManager>.Instance.IsSelectedPartyMember(m_partyMember))
 			{
 				for (int j = 0; j < abilityCount; j++)
 				{
