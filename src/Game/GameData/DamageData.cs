@@ -283,10 +283,12 @@ namespace Game.GameData
 			// Each proc adds a comma-separated suffix such as a percentage bonus of another damage
 			// type.
 			if (DamageProcs != null)
-			foreach (DamageProc proc in DamageProcs)
 			{
-				result.Append(GuiStringTable.Comma());
-				result.Append(proc.ToString());
+				foreach (DamageProc proc in DamageProcs)
+				{
+					result.Append(GuiStringTable.Comma());
+					result.Append(proc.ToString());
+				}
 			}
 
 			return result.ToString();
