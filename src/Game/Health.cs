@@ -1348,7 +1348,7 @@ namespace Game
 
 						if (AnalyticsManager.Instance != null)
 						{
-							AnalyticsManager.Instance.CharacterReceiveInjury(gameObject, ((GameObject) source).GetObjectID(), ((GameObject) source).name, injuryCount + 1, true);
+							AnalyticsManager.Instance.CharacterReceiveInjury(gameObject, source.GetObjectID(), source.name, injuryCount + 1, true);
 						}
 					}
 				}

@@ -160,7 +160,7 @@ namespace Game
             // A null attack falls back to AttackBaseGameData.Empty so the filter data is never
             // null.
             return CalculateStatValueForAttack((AdjustedValue)StatusEffectUtility.GetStatusEffectDefaultValue(stat), stat, 
-                ((AttackBase)attack), (attack == null) ? AttackBaseGameData.Empty : attack.AttackData, new StatusEffectQueryParams(), breakdown);
+                attack, (attack == null) ? AttackBaseGameData.Empty : attack.AttackData, new StatusEffectQueryParams(), breakdown);
         }
 
         public AdjustedValue CalculateStatValueForAttack(AdjustedValue value, StatusEffectType stat,

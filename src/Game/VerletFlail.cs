@@ -101,7 +101,7 @@ namespace Game
 
                     // A link mesh sits at the previous fill point and is parented to the previous
                     // mesh, so index j's mesh hangs from index j-1.
-                    GameObject chainMesh = (GameObject)(GameObject.Instantiate (ChainPart));
+                    GameObject chainMesh = GameObject.Instantiate (ChainPart);
                     chainMesh.SetActive (true);
                     chainMesh.transform.position = chainFills [j - 1].position;
                     chainMesh.transform.parent = m_chains [i].m_meshChain [j - 1].transform;
@@ -118,7 +118,7 @@ namespace Game
                 ballStartPoint.name = "Ball";
                 chainFills [ChainLength + 1] = ballStartPoint.transform;
 
-                GameObject ballMesh = (GameObject)(GameObject.Instantiate (Ball));
+                GameObject ballMesh = GameObject.Instantiate (Ball);
                 ballMesh.SetActive (true);
                 ballMesh.transform.position = chainFills [ChainLength].position;
                 ballMesh.transform.parent = m_chains [i].m_meshChain [ChainLength].transform;
