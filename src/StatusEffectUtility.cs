@@ -28,12 +28,12 @@ public static class StatusEffectUtility
         float defaultValue = StatusEffectUtility.GetStatusEffectDefaultValue(stat);
         // Holds the single strongest non-stacking bonus (highest value above the neutral value)
         // found so far.
-        StackingStatusEffectData stackingStatusEffectData;
+        StackingStatusEffectData strongestBonus;
         // Holds the single strongest non-stacking penalty (lowest value below the neutral value)
         // found so far.
-        StackingStatusEffectData stackingStatusEffectData2;
-        stackingStatusEffectData = default(StackingStatusEffectData);
-        stackingStatusEffectData2 = default(StackingStatusEffectData);
+        StackingStatusEffectData strongestPenalty;
+        strongestBonus = default(StackingStatusEffectData);
+        strongestPenalty = default(StackingStatusEffectData);
 
         foreach (StatusEffectInstance statusEffectInstance in statusEffectList)
         {
@@ -67,18 +67,18 @@ public static class StatusEffectUtility
                             // A tie keeps the first effect in list order, because the test uses
                             // strictly greater. For example, two +2 bonuses apply the first and
                             // mark the second suppressed.
-                            if (stackingStatusEffectData.StatusEffect == null || value > stackingStatusEffectData.Value)
+                            if (strongestBonus.StatusEffect == null || value > strongestBonus.Value)
                             {
                                 // The displaced best is recomputed rather than reusing its stored
                                 // Value. It is then listed as suppressed so the breakdown still
                                 // shows it.
-                                if (stackingStatusEffectData.StatusEffect != null)
+                                if (strongestBonus.StatusEffect != null)
                                 {
-                                    float adjustedValue = (float)stackingStatusEffectData.StatusEffect.CalculateValue(null);
-                                    StatusEffectUtility.AddInactiveEffectToBreakdown(stackingStatusEffectData.StatusEffect, adjustedValue, breakdown, StatBreakdown.BonusState.SuppressedByStackingRules);
+                                    float adjustedValue = (float)strongestBonus.StatusEffect.CalculateValue(null);
+                                    StatusEffectUtility.AddInactiveEffectToBreakdown(strongestBonus.StatusEffect, adjustedValue, breakdown, StatBreakdown.BonusState.SuppressedByStackingRules);
                                 }
-                                stackingStatusEffectData.StatusEffect = statusEffectInstance;
-                                stackingStatusEffectData.Value = value;
+                                strongestBonus.StatusEffect = statusEffectInstance;
+                                strongestBonus.Value = value;
                             }
                             else
                             {
@@ -89,15 +89,15 @@ public static class StatusEffectUtility
                         {
                             // This mirrors the bonus case: a lower value is a stronger penalty,
                             // and ties keep the earlier effect.
-                            if (stackingStatusEffectData2.StatusEffect == null || value < stackingStatusEffectData2.Value)
+                            if (strongestPenalty.StatusEffect == null || value < strongestPenalty.Value)
                             {
-                                if (stackingStatusEffectData2.StatusEffect != null)
+                                if (strongestPenalty.StatusEffect != null)
                                 {
-                                    float adjustedValue2 = (float)stackingStatusEffectData2.StatusEffect.CalculateValue(null);
-                                    StatusEffectUtility.AddInactiveEffectToBreakdown(stackingStatusEffectData2.StatusEffect, adjustedValue2, breakdown, StatBreakdown.BonusState.SuppressedByStackingRules);
+                                    float adjustedValue = (float)strongestPenalty.StatusEffect.CalculateValue(null);
+                                    StatusEffectUtility.AddInactiveEffectToBreakdown(strongestPenalty.StatusEffect, adjustedValue, breakdown, StatBreakdown.BonusState.SuppressedByStackingRules);
                                 }
-                                stackingStatusEffectData2.StatusEffect = statusEffectInstance;
-                                stackingStatusEffectData2.Value = value;
+                                strongestPenalty.StatusEffect = statusEffectInstance;
+                                strongestPenalty.Value = value;
                             }
                             else
                             {
@@ -123,14 +123,14 @@ public static class StatusEffectUtility
         // The winning bonus and penalty are applied after every stacking effect. For
         // multiplicative stats the order does not change the product. For additive stats it only
         // changes the order of breakdown entries.
-        if (stackingStatusEffectData.StatusEffect != null)
+        if (strongestBonus.StatusEffect != null)
         {
-            statValue = StatusEffectUtility.CalculateValueForStatusEffect(statValue, stackingStatusEffectData.StatusEffect, stackingStatusEffectData.Value, breakdown);
+            statValue = StatusEffectUtility.CalculateValueForStatusEffect(statValue, strongestBonus.StatusEffect, strongestBonus.Value, breakdown);
         }
 
-        if (stackingStatusEffectData2.StatusEffect != null)
+        if (strongestPenalty.StatusEffect != null)
         {
-            statValue = StatusEffectUtility.CalculateValueForStatusEffect(statValue, stackingStatusEffectData2.StatusEffect, stackingStatusEffectData2.Value, breakdown);
+            statValue = StatusEffectUtility.CalculateValueForStatusEffect(statValue, strongestPenalty.StatusEffect, strongestPenalty.Value, breakdown);
         }
 
         return statValue;

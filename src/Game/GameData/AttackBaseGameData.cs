@@ -1385,8 +1385,8 @@ namespace Game.GameData
 					while (attackIterator.MoveNext())
 					{
 						attack = attackIterator.Current;
-						string aoeString2 = attack.GetAoeString(instance, character, color);
-						aoeString = TextUtils.Join(" + ", aoeString, aoeString2);
+						string additionalAoeString = attack.GetAoeString(instance, character, color);
+						aoeString = TextUtils.Join(" + ", aoeString, additionalAoeString);
 					}
 				}
 				StatBreakdown breakdown = new StatBreakdown(StringTableType.Gui);
@@ -1534,8 +1534,8 @@ namespace Game.GameData
 					while (attackIterator.MoveNext())
 					{
 						attack = attackIterator.Current;
-						string aoeString2 = attack.GetAoeString(instance, character, color);
-						aoeString = TextUtils.Join(" + ", aoeString, aoeString2);
+						string additionalAoeString = attack.GetAoeString(instance, character, color);
+						aoeString = TextUtils.Join(" + ", aoeString, additionalAoeString);
 					}
 				}
 				StatBreakdown breakdown = new StatBreakdown(StringTableType.Gui);
