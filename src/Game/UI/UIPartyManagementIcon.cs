@@ -28,7 +28,7 @@ public class UIPartyManagementIcon : MonoBehaviour {
                 UIWindowManager.ShowMessageBox(UIMessageBox.ButtonStyle.Ok, GuiStringTable.GetText(873), GuiStringTable.Format(896, this.m_currentPartyMember.Name, string.Empty));
             } else {
                 // Joining is allowed only while the party list has fewer than 5 active icons.
-                if (UISingletonHudWindow<UIPartyManager>.Instance.Party.ActiveChildCount < 5) {
+                if (UISingletonHudWindow<UIPartyManager>.Instance.Party.ActiveChildCount < PartyManager.MaxEffectivePrimaryPartyMembers) {
                     UISingletonHudWindow<UIPartyManager>.Instance.PartyCharacter(this.m_currentPartyMember);
                 }
             }
