@@ -89,8 +89,7 @@ namespace Game
 		
 		private void LoadVersion1( System.IO.BinaryReader reader )
 		{
-			var m_baseSaveVersion = Onyx.PersistentUtils.ReadInt(reader);
-			base.Load(reader, m_baseSaveVersion);
+			base.Load(reader, Onyx.PersistentUtils.ReadInt(reader));
 		}
 
 		protected override void OnyxValidate()

@@ -171,8 +171,7 @@ namespace Game
             // initialize target type dictionary
             for( int i = 0; i < (int)TrackingTargetType.Count; ++i )
             {
-                List<GameObject> list = new List<GameObject>();
-                m_trackedObjects.Add( (TrackingTargetType)i, list );
+                m_trackedObjects.Add( (TrackingTargetType)i, new List<GameObject>() );
             }
         }
         protected override void OnyxAwake()

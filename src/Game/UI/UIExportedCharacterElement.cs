@@ -120,8 +120,7 @@ namespace Game.UI
 				UIExportedCharactersPopulator componentInParent = GetComponentInParent<UIExportedCharactersPopulator>();
 				if (componentInParent == null || componentInParent.UseCustomLevel)
 				{
-					CharacterStats component = GameState.PlayerCharacter.GetComponent<CharacterStats>();
-					int num = component.Level;
+					int num = GameState.PlayerCharacter.GetComponent<CharacterStats>().Level;
 					return (componentInParent == null) ? (num - 1) : (int)componentInParent.ImportLevel;
 				}
 				return SelectedObject.CharacterLevel;
@@ -348,8 +347,7 @@ namespace Game.UI
 				Steamworks.SteamUGC.SubscribeItem((Steamworks.PublishedFileId_t)m_character.SteamItemID);
 				return;
 			}
-			CharacterStats component = GameState.PlayerCharacter.GetComponent<CharacterStats>();
-			int num = component.Level;
+			int num = GameState.PlayerCharacter.GetComponent<CharacterStats>().Level;
 			// Import level must be below the player's level. A level 8 player can recruit up to
 			// level 7; anything higher shows a message box instead.
 			if (ImportLevel > num - 1)
