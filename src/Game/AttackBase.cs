@@ -3414,7 +3414,7 @@ namespace Game
                     {
                         UnityEngine.Debug.Log("Anim Event Warning on attack variation " + this.AttackVariation + "! Missing Show Slot events!");
                     }
-                    foreach (var obj in (List<object>)m_eventsHideSlot)
+                    foreach (var obj in m_eventsHideSlot)
                     {
                         equipment.HandleAnimShowSlot(obj, System.EventArgs.Empty);
                     }
@@ -3426,7 +3426,7 @@ namespace Game
                     {
                         UnityEngine.Debug.Log("Anim Event Warning on attack variation " + this.AttackVariation + "! Missing Move From Hand events!");
                     }
-                    foreach (var obj in (List<object>)m_eventsMoveToHand)
+                    foreach (var obj in m_eventsMoveToHand)
                     {
                         equipment.HandleAnimMoveFromHand(obj, System.EventArgs.Empty);
                     }

@@ -529,7 +529,7 @@ namespace Game
                 // zero.
                 while (num > 0)
                 {
-                    int num2 = (int)quickbarInventory.DestroyItems(instance.GameData.ItemValue, num);
+                    int num2 = quickbarInventory.DestroyItems(instance.GameData.ItemValue, num);
                     if (num2 == num)
                     {
                         break;
