@@ -117,11 +117,11 @@ namespace Game.UI
 		{
 			get
 			{
-				UIExportedCharactersPopulator componentInParent = GetComponentInParent<UIExportedCharactersPopulator>();
-				if (componentInParent == null || componentInParent.UseCustomLevel)
+				UIExportedCharactersPopulator populator = GetComponentInParent<UIExportedCharactersPopulator>();
+				if (populator == null || populator.UseCustomLevel)
 				{
-					int num = GameState.PlayerCharacter.GetComponent<CharacterStats>().Level;
-					return (componentInParent == null) ? (num - 1) : (int)componentInParent.ImportLevel;
+					int playerLevel = GameState.PlayerCharacter.GetComponent<CharacterStats>().Level;
+					return (populator == null) ? (playerLevel - 1) : (int)populator.ImportLevel;
 				}
 				return SelectedObject.CharacterLevel;
 			}
@@ -229,34 +229,34 @@ namespace Game.UI
 			}
 			if (m_recruitButton != null)
 			{
-				DatabaseStringLabel component = ComponentUtils.GetComponent<DatabaseStringLabel>(m_recruitButton.TextLabel);
+				DatabaseStringLabel recruitLabel = ComponentUtils.GetComponent<DatabaseStringLabel>(m_recruitButton.TextLabel);
 				// Recruit stays enabled unless the character is already in the party or is the
 				// player character. Metadata-only entries stay enabled because OnRecruit
 				// subscribes them instead.
-				bool flag = true;
-				if (component != null)
+				bool canRecruit = true;
+				if (recruitLabel != null)
 				{
 					if (m_character.LoadedStatus == UserGeneratedContentMetadata.Status.MetadataOnly)
 					{
-						component.SetString(StringTableType.Gui, 5073, Game.GameData.Gender.Neuter);
+						recruitLabel.SetString(StringTableType.Gui, 5073, Game.GameData.Gender.Neuter);
 					}
 					else
 					{
-						bool flag2 = false;
-						foreach (PartyMemberData allPartyMember in PartyManager.Instance.GetAllPartyMembers())
+						bool alreadyPresent = false;
+						foreach (PartyMemberData partyMember in PartyManager.Instance.GetAllPartyMembers())
 						{
 							// An entry counts as present when a party member's reference guid or
 							// the player's session ID equals its instance ID.
-							if (allPartyMember.PartyMemberReferenceGuid == SelectedObject.InstanceID || GameState.PlayerCharacter.SessionID == SelectedObject.InstanceID)
+							if (partyMember.PartyMemberReferenceGuid == SelectedObject.InstanceID || GameState.PlayerCharacter.SessionID == SelectedObject.InstanceID)
 							{
-								flag2 = true;
+								alreadyPresent = true;
 							}
 						}
-						flag = !flag2;
-						component.SetString(StringTableType.Gui, (!flag2) ? 403 : 402, Game.GameData.Gender.Neuter);
+						canRecruit = !alreadyPresent;
+						recruitLabel.SetString(StringTableType.Gui, (!alreadyPresent) ? 403 : 402, Game.GameData.Gender.Neuter);
 					}
 				}
-				m_recruitButton.SetEnabled(flag);
+				m_recruitButton.SetEnabled(canRecruit);
 			}
 			if (m_deleteButton != null)
 			{
@@ -268,10 +268,10 @@ namespace Game.UI
 				else
 				{
 					m_deleteButton.gameObject.SetActive(true);
-					DatabaseStringLabel component2 = ComponentUtils.GetComponent<DatabaseStringLabel>(m_deleteButton.TextLabel);
-					if (component2 != null)
+					DatabaseStringLabel deleteLabel = ComponentUtils.GetComponent<DatabaseStringLabel>(m_deleteButton.TextLabel);
+					if (deleteLabel != null)
 					{
-						component2.SetString(StringTableType.Gui, (m_character.LoadedStatus != UserGeneratedContentMetadata.Status.LoadedFromSteamUGC) ? 1453 : 4965, Game.GameData.Gender.Neuter);
+						deleteLabel.SetString(StringTableType.Gui, (m_character.LoadedStatus != UserGeneratedContentMetadata.Status.LoadedFromSteamUGC) ? 1453 : 4965, Game.GameData.Gender.Neuter);
 					}
 				}
 			}
@@ -296,8 +296,8 @@ namespace Game.UI
 		{
 			// A cached character whose max level differs from ImportLevel is thrown away, so a
 			// changed import level forces a rebuild.
-			CharacterStats component = ComponentUtils.GetComponent<CharacterStats>(m_cachedCharacter);
-			if (component != null && component.GetMaxLevelCanLevelUpTo() != ImportLevel)
+			CharacterStats cachedStats = ComponentUtils.GetComponent<CharacterStats>(m_cachedCharacter);
+			if (cachedStats != null && cachedStats.GetMaxLevelCanLevelUpTo() != ImportLevel)
 			{
 				ResourceManager.DestroyGameObject(m_cachedCharacter);
 				m_cachedCharacter = null;
@@ -305,34 +305,34 @@ namespace Game.UI
 			if (m_cachedCharacter == null)
 			{
 				m_cachedCharacter = CharacterExporter.LoadCharacter(m_character.AbsolutePath);
-				Equipment component2 = m_cachedCharacter.GetComponent<Equipment>();
-				if (component2 != null)
+				Equipment equipment = m_cachedCharacter.GetComponent<Equipment>();
+				if (equipment != null)
 				{
 					// The pet is unequipped and destroyed, and abilities matching
 					// ShouldRemoveAbility are removed, before the character is shown or recruited.
-					Item item = component2.UnEquip(EquipmentSlot.Pet);
+					Item item = equipment.UnEquip(EquipmentSlot.Pet);
 					if (item != null)
 					{
 						item.Destroy();
 					}
 				}
-				AbilityList component3 = m_cachedCharacter.GetComponent<AbilityList>();
-				if (component3 != null)
+				AbilityList abilityList = m_cachedCharacter.GetComponent<AbilityList>();
+				if (abilityList != null)
 				{
-					component3.RemoveAbilities(CharacterExportMetadata.ShouldRemoveAbility);
+					abilityList.RemoveAbilities(CharacterExportMetadata.ShouldRemoveAbility);
 				}
-				CharacterStats component4 = m_cachedCharacter.GetComponent<CharacterStats>();
-				if (component4 != null)
+				CharacterStats loadedStats = m_cachedCharacter.GetComponent<CharacterStats>();
+				if (loadedStats != null)
 				{
 					// Levels above ImportLevel are lowered. Otherwise experience is set to exactly
 					// what ImportLevel needs: importing at 5 sets ExperienceNeededForLevel(5).
-					if (ImportLevel < component4.Level)
+					if (ImportLevel < loadedStats.Level)
 					{
-						component4.DownlevelCharacter(ImportLevel);
+						loadedStats.DownlevelCharacter(ImportLevel);
 					}
 					else
 					{
-						component4.Experience = CharacterStatsUtility.ExperienceNeededForLevel(ImportLevel);
+						loadedStats.Experience = CharacterStatsUtility.ExperienceNeededForLevel(ImportLevel);
 					}
 				}
 			}
@@ -347,10 +347,10 @@ namespace Game.UI
 				Steamworks.SteamUGC.SubscribeItem((Steamworks.PublishedFileId_t)m_character.SteamItemID);
 				return;
 			}
-			int num = GameState.PlayerCharacter.GetComponent<CharacterStats>().Level;
+			int playerLevel = GameState.PlayerCharacter.GetComponent<CharacterStats>().Level;
 			// Import level must be below the player's level. A level 8 player can recruit up to
 			// level 7; anything higher shows a message box instead.
-			if (ImportLevel > num - 1)
+			if (ImportLevel > playerLevel - 1)
 			{
 				UIWindowManager.ShowMessageBox(UIMessageBox.ButtonStyle.Ok, GuiStringTable.GetText(5026, SelectedObject.Gender), GuiStringTable.GetText(5113, SelectedObject.Gender));
 				return;
@@ -376,11 +376,11 @@ namespace Game.UI
 		{
 			// Asks for confirmation first. Title and body use separate string IDs for Steam-loaded
 			// entries, matching the delete button label.
-			UIMessageBox uIMessageBox = UIWindowManager.ShowMessageBox(UIMessageBox.ButtonStyle.AcceptCancel, GuiStringTable.GetText((m_character.LoadedStatus != UserGeneratedContentMetadata.Status.LoadedFromSteamUGC) ? 1453 : 4965), GuiStringTable.Format((m_character.LoadedStatus != UserGeneratedContentMetadata.Status.LoadedFromSteamUGC) ? 4912 : 4966, m_character.Name));
-			uIMessageBox.OnDialogAffirmative += OnDeleteAccepted;
+			UIMessageBox messageBox = UIWindowManager.ShowMessageBox(UIMessageBox.ButtonStyle.AcceptCancel, GuiStringTable.GetText((m_character.LoadedStatus != UserGeneratedContentMetadata.Status.LoadedFromSteamUGC) ? 1453 : 4965), GuiStringTable.Format((m_character.LoadedStatus != UserGeneratedContentMetadata.Status.LoadedFromSteamUGC) ? 4912 : 4966, m_character.Name));
+			messageBox.OnDialogAffirmative += OnDeleteAccepted;
 		}
 
-		private void OnDeleteAccepted(UIMessageBox obj)
+		private void OnDeleteAccepted(UIMessageBox messageBox)
 		{
 			// Destroys the built character before the export itself is deleted.
 			if (m_cachedCharacter != null)
