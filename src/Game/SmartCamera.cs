@@ -571,9 +571,9 @@ namespace Game
             return true;
         }
 
-        public void AddAdditionalGameObjectToFollow( TrackingTargetType targetType, GameObject obj )
+        public void AddAdditionalGameObjectToFollow( TrackingTargetType targetType, GameObject objectToFollow )
         {
-            if( obj == null )
+            if( objectToFollow == null )
                 return;
 
             // Scripted focus holds a single object; adding a new one replaces the old.
@@ -583,13 +583,13 @@ namespace Game
             }
 
             // ignore multiple addition of same game object
-            if( !m_trackedObjects[targetType].Contains( obj ) )
+            if( !m_trackedObjects[targetType].Contains( objectToFollow ) )
             {
-                m_trackedObjects[targetType].Add( obj );
+                m_trackedObjects[targetType].Add( objectToFollow );
             }
 
             // remove object from the deferred remove list
-            int objHash = obj.GetHashCode();
+            int objHash = objectToFollow.GetHashCode();
             // Re-adding an object cancels any pending delayed removal of it under the same type.
             // Without this, a queued timer would remove it again shortly after.
             for( int i = m_delayedRemoveObjectHashes.Count - 1; i >= 0; --i )
@@ -632,20 +632,20 @@ namespace Game
             }
         }
 
-        public void RemoveGameObjectToFollow( TrackingTargetType targetType, GameObject obj, float cooldown = 0.0f )
+        public void RemoveGameObjectToFollow( TrackingTargetType targetType, GameObject objectToFollow, float cooldown = 0.0f )
         {
-            if( obj == null )
+            if( objectToFollow == null )
                 return;
 
             // Removal is immediate only for a cooldown of exactly 0. Any other value defers
             // removal, keyed by hash code.
             if( cooldown == 0.0f )
             {
-                m_trackedObjects[targetType].Remove( obj );
+                m_trackedObjects[targetType].Remove( objectToFollow );
             }
             else
             {
-                int objHash = obj.GetHashCode();
+                int objHash = objectToFollow.GetHashCode();
 
                 // An object already queued under this type keeps its first timer; under another
                 // type it is queued again.
@@ -947,26 +947,26 @@ namespace Game
                 {
                     for( int i = 0; i < m_trackedObjects[TrackingTargetType.Enemy].Count; ++i )
                     {
-                        GameObject obj = m_trackedObjects[TrackingTargetType.Enemy][i];
+                        GameObject enemy = m_trackedObjects[TrackingTargetType.Enemy][i];
 
-                        if( !EnemyInViewToTrack( obj ) )
+                        if( !EnemyInViewToTrack( enemy ) )
                             continue;   // enemy is outside of checks
 
-                        focusPoint.Encapsulate( obj.transform.position );
+                        focusPoint.Encapsulate( enemy.transform.position );
 
                     }
                 }
 
                 if( ApplyNPCBarkFocus && m_trackedObjects[TrackingTargetType.NPCBark].Count > 0 && !trackingCombatPartyObjects )
                 {
-                    GameObject obj = GetClosestFocusObject( TrackingTargetType.NPCBark, trackedPartyPosition );
+                    GameObject bark = GetClosestFocusObject( TrackingTargetType.NPCBark, trackedPartyPosition );
 
-                    if( obj != null && Math.Distance2DSquared( obj.transform.position, trackedPartyPosition ) <= MaxDistanceToTrackBarks * MaxDistanceToTrackBarks )
+                    if( bark != null && Math.Distance2DSquared( bark.transform.position, trackedPartyPosition ) <= MaxDistanceToTrackBarks * MaxDistanceToTrackBarks )
                     {
                         // The focus is pulled only part of the way toward the bark. A hedge of
                         // 0.33 encapsulates a point one third of the way from the party centre,
                         // which widens the bounds rather than moving the centre fully.
-                        Vector3 averagedObjectPositionWithPlayers = Vector3.Lerp( trackedPartyPosition, obj.transform.position, BarkHedgePercentage );
+                        Vector3 averagedObjectPositionWithPlayers = Vector3.Lerp( trackedPartyPosition, bark.transform.position, BarkHedgePercentage );
 
                         focusPoint.Encapsulate( averagedObjectPositionWithPlayers );
                     }
@@ -974,11 +974,11 @@ namespace Game
 
                 if( ApplyPointOfInterestFocus && m_trackedObjects[TrackingTargetType.PointOfInterest].Count > 0 && !trackingCombatPartyObjects )
                 {
-                    GameObject obj = GetClosestFocusObject( TrackingTargetType.PointOfInterest, trackedPartyPosition );
+                    GameObject pointOfInterest = GetClosestFocusObject( TrackingTargetType.PointOfInterest, trackedPartyPosition );
 
-                    if( obj != null && Math.Distance2DSquared( obj.transform.position, trackedPartyPosition ) <= MaxDistanceToTrackPOIs * MaxDistanceToTrackPOIs )
+                    if( pointOfInterest != null && Math.Distance2DSquared( pointOfInterest.transform.position, trackedPartyPosition ) <= MaxDistanceToTrackPOIs * MaxDistanceToTrackPOIs )
                     {
-                        Vector3 averagedObjectPositionWithPlayers = Vector3.Lerp( trackedPartyPosition, obj.transform.position, POIHedgePercentage );
+                        Vector3 averagedObjectPositionWithPlayers = Vector3.Lerp( trackedPartyPosition, pointOfInterest.transform.position, POIHedgePercentage );
 
                         focusPoint.Encapsulate( averagedObjectPositionWithPlayers );
                     }
@@ -988,11 +988,11 @@ namespace Game
                 {
                     for( int i = 0; i < m_trackedObjects[TrackingTargetType.ScriptedObject].Count; ++i )
                     {
-                        GameObject obj = m_trackedObjects[TrackingTargetType.ScriptedObject][i];
+                        GameObject scriptedObject = m_trackedObjects[TrackingTargetType.ScriptedObject][i];
 
-                        if( obj != null )
+                        if( scriptedObject != null )
                         {
-                            Vector3 averagedObjectPositionWithPlayers = Vector3.Lerp( trackedPartyPosition, obj.transform.position, ScriptedObjectHedgePercentage );
+                            Vector3 averagedObjectPositionWithPlayers = Vector3.Lerp( trackedPartyPosition, scriptedObject.transform.position, ScriptedObjectHedgePercentage );
 
                             focusPoint.Encapsulate( averagedObjectPositionWithPlayers );
                         }
@@ -1038,13 +1038,13 @@ namespace Game
 
             for( int i = 0; i < trackedObjects.Count; ++i )
             {
-                GameObject obj = trackedObjects[i];
+                GameObject partyMember = trackedObjects[i];
 
-                Mover m = obj.GetComponentUnlikely<Mover>();
-                if( m && m.IsMoving )
+                Mover mover = partyMember.GetComponentUnlikely<Mover>();
+                if( mover && mover.IsMoving )
                     return true;
 
-                NavMeshAgent navAgent = obj.GetComponentUnlikely<NavMeshAgent>();
+                NavMeshAgent navAgent = partyMember.GetComponentUnlikely<NavMeshAgent>();
                 if( navAgent && navAgent.enabled && !navAgent.isStopped )
                     return true;
             }
