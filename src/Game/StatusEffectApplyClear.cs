@@ -500,12 +500,12 @@ namespace Game
             QuickbarInventory quickbarInventory = target.GetComponent<QuickbarInventory>();
             if (quickbarInventory != null && !instance.GameData.ItemValue.IsNullOrEmpty())
             {
-                int num = (int)value;
-                if (num == 0)
+                int itemCount = (int)value;
+                if (itemCount == 0)
                 {
-                    num = stats.MaxQuickSlots;
+                    itemCount = stats.MaxQuickSlots;
                 }
-                quickbarInventory.AddItems(instance.GameData.ItemValue, num);
+                quickbarInventory.AddItems(instance.GameData.ItemValue, itemCount);
             }
         }
 
@@ -519,22 +519,22 @@ namespace Game
             QuickbarInventory quickbarInventory = target.GetComponent<QuickbarInventory>();
             if (quickbarInventory != null && !instance.GameData.ItemValue.IsNullOrEmpty())
             {
-                int num = (int)value;
-                if (num == 0)
+                int itemCount = (int)value;
+                if (itemCount == 0)
                 {
-                    num = stats.MaxQuickSlots;
+                    itemCount = stats.MaxQuickSlots;
                 }
                 // The DestroyItems result is compared with the request. The loop stops when they
                 // match, and otherwise retries with the returned count until that count reaches
                 // zero.
-                while (num > 0)
+                while (itemCount > 0)
                 {
-                    int num2 = quickbarInventory.DestroyItems(instance.GameData.ItemValue, num);
-                    if (num2 == num)
+                    int destroyedCount = quickbarInventory.DestroyItems(instance.GameData.ItemValue, itemCount);
+                    if (destroyedCount == itemCount)
                     {
                         break;
                     }
-                    num = num2;
+                    itemCount = destroyedCount;
                 }
             }
         }
@@ -1983,9 +1983,9 @@ namespace Game
 
                         if (attackedTarget != null)
                         {
-                            Game.AI.AttackAction action2 = AIBehaviorManager.AllocateAttackAction(target, attackedTarget);
-                            var behavior2 = AIBehaviorManager.AllocatePreparingToActBehaviorWithForcedAction(aiController, action2, param.ForcedHostileTarget != null, param.IsAttackingParty);
-                            aiController.BehaviorStack.PushBehavior(behavior2, true);
+                            Game.AI.AttackAction reissuedAction = AIBehaviorManager.AllocateAttackAction(target, attackedTarget);
+                            var reissuedBehavior = AIBehaviorManager.AllocatePreparingToActBehaviorWithForcedAction(aiController, reissuedAction, param.ForcedHostileTarget != null, param.IsAttackingParty);
+                            aiController.BehaviorStack.PushBehavior(reissuedBehavior, true);
                         }
                     }
                 }
