@@ -73,8 +73,8 @@ namespace Game
 				string path = System.IO.Path.GetFileNameWithoutExtension(summons[i].Filename);
 				if (ResourceManager.IsAssetLoaded(path))
 				{
-					GameObject obj = ResourceManager.LoadAsset(path, AssetBundleHint.Characters) as GameObject;
-					CharacterStats stats = obj != null ? obj.GetComponent<CharacterStats>() : null;
+					GameObject prefab = ResourceManager.LoadAsset(path, AssetBundleHint.Characters) as GameObject;
+					CharacterStats stats = prefab != null ? prefab.GetComponent<CharacterStats>() : null;
 					if (stats != null)
 					{
 						SummonCreature(stats, location, ownerFaction);
@@ -141,8 +141,8 @@ namespace Game
 				}
 
 				m_summonAsyncLoadRequests.RemoveAt(i);
-				GameObject obj = request.Request.asset as GameObject;
-				CharacterStats stats = obj != null ? obj.GetComponent<CharacterStats>() : null;
+				GameObject prefab = request.Request.asset as GameObject;
+				CharacterStats stats = prefab != null ? prefab.GetComponent<CharacterStats>() : null;
 				if (stats != null)
 				{
 					SummonCreature(stats, request.Location, request.OwnerFaction);
