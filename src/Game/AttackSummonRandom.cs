@@ -64,13 +64,13 @@ namespace Game
 
                     if (ResourceManager.IsAssetLoaded(path))
                     {
-                        GameObject obj = ResourceManager.LoadAsset(path, AssetBundleHint.Characters) as GameObject;
+                        GameObject prefab = ResourceManager.LoadAsset(path, AssetBundleHint.Characters) as GameObject;
 
                         CharacterStats stats = null;
 
-                        if (obj != null)
+                        if (prefab != null)
                         {
-                            stats = obj.GetComponent<CharacterStats>();
+                            stats = prefab.GetComponent<CharacterStats>();
                         }
 
                         if (stats == null)
@@ -134,11 +134,11 @@ namespace Game
 
                             if (ResourceManager.IsAssetLoaded(path))
                             {
-                                GameObject obj = ResourceManager.LoadAsset(path, AssetBundleHint.Characters) as GameObject;
+                                GameObject prefab = ResourceManager.LoadAsset(path, AssetBundleHint.Characters) as GameObject;
                                 
-                                if (obj != null)
+                                if (prefab != null)
                                 {
-                                    CharacterStats stats = obj.GetComponent<CharacterStats>();
+                                    CharacterStats stats = prefab.GetComponent<CharacterStats>();
 
                                     if (stats != null)
                                     {
