@@ -1232,7 +1232,7 @@ namespace Game
         /// Beam overloads hit valid creatures along the line but skip the endpoint objects. A
         /// themed beam's target type replaces the attack's.
         /// </summary>
-        public void HandleBeam(GameObject a, GameObject b)
+        public void HandleBeam(GameObject start, GameObject end)
         {
             TargetType targetType = this.AttackData.GetAffectedTargetType(this.Owner);
             //themed beams
@@ -1241,9 +1241,9 @@ namespace Game
             {
                 targetType = beam.AttackBeamData.BeamTargets;
             }
-            foreach (GameObject target in GameUtilities.CreaturesAlongBeam(a.transform.position, b.transform.position))
+            foreach (GameObject target in GameUtilities.CreaturesAlongBeam(start.transform.position, end.transform.position))
             {
-                if (target == null || target == a || target == b)
+                if (target == null || target == start || target == end)
                 {
                     continue;
                 }
@@ -1253,7 +1253,7 @@ namespace Game
                 }
             }
         }
-        public void HandleBeam(GameObject a, Vector3 b)
+        public void HandleBeam(GameObject start, Vector3 end)
         {
             TargetType targetType = this.AttackData.GetAffectedTargetType(this.Owner);
             //themed beams
@@ -1262,9 +1262,9 @@ namespace Game
             {
                 targetType = beam.AttackBeamData.BeamTargets;
             }
-            foreach (GameObject target in GameUtilities.CreaturesAlongBeam(a.transform.position, b))
+            foreach (GameObject target in GameUtilities.CreaturesAlongBeam(start.transform.position, end))
             {
-                if (target == null || target == a)
+                if (target == null || target == start)
                 {
                     continue;
                 }
@@ -1274,7 +1274,7 @@ namespace Game
                 }
             }
         }
-        public void HandleBeam(Vector3 a, GameObject b, bool ignoreCaster)
+        public void HandleBeam(Vector3 start, GameObject end, bool ignoreCaster)
         {
             TargetType targetType = this.AttackData.GetAffectedTargetType(this.Owner);
             //themed beams
@@ -1283,9 +1283,9 @@ namespace Game
             {
                 targetType = beam.AttackBeamData.BeamTargets;
             }
-            foreach (GameObject target in GameUtilities.CreaturesAlongBeam(a, b.transform.position))
+            foreach (GameObject target in GameUtilities.CreaturesAlongBeam(start, end.transform.position))
             {
-                if (target == null || target == b)
+                if (target == null || target == end)
                 {
                     continue;
                 }
@@ -1303,7 +1303,7 @@ namespace Game
         /// With the caster ignored, the forced target is skipped as well. A validType of None means
         /// "use the attack's own type".
         /// </summary>
-        public void HandleBeam(Vector3 a, GameObject b, bool ignoreCaster, TargetType validType=TargetType.None)
+        public void HandleBeam(Vector3 start, GameObject end, bool ignoreCaster, TargetType validType=TargetType.None)
         {
             if (validType == TargetType.None)
             {
@@ -1315,9 +1315,9 @@ namespace Game
                     validType = beam.AttackBeamData.BeamTargets;
                 }
             }
-            foreach (GameObject target in GameUtilities.CreaturesAlongBeam(a, b.transform.position))
+            foreach (GameObject target in GameUtilities.CreaturesAlongBeam(start, end.transform.position))
             {
-                if (target == null || target == b)
+                if (target == null || target == end)
                 {
                     continue;
                 }
@@ -1334,7 +1334,7 @@ namespace Game
                 }
             }
         }
-        public void HandleBeam(Vector3 a, Vector3 b, bool ignoreCaster, TargetType validType = TargetType.None)
+        public void HandleBeam(Vector3 start, Vector3 end, bool ignoreCaster, TargetType validType = TargetType.None)
         {
             if (validType == TargetType.None)
             {
@@ -1347,7 +1347,7 @@ namespace Game
                     validType = beam.AttackBeamData.BeamTargets;
                 }
             }
-            foreach (GameObject target in GameUtilities.CreaturesAlongBeam(a, b))
+            foreach (GameObject target in GameUtilities.CreaturesAlongBeam(start, end))
             {
                 if (target == null)
                 {
@@ -3275,39 +3275,39 @@ namespace Game
         private List<object> m_eventsMoveToHand = new List<object>();
         private Dictionary<int, List<GameObject>> m_eventsVFX = new Dictionary<int, List<GameObject>>();
 
-        private void HandleAnimShowSlot(object obj, System.EventArgs args)
+        private void HandleAnimShowSlot(object slotName, System.EventArgs args)
         {
-            if (m_eventsHideSlot == null || obj == null)
+            if (m_eventsHideSlot == null || slotName == null)
                 return;
 
-            if (m_eventsHideSlot.Contains(obj))
-                m_eventsHideSlot.Remove(obj);
+            if (m_eventsHideSlot.Contains(slotName))
+                m_eventsHideSlot.Remove(slotName);
         }
-        private void HandleAnimHideSlot(object obj, System.EventArgs args)
+        private void HandleAnimHideSlot(object slotName, System.EventArgs args)
         {
-            if (m_eventsHideSlot == null || obj == null)
+            if (m_eventsHideSlot == null || slotName == null)
                 return;
 
-            if (m_eventsHideSlot.Contains(obj)) { }
+            if (m_eventsHideSlot.Contains(slotName)) { }
             else
-                m_eventsHideSlot.Add(obj);
+                m_eventsHideSlot.Add(slotName);
         }
-        private void HandleAnimMoveToHand(object obj, System.EventArgs args)
+        private void HandleAnimMoveToHand(object slotName, System.EventArgs args)
         {
             if (m_eventsMoveToHand == null)
                 return;
 
-            if (m_eventsMoveToHand.Contains(obj)) { }
+            if (m_eventsMoveToHand.Contains(slotName)) { }
             else
-                m_eventsMoveToHand.Add(obj);
+                m_eventsMoveToHand.Add(slotName);
         }
-        private void HandleAnimMoveFromHand(object obj, System.EventArgs args)
+        private void HandleAnimMoveFromHand(object slotName, System.EventArgs args)
         {
             if (m_eventsMoveToHand == null)
                 return;
 
-            if (m_eventsMoveToHand.Contains(obj))
-                m_eventsMoveToHand.Remove(obj);
+            if (m_eventsMoveToHand.Contains(slotName))
+                m_eventsMoveToHand.Remove(slotName);
         }
 
         //VFX
@@ -3326,13 +3326,13 @@ namespace Game
                 {
                     //Launch effect on a target
                     GameObject targetObj = this.Owner;
-                    GameObject targetObj2 = null;
+                    GameObject secondaryTargetObj = null;
                     if (effectData.AttachObject == EffectAttachObject.Caster)
                     {
                         Equippable equipment = this.EquippableOrigin;
                         if (equipment != null && equipment.ItemRenderer != null)
                         {
-                            targetObj2 = targetObj;
+                            secondaryTargetObj = targetObj;
                             targetObj = equipment.ItemRenderer.gameObject; //Use the item as the meshes if sensible
                         }
                     }
@@ -3342,7 +3342,7 @@ namespace Game
                     //Fire effect and store it if it's looping
                     if (effectData.Loop)
                     {
-                        GameObject effect = this.FireLoopingVisualEffect(effectData, targetObj, targetObj2);
+                        GameObject effect = this.FireLoopingVisualEffect(effectData, targetObj, secondaryTargetObj);
                         if (effect != null)
                         {
                             List<GameObject> vfx;
@@ -3360,7 +3360,7 @@ namespace Game
                     }
                     else
                     {
-                        this.FireVisualEffect(effectData, targetObj, targetObj2);
+                        this.FireVisualEffect(effectData, targetObj, secondaryTargetObj);
                     }
                 }
             }
@@ -3414,9 +3414,9 @@ namespace Game
                     {
                         UnityEngine.Debug.Log("Anim Event Warning on attack variation " + this.AttackVariation + "! Missing Show Slot events!");
                     }
-                    foreach (var obj in m_eventsHideSlot)
+                    foreach (var slotName in m_eventsHideSlot)
                     {
-                        equipment.HandleAnimShowSlot(obj, System.EventArgs.Empty);
+                        equipment.HandleAnimShowSlot(slotName, System.EventArgs.Empty);
                     }
                 }
 
@@ -3426,9 +3426,9 @@ namespace Game
                     {
                         UnityEngine.Debug.Log("Anim Event Warning on attack variation " + this.AttackVariation + "! Missing Move From Hand events!");
                     }
-                    foreach (var obj in m_eventsMoveToHand)
+                    foreach (var slotName in m_eventsMoveToHand)
                     {
-                        equipment.HandleAnimMoveFromHand(obj, System.EventArgs.Empty);
+                        equipment.HandleAnimMoveFromHand(slotName, System.EventArgs.Empty);
                     }
                 }
             }
