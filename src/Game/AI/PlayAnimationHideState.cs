@@ -41,9 +41,9 @@ namespace Game.AI
 				{
 					// The slot names come from the hide events, and duplicates are not stored.
 					EventArgs all = new EventArgs();
-					foreach (string mHiddenSlot in this.m_hiddenSlots)
+					foreach (string hiddenSlot in this.m_hiddenSlots)
 					{
-						equipment.HandleAnimShowSlot(mHiddenSlot, all);
+						equipment.HandleAnimShowSlot(hiddenSlot, all);
 					}
 				}
 				// Cleared so pooled reuse after Reset starts with no hidden slots.
@@ -52,29 +52,29 @@ namespace Game.AI
 			base.OnExit();
 		}
 
-		private void anim_OnHideSlot(object obj, EventArgs args)
+		private void anim_OnHideSlot(object slot, EventArgs args)
 		{
-			if (obj == null)
+			if (slot == null)
 			{
 				return;
 			}
-			string str = obj.ToString();
-			if (!this.m_hiddenSlots.Contains(str))
+			string slotName = slot.ToString();
+			if (!this.m_hiddenSlots.Contains(slotName))
 			{
-				this.m_hiddenSlots.Add(str);
+				this.m_hiddenSlots.Add(slotName);
 			}
 		}
 
-		private void anim_OnShowSlot(object obj, EventArgs args)
+		private void anim_OnShowSlot(object slot, EventArgs args)
 		{
-			if (obj == null)
+			if (slot == null)
 			{
 				return;
 			}
-			string str = obj.ToString();
-			if (this.m_hiddenSlots.Contains(str))
+			string slotName = slot.ToString();
+			if (this.m_hiddenSlots.Contains(slotName))
 			{
-				this.m_hiddenSlots.Remove(str);
+				this.m_hiddenSlots.Remove(slotName);
 			}
 		}
 	}
