@@ -63,30 +63,30 @@ namespace Game.UI
 		{
 			if (m_bundle != null && !m_bundle.IsEmpty)
 			{
-				string str = IDisplayNameUtilities.GetName(m_bundle);
+				string labelText = IDisplayNameUtilities.GetName(m_bundle);
 				if (ShowDuration)
 				{
 					// Only a positive remaining time is appended. For example, 12 s left shows the
 					// name, then the formatted 12 seconds in DurationColor.
 					var time = m_bundle.GetMaxDurationLeft(StatusEffectFormatMode.PartyBar, true);
 					if (time > 0)
-						str = str + m_durationColorTag + GuiStringTable.Format(1731, GuiStringTable.Seconds(time)) + "</color>";
+						labelText = labelText + m_durationColorTag + GuiStringTable.Format(1731, GuiStringTable.Seconds(time)) + "</color>";
 				}
 
 				var keywords = AbilitySettingsGameData.Instance.GetOpposingKeywords(m_bundle.GetKeywords()).Where(KeywordGameData.HasNameOrIconLambda);
 				if (keywords.Any())
 				{
-					str += "\n" + TextTagging.CreateSpriteTag("Tooltip_counterIcon");
+					labelText += "\n" + TextTagging.CreateSpriteTag("Tooltip_counterIcon");
 					if (m_advancedModeParent != null && m_advancedModeParent.IsAdvancedMode)
-						str += TextUtils.FuncJoin(KeywordGameData.GetInlineIconAndNameLambda, keywords, GuiStringTable.Comma());
+						labelText += TextUtils.FuncJoin(KeywordGameData.GetInlineIconAndNameLambda, keywords, GuiStringTable.Comma());
 					else
-						str += TextUtils.FuncJoin(KeywordGameData.GetInlineIconLambda, keywords, GuiStringTable.Comma());
+						labelText += TextUtils.FuncJoin(KeywordGameData.GetInlineIconLambda, keywords, GuiStringTable.Comma());
 				}
 
 				// This can only switch on between loads; Load resets it to false.
 				HasAdvancedContent = HasAdvancedContent || keywords.Any(KeywordGameData.HasAdvancedModeLambda);
 
-				m_nameLabel.text = str;
+				m_nameLabel.text = labelText;
 				// The tint follows the first status effect only.
 				m_nameLabel.color = m_bundle.StatusEffects[0].IsSuspended ? UIGlobalColor.Instance.SuppressedEffect : Color.white;
 			}
