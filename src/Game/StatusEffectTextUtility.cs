@@ -126,13 +126,13 @@ namespace Game
 			// base durations differ.
 			float commonTotalDuration = -1;
 			IStatusEffectDisplayCommon commonEffect = null;
-			GameObject gameObject = null;
+			GameObject originCharacter = null;
 
 			if (formatProvider.EffectFormatProvider.Origin != null)
 			{
 				// The owner of the origin is passed on so duration strings can be built relative
 				// to the inflicting character.
-				gameObject = formatProvider.EffectFormatProvider.Origin.GetStatusEffectOriginGameObjectOwner();
+				originCharacter = formatProvider.EffectFormatProvider.Origin.GetStatusEffectOriginGameObjectOwner();
 			}
 
 			foreach (IStatusEffectDisplayCommon statusEffect in statusEffects)
@@ -214,29 +214,29 @@ namespace Game
 					continue;
 				}
 				
-				string str = statusEffect.GetDisplayString(formatProvider.EffectFormatProvider);
+				string effectText = statusEffect.GetDisplayString(formatProvider.EffectFormatProvider);
 
 				// A per-effect duration is added only when there is no shared one. A shared
 				// duration is appended once, after the loop.
 				if (commonEffect == null && statusEffect.DurationType == StatusEffectDurationType.UseDurationTime)
 				{
-					string duration = GetEffectDurationString(formatProvider, statusEffect, hasDurations, gameObject);
+					string duration = GetEffectDurationString(formatProvider, statusEffect, hasDurations, originCharacter);
 
 					if (formatProvider.FormatMode == StatusEffectFormatMode.PartyBar)
 					{
-						str += GuiStringTable.Format(1731, duration);
+						effectText += GuiStringTable.Format(1731, duration);
 					}
 					else if (statusEffect.GameData.ApplicationType == StatusEffectApplyType.ApplyAtEnd)
 					{
-						str = GuiStringTable.Format(1547, str, duration);
+						effectText = GuiStringTable.Format(1547, effectText, duration);
 					}
 					else if (statusEffect.GameData.ApplicationType == StatusEffectApplyType.ApplyOverTime)
 					{
-						str = GuiStringTable.Format(1402, str, duration);
+						effectText = GuiStringTable.Format(1402, effectText, duration);
 					}
 					else
 					{
-						str = GuiStringTable.Format(1665, str, duration);
+						effectText = GuiStringTable.Format(1665, effectText, duration);
 					}
 				}
 
@@ -248,13 +248,13 @@ namespace Game
 					{
 						if (statusEffect.GameData.IsHostile == true)
 						{
-							str = TextTagging.CreateColorTag(UIGlobalColor.Instance.HostileSuppressedEffect)
-								+ str + "</color>";
+							effectText = TextTagging.CreateColorTag(UIGlobalColor.Instance.HostileSuppressedEffect)
+								+ effectText + "</color>";
 						}
 						else
 						{
-							str = TextTagging.CreateColorTag(UIGlobalColor.Instance.SuppressedEffect)
-								+ str + "</color>";
+							effectText = TextTagging.CreateColorTag(UIGlobalColor.Instance.SuppressedEffect)
+								+ effectText + "</color>";
 						}
 					}
 					else if (statusEffect.GameData.IsHostile == true)
@@ -264,19 +264,19 @@ namespace Game
 						PresetColor color = (formatProvider.FormatMode == StatusEffectFormatMode.CharacterSheet)
 							? PresetColor.HostileEffect : PresetColor.HostileInlineTextEffect;
 
-						str = UIGlobalColor.Instance.GetColorOpenTag(color) + str + "</color>";
+						effectText = UIGlobalColor.Instance.GetColorOpenTag(color) + effectText + "</color>";
 					}
 				}
 
 				// Empty strings are skipped, so separators never appear doubled or at the ends.
-				if (string.IsNullOrEmpty(str) == false)
+				if (string.IsNullOrEmpty(effectText) == false)
 				{
 					if (builder.Length > 0)
 					{
 						builder.Append(separator);
 					}
 
-					builder.Append(str);
+					builder.Append(effectText);
 				}
 			}
 
@@ -286,7 +286,7 @@ namespace Game
 				// the whole joined text.
 				if (commonEffect != null && commonEffect.DurationType == StatusEffectDurationType.UseDurationTime)
 				{
-					string duration = GetEffectDurationString(formatProvider, commonEffect, hasDurations, gameObject);
+					string duration = GetEffectDurationString(formatProvider, commonEffect, hasDurations, originCharacter);
 
 					if (formatProvider.FormatMode == StatusEffectFormatMode.PartyBar)
 					{
