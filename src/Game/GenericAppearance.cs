@@ -115,35 +115,35 @@ namespace Game
 
 		private GameObject CreateMeshObject(Transform parent)
 		{
-			GameObject obj=null;
+			GameObject meshContainer=null;
 			// Any existing container is destroyed first, so repeated generation does not stack
 			// models.
-			var gen = gameObject.transform.Find(ModelTransformName);
+			var containerTransform = gameObject.transform.Find(ModelTransformName);
 
 			// first cleanup any old mesh. If we already have one Destroy it :)
-			if (gen != null)
+			if (containerTransform != null)
 			{
-				ResourceManager.DestroyGameObjectImmediate(gen.gameObject);
+				ResourceManager.DestroyGameObjectImmediate(containerTransform.gameObject);
 			}
 
 			// Unity's equality treats a destroyed object as null, so after an immediate destroy
 			// this branch builds a fresh container at identity under the parent.
-			if (gen == null)
+			if (containerTransform == null)
 			{
-				obj = ResourceManager.CreateEmptyGameObject(ModelTransformName);
+				meshContainer = ResourceManager.CreateEmptyGameObject(ModelTransformName);
 				// DontSave keeps the generated container out of saved scenes.
-				obj.hideFlags = HideFlags.DontSave;
-				gen = obj.transform;
-				obj.transform.parent = parent.transform;
-				obj.transform.localPosition = Vector3.zero;
-				obj.transform.localRotation = Quaternion.identity;
-				obj.transform.localScale = Vector3.one;
+				meshContainer.hideFlags = HideFlags.DontSave;
+				containerTransform = meshContainer.transform;
+				meshContainer.transform.parent = parent.transform;
+				meshContainer.transform.localPosition = Vector3.zero;
+				meshContainer.transform.localRotation = Quaternion.identity;
+				meshContainer.transform.localScale = Vector3.one;
 			}
 
-			obj = gen.gameObject;
-			obj.layer = GetDefaultLayer();
+			meshContainer = containerTransform.gameObject;
+			meshContainer.layer = GetDefaultLayer();
 
-			return obj;
+			return meshContainer;
 		}
 
 		protected override void Generate()
@@ -273,12 +273,12 @@ namespace Game
 
 		public override void DestroyAppearance()
 		{
-			var gen = gameObject.transform.Find(ModelTransformName);
+			var containerTransform = gameObject.transform.Find(ModelTransformName);
 
 			// cleanup any old mesh. If we already have one Destroy it :)
-			if (gen != null)
+			if (containerTransform != null)
 			{
-				ResourceManager.DestroyGameObjectImmediate(gen.gameObject);
+				ResourceManager.DestroyGameObjectImmediate(containerTransform.gameObject);
 			}
 		}
 
