@@ -71,6 +71,13 @@ namespace Tests.Combat
 				scene.Run(150);
 				Assert.True(playerHealth.CurrentHealth > afterFight);
 				Assert.Equal((1, 1), (starts, ends));
+
+				using (var log = new ErrorLog())
+				{
+					UnityEngine.Object.Destroy(scene.Hostile);
+					scene.Run(1);
+					Assert.Empty(log.Errors);
+				}
 			}
 			finally
 			{

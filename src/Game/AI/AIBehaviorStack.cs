@@ -183,7 +183,9 @@ namespace Game.AI
 		}
 
 		/// <summary>
-		/// Pops everything above the default behavior.
+		/// Pops everything above the default behavior, then resumes the default. The behaviors
+		/// beneath the top are freed without being resumed, so none of them starts its state again
+		/// only to be ended.
 		/// </summary>
 		public void ClearAllBehaviors()
 		{
@@ -195,8 +197,13 @@ namespace Game.AI
 
 			while (CurrentBehavior != null && CurrentBehavior != m_defaultBehavior)
 			{
-				PopCurrentBehavior();
+				AIBehavior current = CurrentBehavior;
+				current.OnExit();
+				m_behaviors.RemoveAt(m_behaviors.Count - 1);
+				FreeBehavior(current);
 			}
+
+			ResumeCurrentBehavior();
 		}
 
 		public void ClearAllBehaviorsIncludingDefaultBehavior()
