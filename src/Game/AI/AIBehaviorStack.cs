@@ -164,9 +164,7 @@ namespace Game.AI
 			AIBehavior current = CurrentBehavior;
 			if (current != null && current != m_defaultBehavior)
 			{
-				current.OnExit();
-				m_behaviors.RemoveAt(m_behaviors.Count - 1);
-				FreeBehavior(current);
+				RemoveCurrentBehavior();
 			}
 
 			if (m_queuedBehavior != null)
@@ -197,10 +195,7 @@ namespace Game.AI
 
 			while (CurrentBehavior != null && CurrentBehavior != m_defaultBehavior)
 			{
-				AIBehavior current = CurrentBehavior;
-				current.OnExit();
-				m_behaviors.RemoveAt(m_behaviors.Count - 1);
-				FreeBehavior(current);
+				RemoveCurrentBehavior();
 			}
 
 			ResumeCurrentBehavior();
@@ -303,6 +298,17 @@ namespace Game.AI
 				m_behaviors.RemoveAt(m_behaviors.Count - 1);
 				FreeBehavior(behavior);
 			}
+		}
+
+		/// <summary>
+		/// Exits the top behavior, takes it off the stack and frees it, resuming nothing.
+		/// </summary>
+		private void RemoveCurrentBehavior()
+		{
+			AIBehavior current = CurrentBehavior;
+			current.OnExit();
+			m_behaviors.RemoveAt(m_behaviors.Count - 1);
+			FreeBehavior(current);
 		}
 
 		private void ResumeCurrentBehavior()
