@@ -130,6 +130,14 @@ namespace Tests.AI
 			Assert.Same(use, AITest.Stack(player).CurrentBehavior);
 			Assert.True(AITest.RunUntil(scene, () => AITest.Stack(player).CurrentBehavior != use, 4));
 			Assert.False(stall.IsPartiallyOccupied() || player.GetComponent<AnimationController>().IsPlayingAmbient());
+
+			// The wolf can't play the lean, so once its stay is up it gets up without an exit.
+			TownieScheduleParams wolfStay = AITest.Params<TownieScheduleParams>();
+			wolfStay.Waypoint = stall;
+			AIBehavior wolfUse = AITest.Push(scene.Hostile, AIBehaviorType.UseWaypoint, wolfStay);
+			scene.Run(140);
+			Assert.Same(wolfUse, AITest.Stack(scene.Hostile).CurrentBehavior);
+			Assert.True(AITest.RunUntil(scene, () => AITest.Stack(scene.Hostile).CurrentBehavior != wolfUse, 20));
 		}
 
 		[Fact]

@@ -333,7 +333,7 @@ namespace Game.AI
                 return;
             }
 
-            if (m_waypoint != null && !m_waypoint.AmbientAnimation.IsEmpty())
+            if (m_waypoint != null && !m_isReadyToExit && !m_waypoint.AmbientAnimation.IsEmpty())
             {
                 m_timeToExit = m_waypoint.AmbientAnimation.ExitTime;
                 if (m_timeToExit > 0.0f)
