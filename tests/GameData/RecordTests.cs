@@ -96,6 +96,9 @@ namespace Tests.GameData
 			Assert.False(abilityTalent.Has(ProgressionCategoryFlag.Ability | ProgressionCategoryFlag.Racial));
 			Assert.True(abilityTalent.HasAny(ProgressionCategoryFlag.Ability | ProgressionCategoryFlag.Racial));
 			Assert.Equal(new[] { ProgressionCategoryFlag.None, ProgressionCategoryFlag.Ability, ProgressionCategoryFlag.Talent }, abilityTalent.AllFlags());
+			abilityTalent.Add(ProgressionCategoryFlag.Racial);
+			abilityTalent.Remove(ProgressionCategoryFlag.Ability);
+			Assert.Equal(ProgressionCategoryFlag.Talent | ProgressionCategoryFlag.Racial, abilityTalent);
 		}
 	}
 }

@@ -28,18 +28,12 @@ namespace Game.GameData
             return ((firstCategory & category) != 0);
         }
 
-        /// <summary>
-        /// The enum is passed by value, so the caller's variable never changes.
-        /// </summary>
-        public static void Add( this ProgressionCategoryFlag firstCategory, ProgressionCategoryFlag category )
+        public static void Add( this ref ProgressionCategoryFlag firstCategory, ProgressionCategoryFlag category )
         {
             firstCategory = firstCategory | category;
         }
 		
-        /// <summary>
-        /// The caller's value is not changed either.
-        /// </summary>
-        public static void Remove( this ProgressionCategoryFlag firstCategory, ProgressionCategoryFlag category )
+        public static void Remove( this ref ProgressionCategoryFlag firstCategory, ProgressionCategoryFlag category )
         {
             if (firstCategory.Has( category ))
             {
