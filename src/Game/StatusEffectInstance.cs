@@ -996,8 +996,6 @@ namespace Game
 			Target = target;
 			Origin = origin;
 
-			CacheOrigins();
-
 			// Find the gameobject that is the origin of the effect to use for the icon
 			// Traverse through the chain looking for a logical game data to use for the status effect icon
 			while (origin != null)
@@ -1023,6 +1021,9 @@ namespace Game
 
 				origin = origin.GetOrigin();
 			}
+
+			// The game data origin found above is the fallback for the icon and name caches.
+			CacheOrigins();
 
 			StatusEffectAddResult result = new StatusEffectAddResult(StatusEffectAddResultType.Success, this);
 
